@@ -1,0 +1,19 @@
+using Devart.Shell.TextCompare;
+using Devart.CodeCompare.Properties;
+using Devart.FileCompare;
+
+namespace Devart.CodeCompare.Vs
+{
+  /// <summary>
+  /// Pins Language to the localized text name; shown only when supported.
+  /// </summary>
+  public class VsChooseTextExtensionAction : VsChooseSpecificExtensionBaseAction
+  {
+    public VsChooseTextExtensionAction(FileCompareControl compareControl) : base(compareControl) { }
+
+    public override string Language
+    {
+      get { return Strings.VsView_Item_Text; }
+    }
+  }
+}

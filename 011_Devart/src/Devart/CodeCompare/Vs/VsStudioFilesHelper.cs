@@ -1,0 +1,21 @@
+using System.IO;
+using Devart.Common;
+using Devart.FileCompare;
+
+namespace Devart.CodeCompare.Vs
+{
+  public class VsStudioFilesHelper : IStudioFilesHelper
+  {
+    public VsStudioFilesHelper()
+    {
+    }
+
+    /// <summary>
+    /// Answers from VsDocumentUtils.IsItemExpanded for the compared file.
+    /// </summary>
+    public bool IsFileNew(FileCompareUnit compareUnit)
+    {
+      return VsDocumentUtils.IsItemExpanded(compareUnit.ComparedFile.File);
+    }
+  }
+}

@@ -1,0 +1,58 @@
+using Devart.Common.Options;
+using Devart.Common.IoC;
+using Devart.Shell.TextCompare;
+
+
+namespace Devart.FileCompare
+{
+  /// <summary>
+  /// The class to process the SNHideIdenticalMembers action <see cref="Devart.Common.IoC.IAction"/>.
+  /// </summary>
+  public class SNHideIdenticalMembersAction : IAction, ILatchedAction
+  {
+    /// <summary>
+    /// Stored but not read by this class; the option lives in a static service.
+    /// </summary>
+    private readonly IocServiceProvider _serviceProvider;
+    
+    public SNHideIdenticalMembersAction(IocServiceProvider serviceProvider)
+    {
+      _serviceProvider = serviceProvider;
+    }
+
+    #region IAction Members
+
+    public bool Enabled
+    {
+      get
+      {
+        return true;
+      }
+    }
+
+    public bool Latched
+    {
+      get
+      {
+        return DifferenceExplorerOptionsService.HideIdenticalMembers;
+      }
+    }
+
+    public string Description
+    {
+      get
+      {
+        return StringTable.GetString(1687578285);
+      }
+    }
+
+    public bool Execute(params object[] args)
+    {
+      // Flips a static option, so every view that reads it sees the change.
+      DifferenceExplorerOptionsService.HideIdenticalMembers = !DifferenceExplorerOptionsService.HideIdenticalMembers;
+
+      return true;
+    }
+    #endregion
+  }
+}
