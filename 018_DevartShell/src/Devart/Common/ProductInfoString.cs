@@ -1,0 +1,8 @@
+namespace Devart.Common
+{
+	/// <summary>Keys of the product's named strings.</summary>
+	public enum ProductInfoString
+	{
+		SupportUrl
+	}
+}

@@ -1,0 +1,5 @@
+namespace Devart.Shell
+{
+	/// <summary>Handles the invocation or the status update of a command.</summary>
+	public delegate void CommandHandler(ICommand command, ref CommandStatus status, object parameter);
+}

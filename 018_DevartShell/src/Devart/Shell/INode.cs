@@ -1,0 +1,7 @@
+namespace Devart.Shell
+{
+	/// <summary>A node of a hierarchy.</summary>
+	public interface INode
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace Devart.Shell
+{
+	/// <summary>A document that is loaded from and saved to a file.</summary>
+	public interface IPersistFileFormat
+	{
+	}
+}
