@@ -2,12 +2,12 @@ using System.Windows.Forms;
 
 namespace Devart.Shell
 {
-	/// <summary>One view of a document: its name, kind and the control that shows it.</summary>
+	/// <summary>One view of a document: its name, caption and the control that shows it.</summary>
 	public interface IDocumentView
 	{
 		string Name { get; }
 
-		string ViewKind { get; }
+		string Caption { get; }
 
 		Control Control { get; }
 

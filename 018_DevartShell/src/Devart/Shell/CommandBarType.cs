@@ -1,0 +1,10 @@
+namespace Devart.Shell
+{
+	/// <summary>Kinds of command bars.</summary>
+	public enum CommandBarType
+	{
+		Toolbar,
+		SubBar,
+		PopupMenu
+	}
+}

@@ -1,0 +1,4 @@
+namespace Devart.Shell
+{
+	public delegate void DocumentClosingEventHandler(IDocument document, ref bool cancel);
+}

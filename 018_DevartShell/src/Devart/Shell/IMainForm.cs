@@ -1,0 +1,7 @@
+namespace Devart.Shell
+{
+	/// <summary>The main window of the shell.</summary>
+	public interface IMainForm
+	{
+	}
+}

@@ -1,0 +1,8 @@
+namespace Devart.Shell
+{
+	/// <summary>A set of shortcut tables, one per context.</summary>
+	public interface IShortcutScheme
+	{
+		IShortcutTables ShortcutTables { get; }
+	}
+}

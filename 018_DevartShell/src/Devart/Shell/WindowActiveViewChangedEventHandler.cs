@@ -1,0 +1,4 @@
+namespace Devart.Shell
+{
+	public delegate void WindowActiveViewChangedEventHandler(IDocumentWindow window, IDocumentView previous, IDocumentView current);
+}
