@@ -59,7 +59,7 @@ namespace Devart.CodeCompare
         public const string FolderCompareToolbar = "FolderCompareToolbar";
         public const string GoProCmd = "GoProCmd";
         public const string Helps = Devart.Shell.StandardIDs.HelpMenuBarID;
-        public const string HelpsCommand = "HelpsCommand";
+        public const string HelpsCommand = Devart.Shell.StandardIDs.HelpCommand;
         public const string HideIdenticalFilesCmd = "HideIdenticalFilesCmd";
         public const string HideIdenticalFoldersCmd = "HideIdenticalFoldersCmd";
         public const string HorizontalLayoutCmd = "HorizontalLayoutCmd";
@@ -125,7 +125,7 @@ namespace Devart.CodeCompare
         public const string SynchronizeScrollbarsCmd = "SynchronizeScrollbarsCmd";
         public const string ThreeWayFileCompareToolbar = "ThreeWayFileCompareToolbar";
         public const string ToolbarMergeFillModePopupMenu = "ToolbarMergeFillModePopupMenu";
-        public const string UnknownContextGuid = "UnknownContextGuid";
+        public const string UnknownContextGuid = Devart.Shell.StandardIDs.ShellGroup;
         public const string ViewMenuBarID = Devart.Shell.StandardIDs.ViewMenuBarID;
         public const string ViewMenuContextGuid = "ViewMenuContextGuid";
         public const string ViewMenuFirstCmd = "ViewMenuFirstCmd";

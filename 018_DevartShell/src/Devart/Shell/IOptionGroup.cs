@@ -1,11 +1,11 @@
 namespace Devart.Shell
 {
-	/// <summary>A named group of option values.</summary>
+	/// <summary>A group of named option values with their defaults.</summary>
 	public interface IOptionGroup
 	{
-		string Name { get; }
-
 		object GetValue(string name);
+
+		object GetDefaultValue(string name);
 
 		void SetValue(string name, object value);
 	}

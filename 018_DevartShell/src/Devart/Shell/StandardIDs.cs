@@ -1,6 +1,6 @@
 namespace Devart.Shell
 {
-	/// <summary>IDs of the command bars the shell creates itself.</summary>
+	/// <summary>IDs of the command bars and commands the shell creates itself.</summary>
 	public static class StandardIDs
 	{
 		public const string MenuBarID = "MenuBar";
@@ -8,5 +8,10 @@ namespace Devart.Shell
 		public const string EditMenuBarID = "EditMenu";
 		public const string ViewMenuBarID = "ViewMenu";
 		public const string HelpMenuBarID = "HelpMenu";
+
+		/// <summary>The group of the shell's own commands.</summary>
+		public const string ShellGroup = "Shell";
+		public const string HelpCommand = "Help";
+		public const string CheckUpdatesCommand = "CheckUpdates";
 	}
 }

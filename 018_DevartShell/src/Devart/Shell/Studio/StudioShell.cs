@@ -1,0 +1,144 @@
+using System;
+using System.Reflection;
+using System.Windows.Forms;
+using Devart.CodeCompare;
+using Devart.Common;
+using Devart.Common.IoC;
+using Devart.Shell.Utils;
+
+namespace Devart.Shell.Studio
+{
+	/// <summary>
+	/// The standalone shell. It creates the main window and the shell services, loads the
+	/// modules (attach, then set up their UI), builds the menus and toolbars from the command bars
+	/// they registered, and runs the window until it is closed. The shell's own commands (help,
+	/// update check) are handled here.
+	/// </summary>
+	public abstract class StudioShell : CommandTargetHelper
+	{
+		private readonly StudioInitParameters parameters;
+		private StudioMainForm mainForm;
+		private CommandLine commandLine;
+
+		protected StudioShell(StudioInitParameters parameters)
+		{
+			this.parameters = parameters;
+		}
+
+		public StudioMainForm MainForm
+		{
+			get { return this.mainForm; }
+		}
+
+		public CommandLine CommandLine
+		{
+			get { return this.commandLine; }
+		}
+
+		protected virtual string DefaultHelpKeyword
+		{
+			get { return OnlineDocumentationHelper.MainHelpPageUrl; }
+		}
+
+		public virtual IOptionGroup CreateOptionGroup(string name)
+		{
+			return new StudioShellOptionGroup();
+		}
+
+		protected virtual CommandLine CreateCommandLine()
+		{
+			return new CommandLine('/', ':');
+		}
+
+		/// <summary>Creates the window and services and loads the modules; Run calls it when needed.</summary>
+		public void Initialize()
+		{
+			if (this.mainForm != null)
+				return;
+			Tracer.Initialize(ProductPaths.UserAppDataFolder);
+			this.commandLine = this.CreateCommandLine();
+			this.commandLine.Parse(Environment.CommandLine);
+
+			this.mainForm = new StudioMainForm { Text = this.parameters.Title };
+			CommandService commands = new CommandService();
+			CommandBarService commandBars = new CommandBarService();
+			WindowService windows = new WindowService(this.mainForm, this.mainForm.DocumentTabs);
+			ServiceManager.AddService(typeof(IMainForm), this.mainForm);
+			ServiceManager.AddService(typeof(IocServiceProvider), GlobalServices.ServiceProvider);
+			ServiceManager.AddService(typeof(ICommandService), commands);
+			ServiceManager.AddService(typeof(ICommandBarService), commandBars);
+			ServiceManager.AddService(typeof(IUIContextsService), new UIContextsService(commandBars));
+			ServiceManager.AddService(typeof(IWindowService), windows);
+			ServiceManager.AddService(typeof(IDocumentService), new DocumentService(windows));
+			ServiceManager.AddService(typeof(IMessageBoxService), new MessageBoxService());
+			ServiceManager.AddService(typeof(IOptionService), new OptionService(this.CreateOptionGroup));
+			ServiceManager.AddService(typeof(IStatusBarService), new StatusBarService(this.mainForm.StatusBar));
+			ServiceManager.AddService(typeof(IVisualStyleService), new VisualStyleService());
+			ServiceManager.AddService(typeof(IImageService), new ImageService());
+			ServiceManager.AddService(typeof(IShortcutManager), new ShortcutManager());
+
+			this.SetupUI(commands, commandBars);
+			foreach (IModule module in this.parameters.Modules)
+				module.Attach();
+			foreach (IModule module in this.parameters.Modules)
+			{
+				module.SetupUI();
+				ICommandTarget target = module as ICommandTarget;
+				if (target != null)
+					commands.AddCommandTarget(target);
+			}
+			this.mainForm.BuildCommandBars(commands, commandBars);
+		}
+
+		/// <summary>Shows the main window and returns when it is closed.</summary>
+		public void Run()
+		{
+			this.Initialize();
+			try
+			{
+				Application.Run(this.mainForm);
+			}
+			finally
+			{
+				for (int i = this.parameters.Modules.Count - 1; i >= 0; i--)
+					this.parameters.Modules[i].Detach();
+				Tracer.Finish();
+			}
+		}
+
+		protected virtual void CheckUpdates_Update(ICommand command, ref CommandStatus status, object parameter)
+		{
+			command.Visible = true;
+			command.Enabled = true;
+		}
+
+		private void CheckUpdates_Invoke(ICommand command, ref CommandStatus status, object parameter)
+		{
+			UpdateHelper.CheckUpdates(Assembly.GetEntryAssembly() != null ? Assembly.GetEntryAssembly().GetName().Version : null);
+		}
+
+		private void Help_Update(ICommand command, ref CommandStatus status, object parameter)
+		{
+			command.Enabled = true;
+		}
+
+		private void Help_Invoke(ICommand command, ref CommandStatus status, object parameter)
+		{
+			OnlineDocumentationHelper.ShowHelp(this.DefaultHelpKeyword);
+		}
+
+		/// <summary>The shell's own menus (File, View, Help) and commands.</summary>
+		private void SetupUI(ICommandService commands, ICommandBarService commandBars)
+		{
+			commandBars.AddCommandBar(CommandBarType.SubBar, StandardIDs.FileMenuBarID, "&File", StandardIDs.MenuBarID, 100, true, null, null, Guid.Empty);
+			commandBars.AddCommandBar(CommandBarType.SubBar, StandardIDs.ViewMenuBarID, "&View", StandardIDs.MenuBarID, 300, true, null, null, Guid.Empty);
+			commandBars.AddCommandBar(CommandBarType.SubBar, StandardIDs.HelpMenuBarID, "&Help", StandardIDs.MenuBarID, 9000, true, null, null, Guid.Empty);
+			commands.AddCommand(StandardIDs.HelpCommand, StandardIDs.ShellGroup, StandardIDs.ShellGroup, "&Help", "Help", -1, CommandBehaviour.Default);
+			commands.AddCommand(StandardIDs.CheckUpdatesCommand, StandardIDs.ShellGroup, StandardIDs.ShellGroup, "Check for &Updates", "Check for updates", -1, CommandBehaviour.Default);
+			commandBars.AddBarControl(CommandBarControlType.Button, StandardIDs.CheckUpdatesCommand, StandardIDs.ShellGroup, StandardIDs.HelpMenuBarID, 3010);
+			this.RegisterCommandHandlers(StandardIDs.HelpCommand, StandardIDs.ShellGroup, this.Help_Invoke, this.Help_Update);
+			this.RegisterCommandHandlers(StandardIDs.CheckUpdatesCommand, StandardIDs.ShellGroup, this.CheckUpdates_Invoke, this.CheckUpdates_Update);
+			commands.AddCommandTarget(this);
+		}
+	}
+}

@@ -1,0 +1,52 @@
+using System.Collections.Generic;
+
+namespace Devart.Shell.Studio
+{
+	/// <summary>
+	/// An option group held in memory: each option has a default, and a value once set. An option
+	/// never added reads as null.
+	/// </summary>
+	public class StudioShellOptionGroup : IOptionGroup
+	{
+		private readonly Dictionary<string, object> defaults = new Dictionary<string, object>();
+		private readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+		public object GetValue(string name)
+		{
+			object value;
+			if (this.values.TryGetValue(name, out value))
+				return value;
+			return this.GetDefaultValue(name);
+		}
+
+		public object GetDefaultValue(string name)
+		{
+			object value;
+			this.defaults.TryGetValue(name, out value);
+			return value;
+		}
+
+		public void SetValue(string name, object value)
+		{
+			this.values[name] = value;
+		}
+
+		protected void AddOption(string name, object defaultValue)
+		{
+			this.defaults[name] = defaultValue;
+		}
+
+		protected void ChangeDefaultValue(string name, object defaultValue)
+		{
+			this.defaults[name] = defaultValue;
+		}
+
+		/// <summary>Copies the values (not the defaults) of another group into this one.</summary>
+		internal void CopyValuesFrom(StudioShellOptionGroup other)
+		{
+			this.values.Clear();
+			foreach (KeyValuePair<string, object> pair in other.values)
+				this.values[pair.Key] = pair.Value;
+		}
+	}
+}

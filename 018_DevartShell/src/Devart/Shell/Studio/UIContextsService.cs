@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+
+namespace Devart.Shell.Studio
+{
+	/// <summary>
+	/// UI contexts: activating or deactivating one shows or hides the bars bound to it.
+	/// </summary>
+	public sealed class UIContextsService : IUIContextsService
+	{
+		private readonly ICommandBarService commandBars;
+		private readonly Dictionary<string, Guid> contexts = new Dictionary<string, Guid>();
+		private readonly HashSet<string> active = new HashSet<string>();
+		private readonly Dictionary<string, string> barContexts = new Dictionary<string, string>();
+		private readonly Dictionary<Guid, string> toolWindowContexts = new Dictionary<Guid, string>();
+
+		public UIContextsService(ICommandBarService commandBars)
+		{
+			this.commandBars = commandBars;
+		}
+
+		public void RegisterUIContext(string name, Guid guid)
+		{
+			this.contexts[name] = guid;
+		}
+
+		public void SetCommandBarAutoVisibility(string barId, string context)
+		{
+			this.barContexts[barId] = context;
+			this.commandBars.SetBarVisible(barId, this.active.Contains(context));
+		}
+
+		public void SetToolWindowAutoVisibility(Guid toolWindow, string context)
+		{
+			this.toolWindowContexts[toolWindow] = context;
+		}
+
+		public void SetUIContextActive(string name, bool isActive)
+		{
+			if (isActive)
+				this.active.Add(name);
+			else
+				this.active.Remove(name);
+			foreach (KeyValuePair<string, string> pair in this.barContexts)
+			{
+				if (pair.Value == name)
+					this.commandBars.SetBarVisible(pair.Key, isActive);
+			}
+		}
+
+		public bool IsUIContextActive(string name)
+		{
+			return this.active.Contains(name);
+		}
+	}
+}
