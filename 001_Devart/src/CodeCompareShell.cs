@@ -1,3 +1,4 @@
+using Devart.CodeCompare;
 using Devart.Shell;
 using Devart.Shell.Studio;
 using Devart.Shell.Utils;

@@ -2,26 +2,26 @@ using System;
 
 static class Guids
 {
-  public static readonly Guid ServiceGuid = new Guid(StringLookup.hn(-326487904));
-  public static readonly Guid ComparisonGuid = new Guid(StringLookup.hn(-326487813));
+  public static readonly Guid ServiceGuid = StringLookup.GuidOf(StringLookup.hn(-326487904));
+  public static readonly Guid ComparisonGuid = StringLookup.GuidOf(StringLookup.hn(-326487813));
   /// <summary>
   /// Characters rejected in file names: path separators, drive colon, wildcards, quotes and angle
   /// brackets.
   /// </summary>
   public static readonly char[] InvalidFileNameChars = new char[] { '\\', '|', '/', ':', '*', '?', '"', '<', '>' };
-  public static readonly Guid FirstPackageGuid = new Guid(StringLookup.hn(-326488042));
-  public static readonly Guid SecondPackageGuid = new Guid(StringLookup.hn(-326488029));
-  public static readonly Guid ThirdPackageGuid = new Guid(StringLookup.hn(-326487952));
-  public static readonly Guid FourthPackageGuid = new Guid(StringLookup.hn(-326486131));
-  public static readonly Guid FifthPackageGuid = new Guid(StringLookup.hn(-326486056));
-  public static readonly Guid SixthPackageGuid = new Guid(StringLookup.hn(-326486029));
+  public static readonly Guid FirstPackageGuid = StringLookup.GuidOf(StringLookup.hn(-326488042));
+  public static readonly Guid SecondPackageGuid = StringLookup.GuidOf(StringLookup.hn(-326488029));
+  public static readonly Guid ThirdPackageGuid = StringLookup.GuidOf(StringLookup.hn(-326487952));
+  public static readonly Guid FourthPackageGuid = StringLookup.GuidOf(StringLookup.hn(-326486131));
+  public static readonly Guid FifthPackageGuid = StringLookup.GuidOf(StringLookup.hn(-326486056));
+  public static readonly Guid SixthPackageGuid = StringLookup.GuidOf(StringLookup.hn(-326486029));
 }
 
 static class CommandGroups
 {
-  private static readonly Guid _firstGuid = new Guid(StringLookup.hn(-326491588));
-  private static readonly Guid _secondGuid = new Guid(StringLookup.hn(-326491575));
-  private static readonly Guid _thirdGuid = new Guid(StringLookup.hn(-326491546));
+  private static readonly Guid _firstGuid = StringLookup.GuidOf(StringLookup.hn(-326491588));
+  private static readonly Guid _secondGuid = StringLookup.GuidOf(StringLookup.hn(-326491575));
+  private static readonly Guid _thirdGuid = StringLookup.GuidOf(StringLookup.hn(-326491546));
 
   public static string GetTextCompareGroup()
   {

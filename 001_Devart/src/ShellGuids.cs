@@ -6,11 +6,11 @@ using System;
 /// </summary>
 internal static class ShellGuids
 {
-    public static readonly Guid PackageGuid = new Guid(StringLookup.Get(-326486258));
-    public static readonly Guid EditorFactoryGuid = new Guid(StringLookup.Get(-326486181));
-    public static readonly Guid CompareDocumentGuid = new Guid(StringLookup.Get(-326486168));
-    public static readonly Guid FolderCompareGuid = new Guid(StringLookup.Get(-326486395));
-    public static readonly Guid FileCompareGuid = new Guid(StringLookup.Get(-326486318));
-    public static readonly Guid OptionPageGuid = new Guid(StringLookup.Get(-326486289));
-    public static readonly Guid CommandSetGuid = new Guid(StringLookup.Get(-326486468));
+    public static readonly Guid PackageGuid = StringLookup.GuidOf(StringLookup.Get(-326486258));
+    public static readonly Guid EditorFactoryGuid = StringLookup.GuidOf(StringLookup.Get(-326486181));
+    public static readonly Guid CompareDocumentGuid = StringLookup.GuidOf(StringLookup.Get(-326486168));
+    public static readonly Guid FolderCompareGuid = StringLookup.GuidOf(StringLookup.Get(-326486395));
+    public static readonly Guid FileCompareGuid = StringLookup.GuidOf(StringLookup.Get(-326486318));
+    public static readonly Guid OptionPageGuid = StringLookup.GuidOf(StringLookup.Get(-326486289));
+    public static readonly Guid CommandSetGuid = StringLookup.GuidOf(StringLookup.Get(-326486468));
 }

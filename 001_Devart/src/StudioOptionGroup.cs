@@ -14,7 +14,7 @@ internal sealed class StudioOptionGroup : StudioShellOptionGroup
     {
         base.AddOption(StringLookup.Get(-326498003), LanguageCatalog.GetLanguageName(LanguageTypes.Text));
         base.AddOption(StringLookup.Get(-326497462), ClosingByEscBehavior.Prompt);
-        base.AddOption(StringLookup.Get(-326497965), EnvironmentChoiceBehavior.Ask);
+        base.AddOption(StringLookup.Get(-326497965), EnvironmentChoiceBehavior.PromptVSOrSeveral);
         // This default comes from the machine-wide registry rather than a constant, so an
         // installer-written value can override it.
         base.AddOption(StringLookup.Get(-326497933), this.ReadMachineDefault());
