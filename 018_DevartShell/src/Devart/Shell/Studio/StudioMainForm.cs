@@ -14,7 +14,7 @@ namespace Devart.Shell.Studio
 	public sealed class StudioMainForm : Form, IMainForm
 	{
 		private readonly MenuStrip menuStrip = new MenuStrip();
-		private readonly ToolStripPanel toolStripPanel = new ToolStripPanel { Dock = DockStyle.Top };
+		private readonly Panel toolbarPanel = new Panel { Dock = DockStyle.Top, AutoSize = true };
 		private readonly TabControl tabControl = new TabControl { Dock = DockStyle.Fill };
 		private readonly StatusStrip statusStrip = new StatusStrip();
 		private readonly Timer updateTimer = new Timer { Interval = 250 };
@@ -29,7 +29,7 @@ namespace Devart.Shell.Studio
 			this.Size = new Size(1024, 700);
 			this.StartPosition = FormStartPosition.CenterScreen;
 			this.Controls.Add(this.tabControl);
-			this.Controls.Add(this.toolStripPanel);
+			this.Controls.Add(this.toolbarPanel);
 			this.Controls.Add(this.menuStrip);
 			this.Controls.Add(this.statusStrip);
 			this.MainMenuStrip = this.menuStrip;
@@ -62,7 +62,7 @@ namespace Devart.Shell.Studio
 			this.commands = commandService;
 			this.commandBars = commandBarService;
 			this.menuStrip.Items.Clear();
-			this.toolStripPanel.Controls.Clear();
+			this.toolbarPanel.Controls.Clear();
 			this.commandItems.Clear();
 			this.subMenus.Clear();
 			this.toolbars.Clear();
@@ -78,9 +78,12 @@ namespace Devart.Shell.Studio
 				this.toolbars[bar.Id] = strip;
 				strips.Add(strip);
 			}
-			// A toolbar panel places the last joined strip first on a row.
+			// Strips docked to the top stack upwards, so the last added shows first.
 			for (int i = strips.Count - 1; i >= 0; i--)
-				this.toolStripPanel.Join(strips[i]);
+			{
+				strips[i].Dock = DockStyle.Top;
+				this.toolbarPanel.Controls.Add(strips[i]);
+			}
 
 			this.commandBars.BarVisibilityChanged -= this.OnBarVisibilityChanged;
 			this.commandBars.BarVisibilityChanged += this.OnBarVisibilityChanged;
