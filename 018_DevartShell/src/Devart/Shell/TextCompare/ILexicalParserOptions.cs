@@ -1,0 +1,7 @@
+namespace Devart.Shell.TextCompare
+{
+	public interface ILexicalParserOptions
+	{
+		bool IgnoreCase { get; }
+	}
+}

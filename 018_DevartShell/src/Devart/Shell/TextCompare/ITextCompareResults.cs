@@ -1,0 +1,14 @@
+namespace Devart.Shell.TextCompare
+{
+	/// <summary>
+	/// The differences found between two texts: SourceBlocks[i] and TargetBlocks[i] form a pair
+	/// and share one result. Pairs are ordered by line. An inserted or deleted block has an empty
+	/// partner scope that marks the place on the other side.
+	/// </summary>
+	public interface ITextCompareResults
+	{
+		IComparedBlocks SourceBlocks { get; }
+
+		IComparedBlocks TargetBlocks { get; }
+	}
+}
