@@ -14,9 +14,9 @@ namespace Devart.Shell.TextCompare
 		}
 
 		/// <summary>
-		/// Drops every block lying inside an earlier block of the same side (a moved element
+		/// Drops every block lying inside another block of the same side (a moved element
 		/// inside a moved parent), together with its partner on the other side; partners are
-		/// found by their shared result. Both lists must be sorted.
+		/// found by their shared result.
 		/// </summary>
 		public static void CombineResults(ref IComparedBlocks sourceBlocks, ref IComparedBlocks targetBlocks)
 		{
@@ -31,15 +31,21 @@ namespace Devart.Shell.TextCompare
 
 		private static void CollectNested(IComparedBlocks blocks, HashSet<IComparedBlockResult> dropped)
 		{
-			int maxEnd = int.MinValue;
-			foreach (ComparedBlock block in blocks)
+			for (int i = 0; i < blocks.Count; i++)
 			{
-				if (dropped.Contains(block.Result))
-					continue;
-				if (block.Scope.StartLine < maxEnd && block.Scope.EndLine <= maxEnd)
-					dropped.Add(block.Result);
-				else if (block.Scope.EndLine > maxEnd)
-					maxEnd = block.Scope.EndLine;
+				BlockScope inner = blocks[i].Scope;
+				for (int j = 0; j < blocks.Count; j++)
+				{
+					BlockScope outer = blocks[j].Scope;
+					if (j == i || dropped.Contains(blocks[j].Result) || outer.StartLine > inner.StartLine || inner.EndLine > outer.EndLine)
+						continue;
+					// Of two equal scopes the later one is dropped.
+					if (outer.LineCount > inner.LineCount || j < i)
+					{
+						dropped.Add(blocks[i].Result);
+						break;
+					}
+				}
 			}
 		}
 
