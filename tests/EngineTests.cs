@@ -152,4 +152,22 @@ public class EngineTests
 		Assert.Same(outer, target[0].Result);
 		Assert.Single(target);
 	}
+
+	[Fact]
+	public void ThreeWayFindsOneSidedChangesAndConflicts()
+	{
+		FastTextCompareEngine engine = new FastTextCompareEngine();
+		string baseText = "a\nb\nc\nd\ne\nf\ng";
+		string mine = "a\nB\nc\nd\nE1\nf\nG";
+		string theirs = "a\nb\nc\nD\nd\nE2\nf\nG";
+		ThreeWayCompareResults results = engine.CompareTexts(new CompareTextInfo(mine, null, null), new CompareTextInfo(baseText, null, null), new CompareTextInfo(theirs, null, null));
+		List<string> blocks = new List<string>();
+		foreach (MergeBlock block in results.Blocks)
+			blocks.Add(block.Kind + block.MineScope.ToString() + block.BaseScope.ToString() + block.TheirsScope.ToString());
+		Assert.Equal("MineOnly[1, 2)[1, 2)[1, 2) TheirsOnly[3, 3)[3, 3)[3, 4) Conflict[4, 5)[4, 5)[5, 6) BothSame[6, 7)[6, 7)[7, 8)", string.Join(" ", blocks.ToArray()));
+		Assert.False(results.MineResults.SourceBlocks[0].Result.IsConflict);
+		Assert.True(results.MineResults.SourceBlocks[1].Result.IsConflict);
+		Assert.False(results.TheirsResults.SourceBlocks[0].Result.IsConflict);
+		Assert.True(results.TheirsResults.SourceBlocks[1].Result.IsConflict);
+	}
 }

@@ -99,6 +99,95 @@ namespace Devart.Shell.TextCompare
 			}
 		}
 
+		/// <summary>
+		/// Three-way comparison: mine and theirs are each compared with the base. A region of
+		/// the base changed on one side only, or changed the same way on both sides, is no
+		/// conflict; changes of both sides that overlap or touch in the base and differ are.
+		/// </summary>
+		public ThreeWayCompareResults CompareTexts(CompareTextInfo mine, CompareTextInfo baseText, CompareTextInfo theirs)
+		{
+			Session mineSession = new Session(this, mine, baseText);
+			Session theirsSession = new Session(this, theirs, baseText);
+			TextCompareResults mineResults = new TextCompareResults();
+			mineSession.CompareRegion(0, mineSession.Source.LineCount, 0, mineSession.Target.LineCount, mineResults);
+			TextCompareResults theirsResults = new TextCompareResults();
+			theirsSession.CompareRegion(0, theirsSession.Source.LineCount, 0, theirsSession.Target.LineCount, theirsResults);
+			List<MergeBlock> blocks = Merge(mineSession.Source, mineResults, theirsSession.Source, theirsResults);
+			return new ThreeWayCompareResults(mineResults, theirsResults, blocks);
+		}
+
+		private static List<MergeBlock> Merge(TextData mine, ITextCompareResults mineResults, TextData theirs, ITextCompareResults theirsResults)
+		{
+			List<ComparedBlock> changes = new List<ComparedBlock>();
+			HashSet<ComparedBlock> theirsChanges = new HashSet<ComparedBlock>();
+			for (int side = 0; side < 2; side++)
+			{
+				ITextCompareResults results = side == 0 ? mineResults : theirsResults;
+				for (int i = 0; i < results.TargetBlocks.Count; i++)
+				{
+					ComparedBlock baseBlock = results.TargetBlocks[i];
+					if (baseBlock.State == ComparisonState.Identical)
+						continue;
+					changes.Add(baseBlock);
+					if (side == 1)
+						theirsChanges.Add(baseBlock);
+				}
+			}
+			changes.Sort();
+			SideCursor mineCursor = new SideCursor(mineResults);
+			SideCursor theirsCursor = new SideCursor(theirsResults);
+			List<MergeBlock> blocks = new List<MergeBlock>();
+			int k = 0;
+			while (k < changes.Count)
+			{
+				int b0 = changes[k].Scope.StartLine;
+				int b1 = changes[k].Scope.EndLine;
+				HashSet<ComparedBlock> members = new HashSet<ComparedBlock>();
+				bool hasMine = false, hasTheirs = false;
+				while (k < changes.Count && (members.Count == 0 || changes[k].Scope.StartLine <= b1))
+				{
+					members.Add(changes[k]);
+					b1 = Math.Max(b1, changes[k].Scope.EndLine);
+					if (theirsChanges.Contains(changes[k]))
+						hasTheirs = true;
+					else
+						hasMine = true;
+					k++;
+				}
+				BlockScope mineScope = mineCursor.Pass(b0, b1, members);
+				BlockScope theirsScope = theirsCursor.Pass(b0, b1, members);
+				MergeBlockKind kind;
+				if (!hasTheirs)
+					kind = MergeBlockKind.MineOnly;
+				else if (!hasMine)
+					kind = MergeBlockKind.TheirsOnly;
+				else if (SameLines(mine, mineScope, theirs, theirsScope))
+					kind = MergeBlockKind.BothSame;
+				else
+				{
+					kind = MergeBlockKind.Conflict;
+					foreach (ComparedBlock member in members)
+					{
+						ComparedBlockResult result = member.Result as ComparedBlockResult;
+						if (result != null)
+							result.IsConflict = true;
+					}
+				}
+				blocks.Add(new MergeBlock(mineScope, new BlockScope(b0, b1), theirsScope, kind));
+			}
+			return blocks;
+		}
+
+		private static bool SameLines(TextData first, BlockScope firstScope, TextData second, BlockScope secondScope)
+		{
+			if (firstScope.LineCount != secondScope.LineCount)
+				return false;
+			for (int i = 0; i < firstScope.LineCount; i++)
+				if (first.Keys[firstScope.StartLine + i] != second.Keys[secondScope.StartLine + i])
+					return false;
+			return true;
+		}
+
 		private static bool HasChanges(ITextCompareResults results)
 		{
 			foreach (ComparedBlock block in results.SourceBlocks)
@@ -210,6 +299,44 @@ namespace Devart.Shell.TextCompare
 					this.Keys[line] = key.ToString();
 					this.FullyIgnored[line] = hasIgnored && !hasVisible;
 				}
+			}
+		}
+
+		#endregion
+
+		#region SideCursor sub-class
+
+		/// <summary>
+		/// Walks the block pairs of one side (side text as source, base as target) in base order
+		/// and maps base lines to side lines: between pairs, lines correspond one to one.
+		/// </summary>
+		private sealed class SideCursor
+		{
+			private readonly ITextCompareResults results;
+			private int index;
+			private int delta;
+
+			public SideCursor(ITextCompareResults results)
+			{
+				this.results = results;
+			}
+
+			/// <summary>Returns the side lines of base lines b0..b1 and moves past the pairs inside.</summary>
+			public BlockScope Pass(int b0, int b1, HashSet<ComparedBlock> members)
+			{
+				IComparedBlocks baseBlocks = this.results.TargetBlocks;
+				while (this.index < baseBlocks.Count && !members.Contains(baseBlocks[this.index]) && baseBlocks[this.index].Scope.EndLine <= b0)
+					Step();
+				int start = b0 + this.delta;
+				while (this.index < baseBlocks.Count && (members.Contains(baseBlocks[this.index]) || baseBlocks[this.index].Scope.EndLine <= b1))
+					Step();
+				return new BlockScope(start, b1 + this.delta);
+			}
+
+			private void Step()
+			{
+				this.delta += this.results.SourceBlocks[this.index].Scope.LineCount - this.results.TargetBlocks[this.index].Scope.LineCount;
+				this.index++;
 			}
 		}
 

@@ -12,5 +12,11 @@ namespace Devart.Shell.TextCompare
 		/// Results and its State is set.
 		/// </summary>
 		void CompareTexts(CompareTextInfo source, CompareTextInfo target, List<StructureResult> regions);
+
+		/// <summary>
+		/// Compares mine and theirs each with the base (the middle text) and finds the changed
+		/// regions of the base: one-sided changes, identical changes on both sides, conflicts.
+		/// </summary>
+		ThreeWayCompareResults CompareTexts(CompareTextInfo mine, CompareTextInfo baseText, CompareTextInfo theirs);
 	}
 }
