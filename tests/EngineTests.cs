@@ -64,6 +64,7 @@ public class EngineTests
 		Assert.Equal("Different[0, 1)[0, 1)", Describe(Compare(engine, "Foo  bar", "foo bar")));
 		engine.IgnoreSpaces = true;
 		Assert.Equal("", Describe(Compare(engine, "Foo  bar", "foo bar")));
+		Assert.Equal("Different[0, 1)[0, 1)", Describe(Compare(engine, "foo bar", "foobar")));
 	}
 
 	[Fact]
@@ -81,7 +82,7 @@ public class EngineTests
 		FastTextCompareEngine engine = new FastTextCompareEngine();
 		ILexicalParser lexer = new SlashCommentLexer();
 		string source = "x = 1; // one\ny = 2;";
-		string target = "x = 1; // two\n// added\ny = 2;";
+		string target = "x = 1;\n// added\ny = 2;";
 		Assert.Equal("Different[0, 1)[0, 2)", Describe(Compare(engine, source, target, lexer)));
 		engine.IgnoreComments = true;
 		Assert.Equal("Identical[1, 1)[1, 2)", Describe(Compare(engine, source, target, lexer)));

@@ -281,19 +281,37 @@ namespace Devart.Shell.TextCompare
 					key.Length = 0;
 					bool hasIgnored = false;
 					bool hasVisible = false;
+					bool skipSpaces = false;
+					bool separate = false;
 					for (int i = this.LineStarts[line]; i < this.LineEnds[line]; i++)
 					{
 						char ch = this.Text[i];
 						bool space = char.IsWhiteSpace(ch);
 						if (this.Ignored[i])
 						{
-							hasIgnored |= !space;
+							// An ignored comment takes the spaces around it along.
+							if (!space)
+							{
+								hasIgnored = true;
+								skipSpaces = true;
+								while (key.Length > 0 && char.IsWhiteSpace(key[key.Length - 1]))
+									key.Length--;
+							}
+							separate = true;
 							continue;
 						}
+						if (space && (options.IgnoreSpaces || skipSpaces))
+						{
+							separate = true;
+							continue;
+						}
+						skipSpaces = false;
 						if (!space)
 							hasVisible = true;
-						else if (options.IgnoreSpaces)
-							continue;
+						// Words that a skipped space kept apart stay apart.
+						if (separate && key.Length > 0 && TextLexicalParser.IsWordChar(key[key.Length - 1]) && TextLexicalParser.IsWordChar(ch))
+							key.Append(' ');
+						separate = false;
 						key.Append(options.IgnoreCase ? char.ToLowerInvariant(ch) : ch);
 					}
 					this.Keys[line] = key.ToString();
@@ -499,8 +517,7 @@ namespace Devart.Shell.TextCompare
 				List<string> targetKeys = GetSignificantKeys(this.Target, ta, tb);
 				if (this.engine.ignoreNewLines)
 				{
-					string separator = this.options.IgnoreSpaces ? string.Empty : " ";
-					return string.Join(separator, sourceKeys.ToArray()) == string.Join(separator, targetKeys.ToArray());
+					return JoinLines(sourceKeys) == JoinLines(targetKeys);
 				}
 				if (sourceKeys.Count != targetKeys.Count)
 					return false;
@@ -508,6 +525,22 @@ namespace Devart.Shell.TextCompare
 					if (sourceKeys[i] != targetKeys[i])
 						return false;
 				return true;
+			}
+
+			/// <summary>
+			/// Joins lines as if the line breaks were spaces: with IgnoreSpaces a space is kept
+			/// only between two words.
+			/// </summary>
+			private string JoinLines(List<string> keys)
+			{
+				StringBuilder joined = new StringBuilder();
+				foreach (string key in keys)
+				{
+					if (joined.Length > 0 && (!this.options.IgnoreSpaces || (TextLexicalParser.IsWordChar(joined[joined.Length - 1]) && TextLexicalParser.IsWordChar(key[0]))))
+						joined.Append(' ');
+					joined.Append(key);
+				}
+				return joined.ToString();
 			}
 
 			private List<string> GetSignificantKeys(TextData data, int start, int end)
