@@ -108,16 +108,19 @@ using Devart.Shell.Utils;
                 throw ex;
         }
 
-    public bool FileOrDirectoryExists(CompareNode node)
+    public bool Exists(CompareNode node)
     {
         if (node == null)
             return false;
-        // Despite its name, TryCreateFolder only tests whether the file or folder exists and
-        // creates nothing.
-        return TryCreateFolder(NodePath.FromNode(node), node is IFolderNode);
+        return Exists(NodePath.FromNode(node), node is IFolderNode);
     }
 
-    public bool TryCreateFolder(NodePath nodePath, bool isDirectory)
+    public bool HasContent(CompareNode node)
+    {
+        return node is IFolderNode && ((IFolderNode)node).Children.Count > 0;
+    }
+
+    public bool Exists(NodePath nodePath, bool isDirectory)
     {
       if (isDirectory)
         return Directory.Exists(GetFilePath(nodePath));
@@ -126,10 +129,10 @@ using Devart.Shell.Utils;
     }
 
       /// <summary>
-      /// Despite its name, this creates the file or folder, making missing parent folders first;
-      /// returns false if creation failed and was logged.
+      /// Creates the file or folder, making missing parent folders first; returns false if
+      /// creation failed and was logged.
       /// </summary>
-      public bool TryDeleteFolder(NodePath nodePath, bool isDirectory)
+      public bool TryCreate(NodePath nodePath, bool isDirectory)
       {
           if (nodePath.IsEmpty)
               throw new ArgumentException("");
@@ -197,7 +200,7 @@ using Devart.Shell.Utils;
                       OperationStatus unlockStatus = requestUnlockStatus(path);
                       ///if unlock(syncronize) Then clear Read-Only attribute and
                       ///continue syncronization
-                      if (unlockStatus == OperationStatus.Continue)
+                      if (unlockStatus == OperationStatus.OK)
                       {
                           // Only the read-only bit is cleared; the other attributes are kept.
                           attributes &= ~FileAttributes.ReadOnly;
@@ -224,9 +227,9 @@ using Devart.Shell.Utils;
       /// <summary>
       /// A path that is already missing counts as deleted and returns true.
       /// </summary>
-      public bool DeleteFileOrDirectory(NodePath nodePath, bool isDirectory, bool toRecycleBin)
+      public bool TryDelete(NodePath nodePath, bool isDirectory, bool toRecycleBin)
       {
-          if (!TryCreateFolder(nodePath, isDirectory))
+          if (!Exists(nodePath, isDirectory))
               return true;
 
           bool deleted = false;
@@ -259,10 +262,10 @@ using Devart.Shell.Utils;
       }
 
       /// <summary>
-      /// Despite its name, this moves (renames) the source to the destination; invalid destination
-      /// names are rejected before the file system is touched.
+      /// Moves (renames) the source to the destination; invalid destination names are rejected
+      /// before the file system is touched.
       /// </summary>
-      public bool TryCopyFile(NodePath sourcePath, NodePath destinationPath, bool isDirectory)
+      public bool TryRename(NodePath sourcePath, NodePath destinationPath, bool isDirectory)
       {
           if (sourcePath.IsEmpty)
               throw new ArgumentException("");
@@ -466,7 +469,7 @@ using Devart.Shell.Utils;
           {
               bool isDirectory = node is IFolderNode;
               string path = GetFilePath(NodePath.FromNode(node));
-              if (string.IsNullOrEmpty(path) || !FileOrDirectoryExists(node))
+              if (string.IsNullOrEmpty(path) || !Exists(node))
               {
                   // A missing node keeps MinValue and still counts as a success.
                   node.ModifiedDate = DateTime.MinValue;

@@ -8,11 +8,13 @@ using Devart.FolderCompare;
 /// </summary>
 internal interface IFileSystemOperations
 {
-	bool CanAccess( CompareNode node );
+	bool Exists( CompareNode node );
 
-	bool TryCreateFolder( NodePath path, bool showErrors );
+	bool HasContent( CompareNode node );
 
-	bool TryDeleteFolder( NodePath path, bool showErrors );
+	bool Exists( NodePath path, bool isDirectory );
+
+	bool TryCreate( NodePath path, bool isDirectory );
 
 	Stream OpenRead( NodePath path );
 
@@ -22,9 +24,9 @@ internal interface IFileSystemOperations
 	/// </summary>
 	Stream OpenFile( NodePath path, FileAccess access, Func<string, OperationStatus> errorHandler, out bool cancelled );
 
-	bool TryDeleteFile( NodePath path, bool showErrors, bool force );
+	bool TryDelete( NodePath path, bool isDirectory, bool toRecycleBin );
 
-	bool TryCopyFile( NodePath source, NodePath target, bool overwrite );
+	bool TryRename( NodePath source, NodePath target, bool isDirectory );
 
 	string ResolvePath( NodePath path, string name );
 

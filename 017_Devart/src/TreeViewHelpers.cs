@@ -33,6 +33,23 @@ internal static class TreeViewHelpers
 		return _imageStrip;
 	}
 
+	/// <summary>
+	/// Strip of 16x16 node images (folder closed/open, file, per state) added to each tree's
+	/// image list.
+	/// </summary>
+	public static Image GetFolderImages()
+	{
+		return new Bitmap(16 * 12, 16);
+	}
+
+	/// <summary>
+	/// Key of the action group the tree's context menu is built for.
+	/// </summary>
+	public static string GetContextMenuActionGroupKey()
+	{
+		return typeof(FCTreeListView).FullName;
+	}
+
 	public static int GetNodeImageIndex(Node node)
 	{
 		var nodeInfo = node.Tag as ComparisonResultView;

@@ -343,7 +343,7 @@ namespace Devart.FolderCompare
     public bool Enabled
     {
         // Enabled only when results exist and the node list is not loading.
-        get { return _compareControl.GetComparerResult() != null && _compareControl.GetComparerResult().Count > 0 && !_compareControl.NodeListIsLoading(); }
+        get { return _compareControl.CompareResult != null && _compareControl.CompareResult.Count > 0 && !_compareControl.IsBusy; }
     }
 
     public string Description { get { return FolderCompare_Frame_Strings.CollapseAllDescription; } }
@@ -356,7 +356,7 @@ namespace Devart.FolderCompare
     /// </returns>
     public bool Execute(params object[] args)
     {
-        _compareControl.GetTreeView().CollapseRecursive();
+        _compareControl.CompareResultTreeView.CollapseRecursive();
 
       return true;
     }

@@ -109,7 +109,7 @@ namespace Devart.FolderCompare
 		{
 			get
 			{
-				if (!this._compareControl.TreeFilled())
+				if (!this._compareControl.ValidateCompareResult())
 				{
 					return false;
 				}

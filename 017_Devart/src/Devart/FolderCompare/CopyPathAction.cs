@@ -39,9 +39,9 @@ namespace Devart.FolderCompare
 			{
 				bool result;
 
-				if (!this._compareControl.TreeFilled())
+				if (!this._compareControl.ValidateCompareResult())
 					return false;
-				if (this._compareControl.TreeFilling())
+				if (this._compareControl.IsBusy)
 					return false;
 
 				List<ComparisonResultView> nodesData = this._compareControl.GetNodeDataInActiveSource();
@@ -53,7 +53,7 @@ namespace Devart.FolderCompare
 				}
 				else if (nodesData.Count == 0)
 				{
-					comparerResult = this._compareControl.GetCurrentResult();
+					comparerResult = this._compareControl.CompareResult;
 				}
 
 				CompareNode activeComparedNode = null;
@@ -106,7 +106,7 @@ namespace Devart.FolderCompare
 			}
 			else
 			{
-				comparerResult = this._compareControl.GetCurrentResult();
+				comparerResult = this._compareControl.CompareResult;
 			}
 
 			// get an active side, left or right

@@ -57,16 +57,16 @@ namespace Devart.FolderCompare
 		{
 			get
 			{
-				if (this._compareControl.TreeFilling())
+				if (this._compareControl.IsBusy)
 					return false;
 
 				// Rows in a state matching the active panel count as nothing to copy, like OK; one
 				// row in any other state enables the action.
-				ComparisonState comparisonState = this._compareControl.IsSourcePanelActive ? ComparisonState.OK_Inserted : ComparisonState.OK_Deleted;
+				ComparisonState comparisonState = this._compareControl.IsSourcePanelActive ? ComparisonState.OnlyInTarget : ComparisonState.OnlyInSource;
 				bool hasNotOks = false;
 				foreach (ComparisonResultView data in this.GetNodesData())
 				{
-					if (data.GetResult().State != ComparisonState.OK && data.GetResult().State != comparisonState)
+					if (data.GetResult().State != ComparisonState.Identical && data.GetResult().State != comparisonState)
 					{
 						hasNotOks = true;
 						break;

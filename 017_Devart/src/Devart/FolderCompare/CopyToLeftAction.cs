@@ -27,7 +27,7 @@ namespace Devart.FolderCompare
 		/// Gets the active nodes data.
 		/// </summary>
 		/// <returns>The active nodes.</returns>
-		internal override List<ComparisonResultView> SelectItems()
+		internal override List<ComparisonResultView> GetItemsToMerge()
 		{
 			List<ComparisonResultView> data = this.CompareControl.GetTargetNodes();
 			// With nothing selected in the target panel, a single source selection is reused with
@@ -47,7 +47,7 @@ namespace Devart.FolderCompare
 		/// Gets a value indicating whether the action allows merging.
 		/// </summary>
 		/// <returns><b>true</b>.</returns>
-		internal override bool AllowsMerge()
+		internal override bool ShouldMergeToRight()
 		{
 			return true;
 		}

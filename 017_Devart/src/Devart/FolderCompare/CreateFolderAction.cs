@@ -33,9 +33,9 @@ namespace Devart.FolderCompare
 		{
 			get
 			{
-				if (!this._compareControl.TreeFilled())
+				if (!this._compareControl.ValidateCompareResult())
 					return false;
-				if (this._compareControl.TreeFilling())
+				if (this._compareControl.IsBusy)
 					return false;
 
 				List<ComparisonResultView> nodesData = this._compareControl.GetNodeDataInActiveSource();
@@ -47,7 +47,7 @@ namespace Devart.FolderCompare
 				}
 				else if (nodesData.Count == 0)
 				{
-					comparerResult = this._compareControl.GetCurrentResult();
+					comparerResult = this._compareControl.CompareResult;
 				}
 
 				CompareNode activeComparedNode = null;

@@ -70,9 +70,9 @@ namespace Devart.FolderCompare
 		{
 			get
 			{
-				if (!this._compareControl.TreeFilled())
+				if (!this._compareControl.ValidateCompareResult())
 					return false;
-				if (this._compareControl.TreeFilling())
+				if (this._compareControl.IsBusy)
 					return false;
 
 				return this.GetNodesData().Count > 0;
@@ -99,7 +99,7 @@ namespace Devart.FolderCompare
 		public bool Execute(params object[] args)
 		{
 			// The focused tree, not the active panel, chooses the side that is deleted.
-			bool isSource = this._compareControl.IsSourceTreeFocused;
+			bool isSource = this._compareControl.IsSourcePanelActive;
 			List<ComparisonResultView> nodesData = this.GetNodesData();
 			// Confirmation comes first; DeleteNodes runs only after OK.
 			if ((nodesData.Count == 1 ? this.CheckDeleteOne(nodesData[0]) :

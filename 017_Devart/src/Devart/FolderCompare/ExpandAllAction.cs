@@ -30,8 +30,8 @@ namespace Devart.FolderCompare
 			get
 			{
 				// Needs a non-empty current result and no filling in progress.
-				return this._compareControl.GetCurrentResult() != null && this._compareControl.GetCurrentResult().Count > 0 &&
-					!this._compareControl.TreeFilling();
+				return this._compareControl.CompareResult != null && this._compareControl.CompareResult.Count > 0 &&
+					!this._compareControl.IsBusy;
 			}
 		}
 

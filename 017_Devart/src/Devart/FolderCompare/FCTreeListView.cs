@@ -9,6 +9,7 @@ using Devart.Common.IoC;
 using Devart.FolderCompare.Resources;
 using Devart.Shell.Compare;
 using Devart.Shell.Compare.TreeViewEx;
+using Keys = Devart.FolderCompare.Resources.Keys;
 
 namespace Devart.FolderCompare
 {
@@ -506,7 +507,7 @@ namespace Devart.FolderCompare
                 return;
             }
 
-            node.ImageId = TreeViewHelpers.GetImageId(node);
+            node.ImageId = TreeViewHelpers.GetNodeImageIndex(node);
         }
 
         public void UpdateNodeLength(Node node)
@@ -874,9 +875,9 @@ namespace Devart.FolderCompare
                 return;
             }
 
-            bool hasSelection = FolderCompareControl().GetSelectedResults().Count > 0;
+            bool hasSelection = FolderCompareControl().GetNodeDataInActiveSource().Count > 0;
             IFileSystemOperations fileSystem = isSource ? FolderCompareControl().GetSourceFileSystem() : FolderCompareControl().GetTargetFileSystem();
-            List<ComparisonResultView> selectedItems = isSource ? FolderCompareControl().GetSourceSelectedItems() : FolderCompareControl().GetTargetSelectedItems();
+            List<ComparisonResultView> selectedItems = isSource ? FolderCompareControl().GetSourceNodes() : FolderCompareControl().GetTargetNodes();
             List<string> paths = new List<string>();
             bool showExplorerMenu = selectedItems.Count > 0;
             // The shell Explorer menu is offered only when every selected item exists on this
@@ -1224,7 +1225,7 @@ namespace Devart.FolderCompare
             /// </summary>
             protected override void OnExpandChanged()
             {
-                ImageId = TreeViewHelpers.GetImageId(this);
+                ImageId = TreeViewHelpers.GetNodeImageIndex(this);
             }
         }
         #endregion

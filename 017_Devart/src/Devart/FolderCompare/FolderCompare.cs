@@ -1021,7 +1021,7 @@ namespace Devart.FolderCompare
                     return false;
                 }
 
-                List<ComparisonResultView> items = m_compareControl.VisibleCompareResultItems;
+                List<ComparisonResultView> items = m_compareControl.GetNodeDataInActiveSource();
 
                 FolderComparerResult result = null;
                 if (items.Count == 1)
@@ -1036,9 +1036,9 @@ namespace Devart.FolderCompare
                 CompareNode node = null;
                 if (result != null)
                 {
-                    // When IsTargetEnabled is true the source node is used, otherwise the target
+                    // When IsSourcePanelActive is true the source node is used, otherwise the target
                     // node. Execute applies the same rule, so the two must stay in step.
-                    node = m_compareControl.IsTargetEnabled ? result.SourceNode : result.TargetNode;
+                    node = m_compareControl.IsSourcePanelActive ? result.SourceNode : result.TargetNode;
                 }
 
                 if ((node as WaitNode) != null)
@@ -1059,16 +1059,16 @@ namespace Devart.FolderCompare
         {
             // Relies on Enabled; if several items are visible, only the first one is opened.
             FolderComparerResult result = null;
-            if (m_compareControl.VisibleCompareResultItems.Count > 0)
+            if (m_compareControl.GetNodeDataInActiveSource().Count > 0)
             {
-                result = m_compareControl.VisibleCompareResultItems[0].GetResult();
+                result = m_compareControl.GetNodeDataInActiveSource()[0].GetResult();
             }
             else
             {
                 result = m_compareControl.CompareResult;
             }
             
-            bool isTargetEnabled = m_compareControl.IsTargetEnabled;
+            bool isTargetEnabled = m_compareControl.IsSourcePanelActive;
             CompareNode node = isTargetEnabled ? result.SourceNode : result.TargetNode;
             if (!m_compareControl.CompareResultTreeView.ExpandNode(isTargetEnabled, node, false))
             {
@@ -1078,11 +1078,11 @@ namespace Devart.FolderCompare
             string path = string.Empty;
             if (isTargetEnabled)
             {
-                path = m_compareControl.FolderTreeViewSource.ResolveSafeFilePathBy(NodePath.FromNode(node));
+                path = m_compareControl.SourceItemSource.GetText(NodePath.FromNode(node));
             }
             else
             {
-                path = m_compareControl.FolderTreeViewTarget.ResolveSafeFilePathBy(NodePath.FromNode(node));
+                path = m_compareControl.TargetItemSource.GetText(NodePath.FromNode(node));
             }
 
             if (!string.IsNullOrEmpty(path))
@@ -1166,8 +1166,8 @@ namespace Devart.FolderCompare
         public bool Execute(params object[] args)
         {
             BrowseAction event_handler = m_compareControl.IoC_Actions.GetAction<BrowseAction>();
-            bool result = event_handler.Execute(new object[] { true, m_compareControl.GetFolderValue(true) });
-            result &= event_handler.Execute(new object[] { false, m_compareControl.GetFolderValue(false) });
+            bool result = event_handler.Execute(new object[] { true, m_compareControl.SourceFolder });
+            result &= event_handler.Execute(new object[] { false, m_compareControl.TargetFolder });
 
             return result;
         }
@@ -1180,8 +1180,8 @@ namespace Devart.FolderCompare
         {
             get
             {
-                return !string.IsNullOrEmpty(m_compareControl.GetFolderValue(true))
-                        || !string.IsNullOrEmpty(m_compareControl.GetFolderValue(false));
+                return !string.IsNullOrEmpty(m_compareControl.SourceFolder)
+                        || !string.IsNullOrEmpty(m_compareControl.TargetFolder);
             }
         }
 
@@ -1224,7 +1224,7 @@ namespace Devart.FolderCompare
         public bool Execute(params object[] args)
         {
             List<FolderComparerResult> compareResults = new List<FolderComparerResult>();
-            foreach (ComparisonResultView item in m_compareControl.VisibleCompareResultItems)
+            foreach (ComparisonResultView item in m_compareControl.GetNodeDataInActiveSource())
             {
                 compareResults.Add(item.GetResult());
             }
@@ -1250,7 +1250,7 @@ namespace Devart.FolderCompare
         public bool Visible
         {
             // Shown only when at least one item is selected.
-            get { return m_compareControl.VisibleCompareResultItems.Count > 0; }
+            get { return m_compareControl.GetNodeDataInActiveSource().Count > 0; }
         }
 
         #endregion
@@ -1290,12 +1290,12 @@ namespace Devart.FolderCompare
 
                 // Enabled only for exactly one selected item with a named node that is not a
                 // WaitNode. Execute relies on this when it reads item 0.
-                List<ComparisonResultView> selectedItems = m_compareControl.VisibleCompareResultItems;
+                List<ComparisonResultView> selectedItems = m_compareControl.GetNodeDataInActiveSource();
 
                 CompareNode node = null;
                 if (selectedItems.Count == 1)
                 {
-                    node = m_compareControl.IsTargetEnabled ? selectedItems[0].GetResult().SourceNode : selectedItems[0].GetResult().TargetNode;
+                    node = m_compareControl.IsSourcePanelActive ? selectedItems[0].GetResult().SourceNode : selectedItems[0].GetResult().TargetNode;
                 }
 
                 if ((node as WaitNode) != null)
@@ -1314,7 +1314,7 @@ namespace Devart.FolderCompare
 
         public bool Execute(params object[] args)
         {
-            ComparisonResultView selectedItem = m_compareControl.VisibleCompareResultItems[0];
+            ComparisonResultView selectedItem = m_compareControl.GetNodeDataInActiveSource()[0];
             m_compareControl.CompareResultTreeView.InitRename(selectedItem.GetResult(), selectedItem.IsSwapped());
             return true;
         }
@@ -1807,7 +1807,7 @@ namespace Devart.FolderCompare
         {
             // The selection is cleared before switching so that no items from the other side stay
             // selected.
-            if (m_compareControl.IsTargetEnabled != isSourceSide)
+            if (m_compareControl.IsSourcePanelActive != isSourceSide)
             {
                 m_compareControl.CompareResultTreeView.ClearSelectItems();
                 m_compareControl.SwitchActiveFolder(isSourceSide);

@@ -35,7 +35,7 @@ namespace Devart.FolderCompare
         {
             // Returns true without checking the result; whatever the comparer does on swap happens
             // synchronously here.
-            _compareControl.GetFolderComparer().SwapFolders();
+            _compareControl.Controller.SwapFolders();
             return true;
         }
 

@@ -1,0 +1,6 @@
+namespace Devart.Shell.Compare
+{
+	public class SeparatorContextMenuItemInfo : ContextMenuItemInfo
+	{
+	}
+}
