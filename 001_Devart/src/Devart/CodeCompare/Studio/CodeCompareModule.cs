@@ -23,6 +23,8 @@ namespace Devart.CodeCompare.Studio
 			IocServiceProvider services = GlobalServices.ServiceProvider;
 			services.Add(typeof(IActionService), typeof(ActionService));
 			services.Add(typeof(IMessageService), typeof(MessageService));
+			services.Add(typeof(IOperationFailedProvider), typeof(OperationFailedProvider));
+			services.Add(typeof(ColorProvider), typeof(StudioColorProvider));
 		}
 
 		/// <summary>

@@ -1,6 +1,7 @@
+using Devart.Common;
 using Devart.Common.IoC;
 
-namespace Devart.Common
+namespace Devart.CodeCompare
 {
 	/// <summary>Process-wide services: the root service container, the options and product info.</summary>
 	public static class GlobalServices
