@@ -3,6 +3,15 @@ namespace Devart.Common
 	/// <summary>Keys of the product's named strings.</summary>
 	public enum ProductInfoString
 	{
-		SupportUrl
+		SupportUrl,
+		RegistryKeyName,
+		Product,
+		ProductName,
+		ShortProductName,
+		ShortDisplayName,
+		ShortEditionName,
+		FileVersion,
+		VersionString,
+		FreeLicense
 	}
 }
