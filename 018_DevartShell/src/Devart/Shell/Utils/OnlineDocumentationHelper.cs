@@ -1,12 +1,10 @@
-using System;
-using System.Diagnostics;
 using Devart.Common;
 
 namespace Devart.Shell.Utils
 {
 	/// <summary>
-	/// Help topics and their display. A topic is opened with the system's handler; no online
-	/// documentation is reachable here, so a topic that cannot be opened is only logged.
+	/// Help topics and their display. A topic is opened with the system's handler; a topic that
+	/// cannot be opened is only logged.
 	/// </summary>
 	public static class OnlineDocumentationHelper
 	{
@@ -22,14 +20,7 @@ namespace Devart.Shell.Utils
 
 		public static void ShowHelp(string topic)
 		{
-			try
-			{
-				Process.Start(topic);
-			}
-			catch (Exception exception)
-			{
-				Tracer.WriteInfo("Help topic '" + topic + "' cannot be opened: " + exception.Message);
-			}
+			MiscUtils.OpenLink(topic);
 		}
 	}
 }
