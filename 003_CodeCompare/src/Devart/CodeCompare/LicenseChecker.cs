@@ -5,7 +5,6 @@ using System.Globalization;
 using Devart.Common;
 using Devart.Shell;
 using Devart.Shell.Compare;
-using Devart.Shell.Dialogs;
 using Devart.Shell.Interfaces;
 
 namespace Devart.CodeCompare

@@ -18,5 +18,11 @@ namespace Devart.Common
 				Tracer.WriteError(exception);
 			}
 		}
+
+		/// <summary>Opens a link of the maker's site; the campaign tag is not used here.</summary>
+		public static void OpenDevartLink(string url, string campaign)
+		{
+			OpenLink(url);
+		}
 	}
 }

@@ -1,0 +1,79 @@
+using System;
+using System.Drawing;
+using System.Reflection;
+using System.Windows.Forms;
+using Devart.Common;
+using Devart.Shell.Interfaces;
+
+namespace Devart.CodeCompare
+{
+    /// <summary>
+    /// Identity and licence state of the installed product. No licence key exists here, so no
+    /// licence is specified, the current licence is the free one and no trial days remain.
+    /// </summary>
+    public class CodeCompareProductInfo : IProductInfo, ILaysenseInfo
+    {
+        private LicenseInfo currentLicense = new LicenseInfo(LicenseType.Free, string.Empty);
+
+        public Version Version
+        {
+            get { return Assembly.GetExecutingAssembly().GetName().Version; }
+        }
+
+        public bool LicenseSpecified
+        {
+            get { return false; }
+        }
+
+        public LicenseInfo CurrentLicense
+        {
+            get { return this.currentLicense; }
+        }
+
+        /// <summary>The paid licence; without one, the current licence.</summary>
+        public LicenseInfo PaidLicense
+        {
+            get { return this.currentLicense; }
+        }
+
+        public int LaysenseStatus
+        {
+            get { return 0; }
+        }
+
+        public void ValidateLaysense(int days)
+        {
+        }
+
+        public void SetLicense(LicenseType licenseType, string userName)
+        {
+            this.currentLicense = new LicenseInfo(licenseType, userName);
+        }
+
+        /// <summary>Product names are the application's name; other strings are empty.</summary>
+        public string GetString(ProductInfoString id)
+        {
+            switch (id)
+            {
+                case ProductInfoString.Product:
+                case ProductInfoString.ProductName:
+                case ProductInfoString.ShortProductName:
+                case ProductInfoString.ShortDisplayName:
+                case ProductInfoString.RegistryKeyName:
+                    return Application.ProductName;
+                case ProductInfoString.VersionString:
+                case ProductInfoString.FileVersion:
+                    return this.Version.ToString();
+                default:
+                    return string.Empty;
+            }
+        }
+
+        /// <summary>The application's icon as a bitmap.</summary>
+        public Image GetImage(ProductImage image)
+        {
+            Icon icon = Icon.ExtractAssociatedIcon(Assembly.GetExecutingAssembly().Location);
+            return icon != null ? icon.ToBitmap() : null;
+        }
+    }
+}
