@@ -124,12 +124,12 @@ namespace Devart.CodeCompare.Studio
 
             // For the last tab under the prompt setting, closing behaviors other than minimize or
             // just close skip the prompt and request the close directly.
-            if (showMessagesAndChangeSettings && val == ClosingByEscBehavior.ShowPrompt &&
+            if (showMessagesAndChangeSettings && val == ClosingByEscBehavior.Prompt &&
                 ServiceManager.Windows.OpenedTabsCount == 1)
             {
                 ClosingBehavior closingBehavior = GlobalServices.OptionsStorage.GetOptions<CodeCompareOptions>().GetClosingBehavior(false);
-                if (closingBehavior != ClosingBehavior.MinimizeWhenClosingTheLastTab &&
-                    closingBehavior != ClosingBehavior.JustClose)
+                if (closingBehavior != ClosingBehavior.Hide &&
+                    closingBehavior != ClosingBehavior.Close)
                 {
                     RequestCurrentTabToClose();
                     return false;
@@ -138,7 +138,7 @@ namespace Devart.CodeCompare.Studio
 
             // The prompt is only shown when a document window is active; with none, execution
             // continues without asking.
-            if (showMessagesAndChangeSettings && val == ClosingByEscBehavior.ShowPrompt)
+            if (showMessagesAndChangeSettings && val == ClosingByEscBehavior.Prompt)
             {
                 if (ServiceManager.Windows.ActiveDocumentWindow != null)
                 {
