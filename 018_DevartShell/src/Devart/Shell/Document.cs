@@ -11,6 +11,7 @@ namespace Devart.Shell
 	{
 		protected readonly DocumentViewCollection views = new DocumentViewCollection();
 		protected string name;
+		protected bool isNew = true;
 		private string fileName;
 		private bool modified;
 		private bool disposed;
@@ -20,7 +21,6 @@ namespace Devart.Shell
 			this.Hierarchy = hierarchy;
 			this.Node = parent;
 			this.name = name;
-			this.IsNew = true;
 		}
 
 		public IHierarchy Hierarchy { get; private set; }
@@ -56,7 +56,13 @@ namespace Devart.Shell
 
 		public Guid EditorFactoryId { get; set; }
 
-		public bool IsNew { get; set; }
+		public bool IsNew
+		{
+			get { return this.isNew; }
+			set { this.isNew = value; }
+		}
+
+		public virtual bool ReadOnly { get; set; }
 
 		public virtual bool Modified
 		{
@@ -74,6 +80,12 @@ namespace Devart.Shell
 		}
 
 		public IDocumentWindow Window { get; set; }
+
+		/// <summary>Whether the loaded text may be shown; every text may here.</summary>
+		public virtual bool CanOpenText(string text)
+		{
+			return true;
+		}
 
 		public virtual void SetModified(bool modified)
 		{

@@ -6,5 +6,8 @@ namespace Devart.Shell
 		IDocument Document { get; }
 
 		IDocumentView ActiveView { get; }
+
+		/// <summary>Shows the document's current name and modified state.</summary>
+		void OnDocumentStateChanged();
 	}
 }

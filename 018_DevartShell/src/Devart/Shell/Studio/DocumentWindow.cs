@@ -32,6 +32,11 @@ namespace Devart.Shell.Studio
 			set { this.Page.Text = value; }
 		}
 
+		public void OnDocumentStateChanged()
+		{
+			this.Caption = (this.Document.Name ?? string.Empty) + (this.Document.Modified ? "*" : string.Empty);
+		}
+
 		public void Activate()
 		{
 			this.windows.ActiveWindow = this;
