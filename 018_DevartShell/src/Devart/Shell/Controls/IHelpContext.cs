@@ -1,0 +1,8 @@
+namespace Devart.Shell.Controls
+{
+	/// <summary>The help topic a control offers for F1.</summary>
+	public interface IHelpContext
+	{
+		string HelpKeyword { get; }
+	}
+}
