@@ -17,6 +17,7 @@ namespace Devart.Shell.Studio
 		private readonly Panel toolbarPanel = new Panel { Dock = DockStyle.Top, AutoSize = true };
 		private readonly TabControl tabControl = new TabControl { Dock = DockStyle.Fill };
 		private readonly StatusStrip statusStrip = new StatusStrip();
+		private readonly Dictionary<Guid, Control> toolWindows = new Dictionary<Guid, Control>();
 		private readonly Timer updateTimer = new Timer { Interval = 250 };
 		private readonly Dictionary<ToolStripItem, ICommand> commandItems = new Dictionary<ToolStripItem, ICommand>();
 		private readonly Dictionary<string, ToolStripMenuItem> subMenus = new Dictionary<string, ToolStripMenuItem>();
@@ -54,6 +55,29 @@ namespace Devart.Shell.Studio
 		public IEnumerable<ToolStrip> Toolbars
 		{
 			get { return this.toolbars.Values; }
+		}
+
+		/// <summary>Docks a tool window at the left of the document area, hidden until shown.</summary>
+		public void AddToolWindow(Guid guid, Control control)
+		{
+			Panel host = new Panel { Dock = DockStyle.Left, Width = 250, Visible = false };
+			control.Dock = DockStyle.Fill;
+			host.Controls.Add(control);
+			Splitter splitter = new Splitter { Dock = DockStyle.Left, Visible = false };
+			host.VisibleChanged += (s, e) => splitter.Visible = host.Visible;
+			this.Controls.Add(splitter);
+			this.Controls.Add(host);
+			this.Controls.SetChildIndex(splitter, 0);
+			this.Controls.SetChildIndex(host, 1);
+			this.tabControl.BringToFront();
+			this.toolWindows[guid] = host;
+		}
+
+		public void SetToolWindowVisible(Guid guid, bool visible)
+		{
+			Control host;
+			if (this.toolWindows.TryGetValue(guid, out host))
+				host.Visible = visible;
 		}
 
 		/// <summary>Builds the menus and toolbars from the command bar registry.</summary>

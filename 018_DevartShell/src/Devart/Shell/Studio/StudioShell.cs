@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using System.Windows.Forms;
 using Devart.CodeCompare;
@@ -67,7 +68,8 @@ namespace Devart.Shell.Studio
 			ServiceManager.AddService(typeof(IocServiceProvider), GlobalServices.ServiceProvider);
 			ServiceManager.AddService(typeof(ICommandService), commands);
 			ServiceManager.AddService(typeof(ICommandBarService), commandBars);
-			ServiceManager.AddService(typeof(IUIContextsService), new UIContextsService(commandBars));
+			UIContextsService uiContexts = new UIContextsService(commandBars);
+			ServiceManager.AddService(typeof(IUIContextsService), uiContexts);
 			ServiceManager.AddService(typeof(IWindowService), windows);
 			ServiceManager.AddService(typeof(IDocumentService), new DocumentService(windows));
 			ServiceManager.AddService(typeof(IMessageBoxService), new MessageBoxService());
@@ -88,6 +90,7 @@ namespace Devart.Shell.Studio
 					commands.AddCommandTarget(target);
 			}
 			this.mainForm.BuildCommandBars(commands, commandBars);
+			this.CreateToolWindows(uiContexts);
 		}
 
 		/// <summary>Shows the main window and returns when it is closed.</summary>
@@ -104,6 +107,31 @@ namespace Devart.Shell.Studio
 					this.parameters.Modules[i].Detach();
 				Tracer.Finish();
 			}
+		}
+
+		/// <summary>
+		/// Asks the modules for the tool windows bound to UI contexts; each shows while its context
+		/// is active.
+		/// </summary>
+		private void CreateToolWindows(UIContextsService uiContexts)
+		{
+			foreach (Guid guid in new List<Guid>(uiContexts.ToolWindows))
+			{
+				foreach (IModule module in this.parameters.Modules)
+				{
+					Control control = module.CreateToolWindowControl(guid) as Control;
+					if (control != null)
+					{
+						this.mainForm.AddToolWindow(guid, control);
+						break;
+					}
+				}
+			}
+			uiContexts.ToolWindowVisibilityChanged += (s, e) =>
+			{
+				foreach (Guid guid in uiContexts.ToolWindows)
+					this.mainForm.SetToolWindowVisible(guid, uiContexts.IsToolWindowVisible(guid));
+			};
 		}
 
 		protected virtual void CheckUpdates_Update(ICommand command, ref CommandStatus status, object parameter)

@@ -4,7 +4,8 @@ using System.Collections.Generic;
 namespace Devart.Shell.Studio
 {
 	/// <summary>
-	/// UI contexts: activating or deactivating one shows or hides the bars bound to it.
+	/// UI contexts: activating or deactivating one shows or hides the bars and tool windows bound
+	/// to it.
 	/// </summary>
 	public sealed class UIContextsService : IUIContextsService
 	{
@@ -17,6 +18,20 @@ namespace Devart.Shell.Studio
 		public UIContextsService(ICommandBarService commandBars)
 		{
 			this.commandBars = commandBars;
+		}
+
+		/// <summary>Raised when a context bound to a tool window is activated or deactivated.</summary>
+		public event EventHandler ToolWindowVisibilityChanged;
+
+		public IEnumerable<Guid> ToolWindows
+		{
+			get { return this.toolWindowContexts.Keys; }
+		}
+
+		public bool IsToolWindowVisible(Guid toolWindow)
+		{
+			string context;
+			return this.toolWindowContexts.TryGetValue(toolWindow, out context) && this.active.Contains(context);
 		}
 
 		public void RegisterUIContext(string name, Guid guid)
@@ -46,6 +61,9 @@ namespace Devart.Shell.Studio
 				if (pair.Value == name)
 					this.commandBars.SetBarVisible(pair.Key, isActive);
 			}
+			EventHandler handler = this.ToolWindowVisibilityChanged;
+			if (handler != null && this.toolWindowContexts.ContainsValue(name))
+				handler(this, EventArgs.Empty);
 		}
 
 		public bool IsUIContextActive(string name)
