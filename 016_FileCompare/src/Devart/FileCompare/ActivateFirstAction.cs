@@ -1,0 +1,18 @@
+using Devart.Shell.TextCompare;
+
+namespace Devart.FileCompare
+{
+	/// <summary>Focuses the first pane.</summary>
+	public class ActivateFirstAction : ActivateUnitAction
+	{
+		public ActivateFirstAction(FileCompareControl compareControl)
+			: base(compareControl)
+		{
+		}
+
+		protected override CompareUnit GetUnit()
+		{
+			return GetVisibleUnit(0);
+		}
+	}
+}

@@ -1,0 +1,49 @@
+using System;
+using System.Drawing;
+
+namespace Devart.Shell
+{
+	/// <summary>
+	/// A text editor as the shell and the compare panes use it.
+	/// </summary>
+	public interface ITextEditor : IDisposable
+	{
+		string Text { get; set; }
+
+		int TextLength { get; }
+
+		bool Modified { get; set; }
+
+		bool ReadOnly { get; set; }
+
+		/// <summary>The document the editor edits, or null when it edits no shell document.</summary>
+		IDocument Document { get; }
+
+		object UndoManager { get; }
+
+		/// <summary>Location is the start (column, line); Width/Height the distance to the end.</summary>
+		Rectangle Selection { get; set; }
+
+		string SelectedText { get; }
+
+		Point CaretPosition { get; set; }
+
+		object DragDropTarget { get; }
+
+		event TextChangedEventHandler TextChanged;
+
+		event EventHandler CaretPositionChanged;
+
+		int GetLineLength(int lineIndex);
+
+		void ResetSelection();
+
+		void Activate();
+
+		ISpanTracker GetSpanTracker();
+
+		object GetProperty(string propertyName);
+
+		void SetProperty(string propertyName, object value);
+	}
+}

@@ -1,0 +1,4 @@
+namespace Devart.Shell
+{
+	public delegate void TextChangedEventHandler(ITextEditor sender, TextChangedEventArgs e);
+}

@@ -1,0 +1,40 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using Devart.Shell.TextEditor;
+
+namespace Devart.Shell.TextCompare
+{
+	/// <summary>
+	/// What a compare pane needs from its editor beyond plain editing: line access, scrolling,
+	/// marks for the differences and block edits.
+	/// </summary>
+	public interface ITextEditorEx : ITextEditor
+	{
+		/// <summary>The window control of the editor (null for a stub editor).</summary>
+		Control Control { get; }
+
+		int LinesCount { get; }
+
+		int FirstVisibleLine { get; set; }
+
+		int VisibleLinesCount { get; }
+
+		event EventHandler ScrollChanged;
+
+		event EventHandler Activated;
+
+		string GetLine(int lineIndex);
+
+		/// <summary>Client Y of the top of a line, for drawing the links between panes.</summary>
+		int GetLineTop(int lineIndex);
+
+		void SetMarks(IList<TextMark> marks);
+
+		void SelectLines(int startLine, int lineCount);
+
+		/// <summary>Replaces the text between two (column, line) positions as one undoable edit.</summary>
+		bool ReplaceText(Point startPosition, Point endPosition, string replaceText);
+	}
+}

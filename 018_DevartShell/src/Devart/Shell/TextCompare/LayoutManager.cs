@@ -1,0 +1,60 @@
+using System;
+
+namespace Devart.Shell.TextCompare
+{
+	/// <summary>
+	/// Keeps which slots are shown where, and whether panes stand side by side or one above the
+	/// other; raises LayoutChanged on each change.
+	/// </summary>
+	public class LayoutManager
+	{
+		private LayoutInfo layoutInfo;
+		private bool isUseForthUnit;
+		private bool isHorizontal;
+
+		public LayoutManager(LayoutInfo layoutInfo)
+		{
+			this.layoutInfo = layoutInfo;
+		}
+
+		public event EventHandler LayoutChanged;
+
+		public LayoutInfo LayoutInfo
+		{
+			get { return this.layoutInfo; }
+			set
+			{
+				this.layoutInfo = value;
+				OnLayoutChanged();
+			}
+		}
+
+		public bool IsUseForthUnit
+		{
+			get { return this.isUseForthUnit; }
+			set
+			{
+				this.isUseForthUnit = value;
+				OnLayoutChanged();
+			}
+		}
+
+		/// <summary>True when the panes are stacked one above the other.</summary>
+		public bool IsHorizontal
+		{
+			get { return this.isHorizontal; }
+			set
+			{
+				this.isHorizontal = value;
+				OnLayoutChanged();
+			}
+		}
+
+		private void OnLayoutChanged()
+		{
+			EventHandler handler = this.LayoutChanged;
+			if (handler != null)
+				handler(this, EventArgs.Empty);
+		}
+	}
+}

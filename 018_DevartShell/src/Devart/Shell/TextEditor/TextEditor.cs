@@ -1,0 +1,224 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using Devart.Shell.TextCompare;
+
+namespace Devart.Shell.TextEditor
+{
+	/// <summary>
+	/// The editor of a compare pane: exposes a TextEditControl through ITextEditorEx.
+	/// </summary>
+	public class TextEditor : ITextEditorEx
+	{
+		private readonly TextEditControl control;
+		private readonly Dictionary<string, object> properties = new Dictionary<string, object>();
+		private readonly SpanTracker spanTracker = new SpanTracker();
+		private TextChangedEventHandler textChanged;
+
+		public TextEditor()
+		{
+			this.control = new TextEditControl();
+			this.control.TextChangedEx += delegate
+			{
+				if (this.textChanged != null)
+					this.textChanged(this, new TextChangedEventArgs());
+			};
+			this.control.GotFocus += delegate
+			{
+				if (this.Activated != null)
+					this.Activated(this, EventArgs.Empty);
+			};
+		}
+
+		public TextEditControl EditControl
+		{
+			get { return this.control; }
+		}
+
+		public Control Control
+		{
+			get { return this.control; }
+		}
+
+		public event TextChangedEventHandler TextChanged
+		{
+			add { this.textChanged += value; }
+			remove { this.textChanged -= value; }
+		}
+
+		public event EventHandler CaretPositionChanged
+		{
+			add { this.control.CaretMoved += value; }
+			remove { this.control.CaretMoved -= value; }
+		}
+
+		public event EventHandler ScrollChanged
+		{
+			add { this.control.Scrolled += value; }
+			remove { this.control.Scrolled -= value; }
+		}
+
+		public event EventHandler Activated;
+
+		public virtual string Text
+		{
+			get { return this.control.Text; }
+			set { this.control.Text = value; }
+		}
+
+		public int TextLength
+		{
+			get { return this.control.TextLength; }
+		}
+
+		public virtual bool Modified
+		{
+			get { return this.control.Modified; }
+			set { this.control.Modified = value; }
+		}
+
+		public bool ReadOnly
+		{
+			get { return this.control.ReadOnly; }
+			set { this.control.ReadOnly = value; }
+		}
+
+		public virtual IDocument Document
+		{
+			get { return null; }
+		}
+
+		public object UndoManager
+		{
+			get { return this.control; }
+		}
+
+		public Rectangle Selection
+		{
+			get { return this.control.Selection; }
+			set { this.control.Selection = value; }
+		}
+
+		public string SelectedText
+		{
+			get { return this.control.SelectedText; }
+		}
+
+		public Point CaretPosition
+		{
+			get { return this.control.Caret; }
+			set { this.control.Caret = value; }
+		}
+
+		public object DragDropTarget
+		{
+			get { return this.control; }
+		}
+
+		public int LinesCount
+		{
+			get { return this.control.LineCount; }
+		}
+
+		public int FirstVisibleLine
+		{
+			get { return this.control.FirstVisibleLine; }
+			set { this.control.FirstVisibleLine = value; }
+		}
+
+		public int VisibleLinesCount
+		{
+			get { return this.control.VisibleLineCount; }
+		}
+
+		public string GetLine(int lineIndex)
+		{
+			return this.control.GetLine(lineIndex);
+		}
+
+		public int GetLineLength(int lineIndex)
+		{
+			return this.control.GetLine(lineIndex).Length;
+		}
+
+		public int GetLineTop(int lineIndex)
+		{
+			return this.control.LineToY(lineIndex);
+		}
+
+		public void ResetSelection()
+		{
+			this.control.Caret = this.control.Caret;
+		}
+
+		public void Activate()
+		{
+			this.control.Focus();
+		}
+
+		public ISpanTracker GetSpanTracker()
+		{
+			return this.spanTracker;
+		}
+
+		public object GetProperty(string propertyName)
+		{
+			object value;
+			return this.properties.TryGetValue(propertyName, out value) ? value : null;
+		}
+
+		public void SetProperty(string propertyName, object value)
+		{
+			this.properties[propertyName] = value;
+		}
+
+		public void SetMarks(IList<TextMark> marks)
+		{
+			this.control.SetMarks(marks);
+		}
+
+		public void SelectLines(int startLine, int lineCount)
+		{
+			this.control.SelectLines(startLine, lineCount);
+			this.control.ScrollToLine(startLine);
+		}
+
+		public bool ReplaceText(Point startPosition, Point endPosition, string replaceText)
+		{
+			if (this.control.ReadOnly)
+				return false;
+			this.control.Replace(startPosition, endPosition, replaceText);
+			return true;
+		}
+
+		public virtual void Dispose()
+		{
+			this.control.Dispose();
+		}
+
+		/// <summary>
+		/// Keeps the tracked line ranges as they were set; edits do not move them.
+		/// </summary>
+		private sealed class SpanTracker : ISpanTracker
+		{
+			private readonly Dictionary<int, IBlockScope> spans = new Dictionary<int, IBlockScope>();
+
+			public void SetTrackingSpan(int id, IBlockScope scope)
+			{
+				this.spans[id] = scope;
+			}
+
+			public IBlockScope GetTrackingSpan(int id)
+			{
+				IBlockScope scope;
+				return this.spans.TryGetValue(id, out scope) ? scope : null;
+			}
+
+			public void RemoveTrackingSpan(int id)
+			{
+				this.spans.Remove(id);
+			}
+		}
+	}
+}
