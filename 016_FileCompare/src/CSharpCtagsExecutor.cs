@@ -11,7 +11,7 @@ internal sealed class CSharpCtagsExecutor : CtagsExecutor
 		return "DNormalizer.exe";
 	}
 
-	protected override void CreateScopes(TextWriter w, string[] originalStrings, List<Devart.Shell.TextCompare.BlockScope> scopes, List<int> classKeywordLine)
+	protected override void BuildCtagsParserFile(TextWriter w, string[] originalStrings, List<Devart.Shell.TextCompare.BlockScope> scopes, List<int> classKeywordLine)
 	{
 		// Exactly one normalized line is written per input line, so output line numbers match the
 		// source.

@@ -19,7 +19,7 @@ internal sealed class CtagsElementBuilder : StructureParserBase {
 	/// Runs the external tagger on the lines and then rebuilds the tree from the temporary tag file
 	/// it writes. The file is always deleted afterwards.
 	/// </summary>
-	protected override void BuildCodeStructure(CodeElement root) {
+	protected override void DoGetStructure(CodeElement root) {
     CtagsExecutor executor = CtagsExecutorFactory.CreateExecutor(GetParserType());
 		List<BlockScope> lineGroupsSrc = new List<BlockScope>();
 		List<int> lineNumbersSrc = new List<int>();

@@ -7,7 +7,7 @@ static class CtagsExecutorFactory
     {
         // Only C++ has a ctags executor; callers must handle null for every other language.
         if (lang == CodeParserEnum.Cpp)
-            return new av();
+            return new CSharpCtagsExecutor();
         return null;
     }
 }

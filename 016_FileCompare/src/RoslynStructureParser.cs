@@ -47,7 +47,7 @@ abstract class RoslynStructureParser : StructureParserBase
         int errors = tree.GetDiagnostics().Count();
         if (errors != 0)
         {
-            string warning = Resources.Strings.SyntaxErrorsStructureWarningText;
+            string warning = global::Devart.Shell.TextCompare.Resources.Strings.SyntaxErrorsStructureWarningText;
             ReportWarning( warning );
         }
         else

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Devart.CodeCompare;
+using Devart.Common;
 using Devart.FileCompare;
 using Devart.Shell;
 using Devart.Shell.TextCompare;

@@ -21,7 +21,7 @@ internal sealed class SyntaxOutlineBuilder : StructureParserBase {
   /// Syntax errors do not stop the build; the outline is still built from whatever tree the parser
   /// produced, with a warning shown.
   /// </summary>
-  protected override void BuildCodeStructure(CodeElement root) {
+  protected override void DoGetStructure(CodeElement root) {
     QWhale.Syntax.SyntaxParser parser = _qwParserProvider.GetParser(GetSourceText(), GetParserType());
     // Reparse before reading SyntaxTree so the tree reflects the text just passed to GetParser.
     parser.ReparseText();

@@ -14,7 +14,7 @@ internal sealed class XmlStructureParser : StructureParserBase
 	{
 	}
 
-	protected override void UpdateCodeElement(CodeElement currentCodeElement)
+	protected override void DoGetStructure(CodeElement currentCodeElement)
 	{
 		try
 		{

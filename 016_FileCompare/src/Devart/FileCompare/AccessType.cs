@@ -33,6 +33,7 @@ namespace Devart.FileCompare
         /// <summary>
         /// The element has 'private' access type.
         /// </summary>
-        Private
+        Private,
+        Default
     }
 }

@@ -1,5 +1,5 @@
 using Devart.CodeCompare;
-using Devart.Common;
+
 using Devart.Common.IoC;
 
 namespace Devart.FileCompare

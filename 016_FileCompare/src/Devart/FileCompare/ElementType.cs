@@ -83,6 +83,7 @@ namespace Devart.FileCompare
         /// <summary>
         /// The element is of a type that is not specified in the ElementType.
         /// </summary>
-        Other
+        Other,
+        NotSet
     }
 }

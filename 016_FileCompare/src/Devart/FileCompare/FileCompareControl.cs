@@ -6,6 +6,7 @@ using System.Threading;
 using System.Windows.Forms;
 using Devart.Common;
 using Devart.Common.IoC;
+using Devart.Common.Options;
 using Devart.CodeCompare;
 using Devart.Shell;
 using Devart.Shell.Compare;
@@ -1017,7 +1018,7 @@ namespace Devart.FileCompare
 					navigateItem.IsMerged = isMerged;
 				}
 				if (codesInfo.ContentsChanged() || oldCodesInfo != null && oldCodesInfo.ContentsChanged())
-					navigateItem.Text += Resources.ElementContentsChanged;
+					navigateItem.Text += Properties.Resources.ElementContentsChanged;
 				return navigateItem;
 			}
 

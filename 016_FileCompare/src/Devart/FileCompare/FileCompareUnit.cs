@@ -536,7 +536,7 @@ namespace Devart.FileCompare
 			{
 				string docPath = IsNew ? this.ComparedFile.Title : this.ComparedFile.File;
 				string alertMessage = string.Format(Resources.Strings.WarningAskSaveText, docPath);
-				switch (this.ServiceProvider.Resolve<IMessageService>().ShowPromptYesNoCancel(alertMessage, string.Empty))
+				switch ((Devart.Shell.Compare.PromptResult)this.ServiceProvider.Resolve<IMessageService>().ShowPromptYesNoCancel(alertMessage, string.Empty))
 				{
 					case Devart.Shell.Compare.PromptResult.No:
 						break;

@@ -2,6 +2,7 @@ using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
 using Devart.Shell.Compare;
+using Devart.Shell.Compare.TreeViewEx;
 
 namespace Devart.FileCompare
 {

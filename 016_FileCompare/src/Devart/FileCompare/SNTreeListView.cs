@@ -7,6 +7,7 @@ using Devart.Common;
 using Devart.Shell;
 using Devart.Shell.Compare;
 using Devart.Shell.Compare.TreeViewEx;
+using Devart.Shell.TextCompare;
 
 namespace Devart.FileCompare
 {

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 
 using Devart.Common.Options;
 using Devart.Common.IoC;
-using Devart.Common.LayoutManagement;
 using Devart.Shell.Compare;
 using Devart.Shell.TextCompare;
 using Devart.Common;

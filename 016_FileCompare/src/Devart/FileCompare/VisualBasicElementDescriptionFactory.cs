@@ -14,6 +14,25 @@ namespace Devart.FileCompare
 		{
 		}
 
+		public override ElementDescriptionBase CreateElementDescription(SyntaxNode parserNode, out Devart.Shell.TextCompare.BlockScope scope, out bool addChildren)
+		{
+			scope = GetBlockScope(parserNode);
+			addChildren = parserNode is RC.NamespaceBlockSyntax || parserNode is RC.TypeBlockSyntax;
+			if (parserNode is RC.NamespaceBlockSyntax)
+				return new NamespaceDescription(((RC.NamespaceBlockSyntax)parserNode).NamespaceStatement.Name.ToString(), GetLineNumber(parserNode));
+			if (parserNode is RC.TypeBlockSyntax)
+				return GetTypeDescription((RC.TypeBlockSyntax)parserNode);
+			if (parserNode is RC.MethodBlockBaseSyntax)
+				return GetMethodDescription((RC.MethodBlockBaseSyntax)parserNode);
+			if (parserNode is RC.PropertyBlockSyntax || parserNode is RC.PropertyStatementSyntax)
+				return GetPropertyInfo(parserNode);
+			if (parserNode is RC.EventBlockSyntax || parserNode is RC.EventStatementSyntax)
+				return GetEventInfo(parserNode);
+			if (parserNode is RC.ImportsStatementSyntax)
+				return new ImportDescription(parserNode.ToString());
+			return null;
+		}
+
 		/// <summary>
 		/// A declaration such as "Dim a, b As Integer" yields one entry per name, each with the
 		/// declarator's type, the declaration's access and Shared flag.

@@ -21,5 +21,13 @@ namespace Devart.Common
 				return (T)value;
 			}
 		}
+
+		/// <summary>With copy set, a copy of the shared object that can be changed on its own.</summary>
+		public T GetOptions<T>(bool copy) where T : class, new()
+		{
+			T shared = GetOptions<T>();
+			ICloneable cloneable = shared as ICloneable;
+			return copy && cloneable != null ? (T)cloneable.Clone() : shared;
+		}
 	}
 }

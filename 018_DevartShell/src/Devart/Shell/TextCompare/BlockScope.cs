@@ -6,7 +6,7 @@ namespace Devart.Shell.TextCompare
 	/// A range of lines: StartLine is the first line, EndLine the line after the last one, so an
 	/// empty scope (StartLine == EndLine) marks a point between lines.
 	/// </summary>
-	public struct BlockScope : IComparable<BlockScope>
+	public struct BlockScope : IComparable<BlockScope>, IBlockScope
 	{
 		private int startLine;
 		private int endLine;

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Devart.Common.IoC;
+using Devart.Shell.Compare;
 
 namespace Devart.Shell.TextCompare
 {

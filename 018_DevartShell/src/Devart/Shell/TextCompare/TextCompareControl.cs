@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
+using Devart.CodeCompare;
 using Devart.Common;
 using Devart.Common.IoC;
 using Devart.Shell.Compare;

@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-namespace Devart.Shell.TextCompare
+namespace Devart.Shell.Compare
 {
 	/// <summary>
 	/// The place of one compare pane: a top strip (path box, warnings) above the editor.

@@ -1,0 +1,4 @@
+namespace Devart.Shell.Compare
+{
+	public delegate void OperationFailedHandler(object sender, OperationFailedEventArgs e);
+}

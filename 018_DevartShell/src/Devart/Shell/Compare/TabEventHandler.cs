@@ -1,0 +1,4 @@
+namespace Devart.Shell.Compare
+{
+	public delegate void TabEventHandler(object sender, TabEventArgs e);
+}
