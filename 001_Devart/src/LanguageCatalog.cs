@@ -1,5 +1,6 @@
 using Devart.FileCompare;
 using Devart.Shell;
+using Devart.Shell.Compare;
 using System.Collections.Generic;
 using System.IO;
 

@@ -69,9 +69,9 @@ namespace Devart.FileCompare
 				TextAlign = ContentAlignment.TopCenter,
 				Text = String.Format(Strings.NoStructureNavigationText, text2, Environment.NewLine, text),
 			};
-			// The link covers only the trailing download text, so the format string must end with
-			// its third argument for this offset to be right.
-			linkLabel.LinkArea = new LinkArea(linkLabel.Text.Length - text.Length, text.Length);
+			// The link covers only the download text; a format string without it gets no link.
+			int linkStart = linkLabel.Text.LastIndexOf(text, StringComparison.Ordinal);
+			linkLabel.LinkArea = linkStart >= 0 ? new LinkArea(linkStart, text.Length) : new LinkArea(0, 0);
 
 			linkLabel.LinkClicked += LinkLabelOnLinkClicked;
 			linkLabel.FlatStyle = FlatStyle.Flat;

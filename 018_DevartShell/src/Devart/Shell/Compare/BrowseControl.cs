@@ -10,7 +10,8 @@ namespace Devart.Shell.Compare
 	/// <summary>
 	/// The path box above a compare pane: a marker picture, the path (or the title of an unsaved
 	/// text), a browse button, and room for warnings. Enter or the file dialog hands the chosen
-	/// path to the PathChoosing callback; a rejected path is put back.
+	/// path to the PathChoosing callback; a rejected path is put back. Paths used before are
+	/// suggested while typing when suggestHistory is set.
 	/// </summary>
 	public class BrowseControl : UserControl
 	{
@@ -27,7 +28,7 @@ namespace Devart.Shell.Compare
 		private string title = string.Empty;
 		private bool settingText;
 
-		public BrowseControl(IocServiceProvider serviceProvider, BrowseControlMode mode, int index, bool canChangePath, PathChoosing pathChoosing, Parameters parameters)
+		public BrowseControl(IocServiceProvider serviceProvider, BrowseControlMode mode, int index, bool suggestHistory, PathChoosing pathChoosing, Parameters parameters)
 		{
 			this.serviceProvider = serviceProvider;
 			this.mode = mode;
@@ -44,7 +45,6 @@ namespace Devart.Shell.Compare
 			this.browseButton.Text = "...";
 			this.browseButton.Dock = DockStyle.Right;
 			this.browseButton.Width = 28;
-			this.browseButton.Enabled = canChangePath;
 			this.browseButton.Visible = parameters == null || parameters.ShowBrowseButton;
 			this.browseButton.Click += delegate { OpenDialog(); };
 
@@ -53,8 +53,7 @@ namespace Devart.Shell.Compare
 			this.notificationPanel.AutoSizeMode = AutoSizeMode.GrowAndShrink;
 
 			this.pathBox.Dock = DockStyle.Fill;
-			this.pathBox.ReadOnly = !canChangePath;
-			this.pathBox.AutoCompleteMode = AutoCompleteMode.SuggestAppend;
+			this.pathBox.AutoCompleteMode = suggestHistory ? AutoCompleteMode.SuggestAppend : AutoCompleteMode.None;
 			this.pathBox.AutoCompleteSource = AutoCompleteSource.CustomSource;
 			this.pathBox.KeyDown += PathBox_KeyDown;
 			this.pathBox.GotFocus += PathBox_GotFocus;
@@ -134,8 +133,6 @@ namespace Devart.Shell.Compare
 		/// <summary>Lets the user pick a file (or folder) and hands it on.</summary>
 		public void OpenDialog()
 		{
-			if (!this.browseButton.Enabled)
-				return;
 			string path = null;
 			if (this.mode == BrowseControlMode.FolderDialog)
 			{

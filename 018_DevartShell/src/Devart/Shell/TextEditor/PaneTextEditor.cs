@@ -9,14 +9,14 @@ namespace Devart.Shell.TextEditor
 	/// <summary>
 	/// The editor of a compare pane: exposes a TextEditControl through ITextEditorEx.
 	/// </summary>
-	public class TextEditor : ITextEditorEx
+	public class PaneTextEditor : ITextEditorEx
 	{
 		private readonly TextEditControl control;
 		private readonly Dictionary<string, object> properties = new Dictionary<string, object>();
 		private readonly SpanTracker spanTracker = new SpanTracker();
 		private TextChangedEventHandler textChanged;
 
-		public TextEditor()
+		public PaneTextEditor()
 		{
 			this.control = new TextEditControl();
 			this.control.TextChangedEx += delegate
