@@ -1,0 +1,219 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+
+namespace Devart.Common
+{
+	/// <summary>
+	/// The Win32 calls the code makes, done in managed code: windows are this process's WinForms forms,
+	/// the process snapshot comes from System.Diagnostics and /proc, named pipes are Mono's
+	/// CoreFxPipe_&lt;name&gt; sockets in the temp folder.
+	/// </summary>
+	public static class UnsafeNativeMethods
+	{
+		public const int WM_INITDIALOG = 0x0110;
+		public const int WM_SETREDRAW = 0x000B;
+		public const uint SWP_NOSIZE = 0x0001;
+
+		/// <summary>
+		/// Drop target callbacks as OLE calls them; the adapter forwards them to WinForms drag events.
+		/// </summary>
+		public interface IOleDropTarget
+		{
+			int OleDragEnter(object dataObject, int keyState, long lpoint, ref int pdwEffect);
+			int OleDragOver(int grfKeyState, long lpoint, ref int pdwEffect);
+			int OleDragLeave();
+			int OleDrop(object dataObject, int keyState, long lpoint, ref int pdwEffect);
+		}
+
+		/// <summary>
+		/// True when the pipe exists; false otherwise (the caller then takes it as not found).
+		/// </summary>
+		public static bool WaitNamedPipe(string name, int timeout)
+		{
+			string pipeName = name.Substring(Math.Max(name.LastIndexOf('\\'), name.LastIndexOf('/')) + 1);
+			return File.Exists(Path.Combine(Path.GetTempPath(), "CoreFxPipe_" + pipeName));
+		}
+
+		/// <summary>
+		/// Any process may bring its window forward here.
+		/// </summary>
+		public static bool AllowSetForegroundWindow(uint processId)
+		{
+			return true;
+		}
+
+		public static IntPtr CreateToolhelp32Snapshot(NativeMethods.SnapshotFlags flags, uint processId)
+		{
+			var entries = new List<NativeMethods.PROCESSENTRY32>();
+			foreach (Process process in Process.GetProcesses())
+			{
+				var entry = new NativeMethods.PROCESSENTRY32();
+				entry.th32ProcessID = (uint)process.Id;
+				entry.th32ParentProcessID = (uint)GetParentProcessId(process.Id);
+				entry.szExeFile = process.ProcessName;
+				entries.Add(entry);
+			}
+			return GCHandle.ToIntPtr(GCHandle.Alloc(new Snapshot { Entries = entries }));
+		}
+
+		public static bool Process32First(IntPtr snapshot, ref NativeMethods.PROCESSENTRY32 entry)
+		{
+			((Snapshot)GCHandle.FromIntPtr(snapshot).Target).Position = 0;
+			return Process32Next(snapshot, ref entry);
+		}
+
+		public static bool Process32Next(IntPtr snapshot, ref NativeMethods.PROCESSENTRY32 entry)
+		{
+			var state = (Snapshot)GCHandle.FromIntPtr(snapshot).Target;
+			if (state.Position >= state.Entries.Count)
+				return false;
+			uint size = entry.dwSize;
+			entry = state.Entries[state.Position++];
+			entry.dwSize = size;
+			return true;
+		}
+
+		public static bool CloseHandle(IntPtr handle)
+		{
+			if (handle == IntPtr.Zero)
+				return false;
+			GCHandle.FromIntPtr(handle).Free();
+			return true;
+		}
+
+		public static uint GetWindowThreadProcessId(IntPtr hWnd, out uint processId)
+		{
+			processId = Control.FromHandle(hWnd) != null ? (uint)Process.GetCurrentProcess().Id : 0;
+			return 0;
+		}
+
+		public static IntPtr GetForegroundWindow()
+		{
+			Form form = Form.ActiveForm;
+			return form != null ? form.Handle : IntPtr.Zero;
+		}
+
+		public static bool GetWindowInfo(IntPtr hWnd, ref NativeMethods.WINDOWINFO info)
+		{
+			var form = Control.FromHandle(hWnd) as Form;
+			if (form == null)
+				return false;
+			info.dwStyle = (form.Visible ? NativeMethods.STYLE_WS_VISIBLE : 0) |
+				(form.WindowState == FormWindowState.Minimized ? NativeMethods.STYLE_WS_MINIMIZE : 0);
+			return true;
+		}
+
+		public static bool ShowWindow(IntPtr hWnd, int command)
+		{
+			var form = Control.FromHandle(hWnd) as Form;
+			if (form == null)
+				return false;
+			switch (command)
+			{
+				case NativeMethods.SW_HIDE:
+					form.Hide();
+					break;
+				case NativeMethods.SW_SHOWMINIMIZED:
+					form.Show();
+					form.WindowState = FormWindowState.Minimized;
+					break;
+				case NativeMethods.SW_RESTORE:
+					form.Show();
+					form.WindowState = FormWindowState.Normal;
+					break;
+				default:
+					form.Show();
+					break;
+			}
+			return true;
+		}
+
+		public static bool SetForegroundWindow(IntPtr hWnd)
+		{
+			var form = Control.FromHandle(hWnd) as Form;
+			if (form == null)
+				return false;
+			form.Activate();
+			return true;
+		}
+
+		public static bool SetWindowPos(IntPtr hWnd, IntPtr hWndInsertAfter, int x, int y, int cx, int cy, uint flags)
+		{
+			Control control = Control.FromHandle(hWnd);
+			if (control == null)
+				return false;
+			control.Location = new System.Drawing.Point(x, y);
+			if ((flags & SWP_NOSIZE) == 0)
+				control.Size = new System.Drawing.Size(cx, cy);
+			return true;
+		}
+
+		/// <summary>
+		/// Only WM_SETREDRAW means something here: turning redraw back on repaints the control.
+		/// </summary>
+		public static IntPtr SendMessage(IntPtr hWnd, int msg, int wParam, int lParam)
+		{
+			Control control = Control.FromHandle(hWnd);
+			if (control != null && msg == WM_SETREDRAW && wParam != 0)
+				control.Invalidate(true);
+			return IntPtr.Zero;
+		}
+
+		/// <summary>
+		/// Compares as Explorer sorts names: case-insensitive, runs of digits by their numeric value.
+		/// </summary>
+		public static int StrCmpLogicalW(string x, string y)
+		{
+			int i = 0, j = 0;
+			while (i < x.Length && j < y.Length)
+			{
+				if (char.IsDigit(x[i]) && char.IsDigit(y[j]))
+				{
+					int si = i, sj = j;
+					while (i < x.Length && char.IsDigit(x[i])) i++;
+					while (j < y.Length && char.IsDigit(y[j])) j++;
+					string a = x.Substring(si, i - si).TrimStart('0'), b = y.Substring(sj, j - sj).TrimStart('0');
+					int result = a.Length != b.Length ? a.Length.CompareTo(b.Length) : string.CompareOrdinal(a, b);
+					if (result != 0)
+						return Math.Sign(result);
+				}
+				else
+				{
+					int result = string.Compare(x, i, y, j, 1, StringComparison.CurrentCultureIgnoreCase);
+					if (result != 0)
+						return Math.Sign(result);
+					i++;
+					j++;
+				}
+			}
+			return (x.Length - i).CompareTo(y.Length - j);
+		}
+
+		/// <summary>
+		/// Parent id from /proc/&lt;pid&gt;/stat (the field after the state); 0 where it can't be read.
+		/// </summary>
+		private static int GetParentProcessId(int processId)
+		{
+			try
+			{
+				string stat = File.ReadAllText("/proc/" + processId + "/stat");
+				string[] fields = stat.Substring(stat.LastIndexOf(')') + 2).Split(' ');
+				return int.Parse(fields[1]);
+			}
+			catch
+			{
+				return 0;
+			}
+		}
+
+		private sealed class Snapshot
+		{
+			public List<NativeMethods.PROCESSENTRY32> Entries;
+			public int Position;
+		}
+	}
+}

@@ -1,0 +1,4 @@
+namespace Devart.Shell.Compare
+{
+	public delegate void CodeCompareCloseHandler(object sender, CodeCompareCloseEventArgs args);
+}
