@@ -66,9 +66,9 @@ public class PipeServer<TCommand, TResult>
             PipeOptions.None,
             0, 
             0, 
-            pipeSecurity,
+            null, // Mono's pipes are sockets and take no ACL (pipeSecurity) nor extra rights
             HandleInheritability.None,
-            PipeAccessRights.ChangePermissions))
+            0))
           {
             if (!log) {
               Tracer.WriteInfo("Pipe worker waiting for connection. Pipe identificator: " + fReceivePipeIdentifier);

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Devart.CodeCompare.Ipc;
+using Devart.Common;
 using Devart.Common.Ipc;
 using Devart.Shell.Compare;
 
@@ -330,7 +331,7 @@ namespace CodeCompareCmd
 		/// </summary>
 		private IpcResult Compare_Folders(PipeIdentifier parentHandler)
 		{
-			var command = new IpcCommand(IpcCommandType.FolderCompare, parentHandler, forceThreeWay);
+			var command = new IpcCommand(IpcCommandType.FolderCompare, parentHandler, BlockedCaller);
 			command.SourceControl = SourceControl;
 			command.Items[0] = code;
 			command.Items[1] = file;
@@ -352,13 +353,13 @@ namespace CodeCompareCmd
 			if (validatedFile == ComparedItemInfo.Empty)
 				validatedFile.Type = ComparedItemType.File;
 
-			var command = new IpcCommand(IpcCommandType.FileCompare, parentHandler, forceThreeWay, useFileSystemWatcher);
+			var command = new IpcCommand(IpcCommandType.FileCompare, parentHandler, BlockedCaller);
 			command.SourceControl = SourceControl;
 			command.Items[0] = validatedCode;
 			command.Items[1] = validatedFile;
 			command.Items[2] = validatedBottomFile;
 
-			if (validatedBottomFile != ComparedItemInfo.Empty)
+			if (forceThreeWay || validatedBottomFile != ComparedItemInfo.Empty)
 				command.Layout = ComparisonLayout.ThreeWay;
 			return SendFileComparisonCommand(command);
 		}
@@ -414,6 +415,13 @@ namespace CodeCompareCmd
 		private bool useFileSystemWatcher;
 		private bool isFolderComparison;
 		private readonly string _doNotAskAgainYesKey = @"YesToAll";
+		// Option names (compared upper-cased): the short one is the initials, the Full one the whole name.
+		private const string _leftTitle = "-LT", _leftTitleFull = "-LEFTTITLE", _rightTitle = "-RT", _rightTitleFull = "-RIGHTTITLE";
+		private const string _bottomTitle = "-BT", _bottomTitleFull = "-BOTTOMTITLE", _leftRevision = "-LR", _leftRevisionFull = "-LEFTREVISION";
+		private const string _rightRevision = "-RR", _rightRevisionFull = "-RIGHTREVISION", _bottomRevision = "-BR", _bottomRevisionFull = "-BOTTOMREVISION";
+		private const string _leftRepoPath = "-LRP", _leftRepoPathFull = "-LEFTREPOPATH", _rightRepoPath = "-RRP", _rightRepoPathFull = "-RIGHTREPOPATH";
+		private const string _bottomRepoPath = "-BRP", _bottomRepoPathFull = "-BOTTOMREPOPATH", _threeWay = "-TW", _threeWayFull = "-THREEWAY";
+		private const string _useFileSystemWatcher = "-USEFILESYSTEMWATCHER", _gotoLine = "-GOTOLINE";
 		private ComparedItemInfo code = ComparedItemInfo.Empty;
 		private ComparedItemInfo file = ComparedItemInfo.Empty;
 		private ComparedItemInfo bottomFile = ComparedItemInfo.Empty;

@@ -58,13 +58,13 @@ namespace CodeCompareCmd
 
 		/// <summary>
 		/// Answers are cached per listener, failures included, so each listener is asked at most
-		/// once. Non-pipe listeners get Ok without a request.
+		/// once. Only an IDE listener is asked (it knows its projects); others get Ok without a request.
 		/// </summary>
 		public IpcResult CheckFileSupport(PipeIdentifier listener)
 		{
 			if (dict.TryGetValue(listener, out IpcResult r)) return r;
 
-			if (listener.ListenerType != ListenerType.Pipe)
+			if (listener.ListenerType != ListenerType.VisualStudio)
 				r = IpcResult.Ok;
 			else
 			{

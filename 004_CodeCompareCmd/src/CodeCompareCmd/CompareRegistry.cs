@@ -8,6 +8,7 @@ using Microsoft.Win32;
 using Devart.CodeCompare;
 using System.IO;
 using Devart.CodeCompare.Ipc;
+using Devart.Shell.Studio;
 
 namespace CodeCompareCmd
 {
@@ -250,6 +251,88 @@ namespace CodeCompareCmd
       {
         return false;
       }
+    }
+
+    private const string AllowAutoModeValue = "LC_AllowAutoMode";
+    private const string AllowStandaloneExistingWindowValue = "LC_AllowStandaloneExistingWindow";
+    private const string AskConfirmationValue = "LC_AskConfirmationWhenComparingMoreThan10MB";
+
+    public static Devart.CodeCompare.Ipc.EnvironmentChoiceBehavior EnvironmentChoiceBehavior
+    {
+      get { return GetEnvironmentChoiceBehavior(); }
+      set { SetEnvironmentChoiceBehavior(value); }
+    }
+
+    /// <summary>
+    /// The environment used last (the session GUID of its pipe).
+    /// </summary>
+    public static Guid RecentUsedId
+    {
+      get { return GetLastSessionGUID(); }
+      set { SetLastSessionGUID(value); }
+    }
+
+    public static ProcessStartInfo VSStartInfo
+    {
+      get { return GetVSFolderAndParamsVersion(); }
+    }
+
+    /// <summary>
+    /// The comparison app beside the launcher, or null when it is not there.
+    /// </summary>
+    public static ProcessStartInfo StandaloneStartInfo
+    {
+      get
+      {
+        string appPath = Path.Combine(Path.GetDirectoryName(typeof(CompareRegistry).Assembly.Location), "CodeCompare.exe");
+        return File.Exists(appPath) ? new ProcessStartInfo(appPath) { UseShellExecute = false } : null;
+      }
+    }
+
+    public static bool HostExeIsOutdated
+    {
+      get { return IsMSVSCompForUpdateRequire(); }
+    }
+
+    /// <summary>
+    /// Whether "-ENV AUTO" may pick Visual Studio; off unless the setting is stored.
+    /// </summary>
+    public static bool GetAllowAutoMode()
+    {
+      return GetSettingsFlag(AllowAutoModeValue, false);
+    }
+
+    /// <summary>
+    /// Whether "-ENV STANDALONE" may use a standalone window that is already open; on unless stored off.
+    /// </summary>
+    public static bool GetAllowStandaloneExistingWindow()
+    {
+      return GetSettingsFlag(AllowStandaloneExistingWindowValue, true);
+    }
+
+    /// <summary>
+    /// Whether to ask before comparing identical files or files over 10 MB; on unless stored off.
+    /// </summary>
+    public static bool AskConfirmationWhenComparingMoreThan10MB()
+    {
+      return GetSettingsFlag(AskConfirmationValue, true);
+    }
+
+    public static void SetAskConfirmationWhenComparingMoreThan10MB(bool value)
+    {
+      using (RegistryKey RK = Registry.CurrentUser.CreateSubKey(EnvTypeChoiceSubKey))
+        RK.SetValue(AskConfirmationValue, value.ToString());
+    }
+
+    private static bool GetSettingsFlag(string valueName, bool defaultValue)
+    {
+      using (RegistryKey RK = Registry.CurrentUser.OpenSubKey(EnvTypeChoiceSubKey, false))
+      {
+        bool value;
+        if (RK != null && Boolean.TryParse(Convert.ToString(RK.GetValue(valueName)), out value))
+          return value;
+      }
+      return defaultValue;
     }
   }
 }

@@ -177,7 +177,7 @@ namespace CodeCompareCmd
             switch (parameter)
             {
                 case "-MF":
-                case "-MergeFile":
+                case "-MERGEFILE":
                     // Upper-cased so that fillItemExtension can compare against upper-case names.
                     this.sourceControl = value.ToUpperInvariant();
                     return Executor.ArgumentType.CommandWithParameter;

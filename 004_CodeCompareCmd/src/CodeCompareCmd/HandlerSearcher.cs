@@ -514,7 +514,7 @@ namespace CodeCompareCmd
       }
       else
       {
-        m_compareProcessHelper.ShowError(Resources.NoStandaloneOrVsEnvironmentFound);
+        m_compareProcessHelper.ShowError(Devart.CodeCompare.Properties.Resources.NoStandaloneOrVsEnvironmentFound);
       }
     }
   }

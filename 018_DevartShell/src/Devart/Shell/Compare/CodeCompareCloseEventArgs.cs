@@ -2,12 +2,11 @@ using System;
 
 namespace Devart.Shell.Compare
 {
-	/// <summary>
-	/// A comparison has closed; ResultFilePath is the file it saved as its result, if any.
-	/// </summary>
+	/// <summary>Sent when a comparison closes: the file chosen as the merge result, if any.</summary>
 	public class CodeCompareCloseEventArgs : EventArgs
 	{
 		public CodeCompareCloseEventArgs()
+			: this(null)
 		{
 		}
 

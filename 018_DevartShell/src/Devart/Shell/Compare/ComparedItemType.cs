@@ -1,26 +1,29 @@
 namespace Devart.Shell.Compare
 {
 	/// <summary>
-	/// What a compared item is, and its role in a merge or a folder comparison.
+	/// What a compared item is: a plain file or folder, a side of a merge (mine, theirs, base,
+	/// result), or a state shown by the path box marker.
 	/// </summary>
 	public enum ComparedItemType
 	{
-		None,
+		None = 0,
 		NotDefined,
 		Unknown,
 		File,
 		TextFile,
+		Folder,
 		Code,
 		Bitmap,
-		Folder,
+		Resource,
 		BaseFile,
 		BaseFilePart,
 		MyFile,
 		TheirFile,
 		ResultFile,
+		MergeResult,
 		Missing,
 		NotEqualDependent,
 		NotEqualIndependent,
-		Offtopic,
+		Offtopic
 	}
 }

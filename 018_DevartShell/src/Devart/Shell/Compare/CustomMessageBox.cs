@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace Devart.Common
+namespace Devart.Shell.Compare
 {
 	/// <summary>
 	/// A message box whose buttons can carry their own captions, with an optional help link and check box.

@@ -1,6 +1,6 @@
 using System;
 
-namespace Devart.Common
+namespace Devart.Shell.Compare
 {
 	/// <summary>
 	/// Buttons of a <see cref="CustomMessageBox"/>. Ask and Donotaskagain return DialogResult.OK.
