@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
-using Devart.Common;
+using Devart.Shell.Compare;
 
 namespace Devart.FileCompare
 {

@@ -3,19 +3,25 @@ using System.Collections.Generic;
 namespace Devart.Shell.Compare
 {
 	/// <summary>
-	/// A compared item as the launcher sends it to the app: path, kind, title, language and the
-	/// merge details. Empty stands for "no item".
+	/// One side of a comparison as the launcher sends it. Items are equal when their type and file are
+	/// (no file and an empty name alike), so an item given only a title still counts as empty.
 	/// </summary>
-	public class ComparedItemInfo
+	public struct ComparedItemInfo
 	{
-		public static readonly ComparedItemInfo Empty = new ComparedItemInfo(ComparedItemType.None, string.Empty);
-
-		private readonly List<ConflictBlock> conflictBlocks = new List<ConflictBlock>();
-
 		public ComparedItemInfo(ComparedItemType type, string fileName)
+			: this()
 		{
 			this.Type = type;
 			this.FileName = fileName;
+			this.ConflictBlocks = new List<ConflictBlock>();
+		}
+
+		/// <summary>
+		/// A new empty item each time, so no two items share a conflict block list.
+		/// </summary>
+		public static ComparedItemInfo Empty
+		{
+			get { return new ComparedItemInfo(ComparedItemType.None, null); }
 		}
 
 		public ComparedItemType Type { get; set; }
@@ -36,9 +42,26 @@ namespace Devart.Shell.Compare
 
 		public int InitialLine { get; set; }
 
-		public List<ConflictBlock> ConflictBlocks
+		public List<ConflictBlock> ConflictBlocks { get; private set; }
+
+		public static bool operator ==(ComparedItemInfo a, ComparedItemInfo b)
 		{
-			get { return this.conflictBlocks; }
+			return a.Type == b.Type && (a.FileName ?? string.Empty) == (b.FileName ?? string.Empty);
+		}
+
+		public static bool operator !=(ComparedItemInfo a, ComparedItemInfo b)
+		{
+			return !(a == b);
+		}
+
+		public override bool Equals(object obj)
+		{
+			return obj is ComparedItemInfo && this == (ComparedItemInfo)obj;
+		}
+
+		public override int GetHashCode()
+		{
+			return (this.FileName ?? string.Empty).GetHashCode() ^ (int)this.Type;
 		}
 	}
 }
