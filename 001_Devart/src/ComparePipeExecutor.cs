@@ -38,7 +38,7 @@ internal sealed class ComparePipeExecutor : CompareExecutor
     /// </summary>
     protected override IpcResult SendFileComparisonCommand(IpcCommand command)
     {
-        if (ServiceManager.GetService<IFileCompareService>() != null)
+        if (ServiceManager.TryGetService<IFileCompareService>() != null)
         {
             IpcHelper.ProcessCommand(command);
             return IpcResult.Processed;
@@ -48,7 +48,7 @@ internal sealed class ComparePipeExecutor : CompareExecutor
 
     protected override IpcResult SendFolderComparisonCommand(IpcCommand command)
     {
-        if (ServiceManager.GetService<IFolderCompareService>() != null)
+        if (ServiceManager.TryGetService<IFolderCompareService>() != null)
         {
             IpcHelper.ProcessCommand(command);
             return IpcResult.Processed;

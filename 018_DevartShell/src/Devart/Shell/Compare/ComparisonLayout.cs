@@ -1,12 +1,18 @@
 namespace Devart.Shell.Compare
 {
-	/// <summary>How three or more compared files are laid out.</summary>
+	/// <summary>
+	/// How the panes of a comparison are laid out. The other versions' names for the horizontal
+	/// split are the same value.
+	/// </summary>
 	public enum ComparisonLayout
 	{
-		Auto = 0,
-		SplitHorizontally,
-		HorizontalLayout,
+		Auto,
 		VerticalLayout,
-		ThreeWay
+		HorizontalLayout,
+		SplitHorizontally = HorizontalLayout,
+		Horizontal = HorizontalLayout,
+		ThreeWay,
+		TwoFileMerge,
+		NowVsSaved
 	}
 }
