@@ -66,5 +66,17 @@ namespace Resources {
                 return ResourceManager.GetString("MsgFolderAlreadyOpened", resourceCulture);
             }
         }
+        
+        internal static string Information {
+            get {
+                return ResourceManager.GetString("Information", resourceCulture);
+            }
+        }
+        
+        internal static string LicenseDeactivated {
+            get {
+                return ResourceManager.GetString("LicenseDeactivated", resourceCulture);
+            }
+        }
     }
 }

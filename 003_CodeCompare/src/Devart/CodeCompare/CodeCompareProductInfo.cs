@@ -20,6 +20,12 @@ namespace Devart.CodeCompare
             get { return Assembly.GetExecutingAssembly().GetName().Version; }
         }
 
+        /// <summary>The full version for display, such as "5.5.11.0".</summary>
+        public string FullVersionStr
+        {
+            get { return this.Version.ToString(); }
+        }
+
         public bool LicenseSpecified
         {
             get { return false; }

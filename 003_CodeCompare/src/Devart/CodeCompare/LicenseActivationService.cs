@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 using System.Windows.Forms;
 using Devart.Activation;
+using LicensingService = Devart.Activation.LicensingService;
 using Devart.Common;
 
 namespace Devart.CodeCompare

@@ -18,6 +18,8 @@ namespace Devart.Shell.Compare
 			this.serviceProvider = serviceProvider;
 		}
 
+		public bool IsContextMenuShown { get; private set; }
+
 		public void ShowContextMenu(Control owner, ContextMenuInfo menuInfo, int x, int y, IShortcutProvider shortcutProvider)
 		{
 			ContextMenuStrip menu = new ContextMenuStrip();
@@ -44,7 +46,8 @@ namespace Devart.Shell.Compare
 				menu.Dispose();
 				return;
 			}
-			menu.Closed += (sender, e) => owner.BeginInvoke(new MethodInvoker(menu.Dispose));
+			menu.Closed += (sender, e) => { IsContextMenuShown = false; owner.BeginInvoke(new MethodInvoker(menu.Dispose)); };
+			IsContextMenuShown = true;
 			menu.Show(owner, x, y);
 		}
 

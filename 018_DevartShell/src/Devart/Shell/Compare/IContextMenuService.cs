@@ -7,6 +7,9 @@ namespace Devart.Shell.Compare
 	/// </summary>
 	public interface IContextMenuService
 	{
+		/// <summary>True while a context menu it showed is open.</summary>
+		bool IsContextMenuShown { get; }
+
 		void ShowContextMenu(Control owner, ContextMenuInfo menuInfo, int x, int y, IShortcutProvider shortcutProvider);
 	}
 }
