@@ -3,22 +3,27 @@ using System.Windows.Forms;
 using Devart.CodeCompare;
 using Devart.CodeCompare.Studio;
 using Devart.Shell;
+using Devart.Common;
+using Devart.Common.IoC;
+using Devart.Shell.Compare;
 using Devart.Shell.Studio;
 using Xunit;
 
+// The start test swaps process-wide services, and WinForms wants one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 public class StartTests
 {
-    class Shell : StudioShell
-    {
-        public Shell(StudioInitParameters parameters) : base(parameters) { }
-    }
-
     [Fact]
     public void ShellBuildsItsCommandsMenusAndToolbarsFromSetupUI()
     {
-        var shell = new Shell(new StudioInitParameters("test", new CodeCompareModule()));
+        // The start registers process-wide services; other tests keep theirs.
+        IocServiceProvider globalServices = GlobalServices.ServiceProvider;
+        IProductInfo productInfo = GlobalServices.ProductInfo;
+        GlobalServices.ServiceProvider = new IocServiceProvider();
+        var shell = new CodeCompareShell(new StudioInitParameters("test", new CodeCompareModule()));
         shell.Initialize();
-        using (Form form = shell.MainForm)
+        try
         {
             ICommand newCompare = ServiceManager.Commands.FindCommand(CodeCompareIDs.NewFileCompareCmd, CommandGroups.GetTextCompareGroup());
             Assert.Equal(CodeCompareSR.NewFileCompareCmdText, newCompare.Text);
@@ -39,6 +44,16 @@ public class StartTests
             Assert.True(compareMenu.Available);
             Assert.True(ServiceManager.CommandBars.FindBar(CodeCompareIDs.CodeCompareToolbar).Visible);
             ServiceManager.UIContexts.SetUIContextActive(CommandGroups.GetActivationGroup(), false);
+
+            // No licence exists, so a licensed feature is refused.
+            Assert.False(GlobalServices.ServiceProvider.Resolve<ILicenseChecker>().CheckLicense(ProFeature.StructureComparison));
+        }
+        finally
+        {
+            shell.MainForm.Dispose();
+            ServiceManager.Clear();
+            GlobalServices.ServiceProvider = globalServices;
+            GlobalServices.ProductInfo = productInfo;
         }
     }
 }

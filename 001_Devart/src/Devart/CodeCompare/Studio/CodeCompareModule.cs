@@ -2,6 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using Devart.Common;
 using Devart.Common.IoC;
+using Devart.FileCompare;
 using Devart.Shell;
 using Devart.Shell.Compare;
 using Devart.Shell.Utils;
@@ -10,7 +11,8 @@ namespace Devart.CodeCompare.Studio
 {
 	/// <summary>
 	/// The comparison module of the standalone app: it registers the global services the
-	/// comparison documents resolve and sets up the comparison commands, bars and UI contexts.
+	/// comparison documents resolve (licence checker and product info among them) and sets up the
+	/// comparison commands, bars and UI contexts.
 	/// </summary>
 	[Guid("5D2C5C0B-4B0E-4D43-9A36-2E1E0E4D7A11")]
 	internal sealed class CodeCompareModule : CommandTargetHelper, IModule
@@ -21,10 +23,15 @@ namespace Devart.CodeCompare.Studio
 		public void Attach()
 		{
 			IocServiceProvider services = GlobalServices.ServiceProvider;
+			GlobalServices.ProductInfo = new CodeCompareProductInfo();
+			services.Add(typeof(ILicenseChecker), CodeCompareUtils.GetTrialCheckerType());
+			services.Add(typeof(LicenseActivationService), new LicenseActivationService());
+			LicenseForm.Activate = key => services.Resolve<LicenseActivationService>().ActivateLicense(key);
 			services.Add(typeof(IActionService), typeof(ActionService));
 			services.Add(typeof(IMessageService), typeof(MessageService));
 			services.Add(typeof(IOperationFailedProvider), typeof(OperationFailedProvider));
 			services.Add(typeof(ColorProvider), typeof(StudioColorProvider));
+			services.Add(typeof(MemoryTrackService), typeof(MemoryTrackService));
 		}
 
 		/// <summary>
@@ -33,6 +40,18 @@ namespace Devart.CodeCompare.Studio
 		public void SetupUI()
 		{
 			CodeCompareUI.SetupUI();
+			this.RegisterCommandHandlers(CodeCompareIDs.GoProCmd, CommandGroups.GetTextCompareGroup(), this.OnGoPro, this.OnAlwaysEnabled);
+		}
+
+		/// <summary>Going pro means entering a licence key.</summary>
+		private void OnGoPro(ICommand command, ref CommandStatus status, object parameter)
+		{
+			LicenseForm.Show(GlobalServices.ProductInfo);
+		}
+
+		private void OnAlwaysEnabled(ICommand command, ref CommandStatus status, object parameter)
+		{
+			command.Enabled = true;
 		}
 
 		public void Detach()

@@ -1,0 +1,14 @@
+using System;
+using System.Windows.Forms;
+using Devart.CodeCompare.Studio;
+using Devart.Shell.Studio;
+
+/// <summary>The comparison app's start: the shell with its modules, run until its window closes.</summary>
+internal static class Program
+{
+	[STAThread]
+	private static void Main()
+	{
+		new CodeCompareShell(new StudioInitParameters(Application.ProductName, new CodeCompareModule(), new IpcStudioModule())).Run();
+	}
+}
