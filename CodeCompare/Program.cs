@@ -1,5 +1,4 @@
 using System;
-using System.Windows.Forms;
 using Devart.CodeCompare.Studio;
 using Devart.Shell.Studio;
 
@@ -9,6 +8,6 @@ internal static class Program
 	[STAThread]
 	private static void Main()
 	{
-		new CodeCompareShell(new StudioInitParameters(Application.ProductName, new CodeCompareModule(), new IpcStudioModule())).Run();
+		new CodeCompareShell(new StudioInitParameters(typeof(Program).Assembly.GetName().Name, new CodeCompareModule(), new IpcStudioModule())).Run();
 	}
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Reflection;
-using System.Windows.Forms;
 using Devart.Common;
 using Devart.Shell.Interfaces;
 
@@ -56,7 +55,7 @@ namespace Devart.CodeCompare
             this.currentLicense = new LicenseInfo(licenseType, userName);
         }
 
-        /// <summary>Product names are the application's name; other strings are empty.</summary>
+        /// <summary>Product names are the assembly's name; other strings are empty.</summary>
         public string GetString(ProductInfoString id)
         {
             switch (id)
@@ -66,7 +65,7 @@ namespace Devart.CodeCompare
                 case ProductInfoString.ShortProductName:
                 case ProductInfoString.ShortDisplayName:
                 case ProductInfoString.RegistryKeyName:
-                    return Application.ProductName;
+                    return Assembly.GetExecutingAssembly().GetName().Name;
                 case ProductInfoString.VersionString:
                 case ProductInfoString.FileVersion:
                     return this.Version.ToString();
