@@ -31,7 +31,7 @@ namespace Devart.CodeCompare.Studio
 			services.Add(typeof(IMessageService), typeof(MessageService));
 			services.Add(typeof(IOperationFailedProvider), typeof(OperationFailedProvider));
 			services.Add(typeof(ColorProvider), typeof(StudioColorProvider));
-			services.Add(typeof(MemoryTrackService), typeof(MemoryTrackService));
+			services.Add(typeof(MemoryTrackService), typeof(StudioMemoryTrackService));
 		}
 
 		/// <summary>

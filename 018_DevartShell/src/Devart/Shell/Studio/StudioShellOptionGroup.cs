@@ -11,6 +11,13 @@ namespace Devart.Shell.Studio
 		private readonly Dictionary<string, object> defaults = new Dictionary<string, object>();
 		private readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
+		/// <summary>Starts with the shell's comparison options: the memory check is on.</summary>
+		public StudioShellOptionGroup()
+		{
+			this.AddOption(Compare.ComparisonOptions.IgnoreMemorySafetyCheckName, false);
+			this.AddOption(Compare.ComparisonOptions.MinimumFileSizeToOptimalOptionsName, 524288);
+		}
+
 		public object GetValue(string name)
 		{
 			object value;
