@@ -134,6 +134,11 @@ namespace Devart.FolderCompare
 			get { return ResourceManager.GetString("MsgFolderAlreadyOpened", Culture); }
 		}
 
+		internal static string NewFolderName
+		{
+			get { return ResourceManager.GetString("NewFolderName", Culture); }
+		}
+
 		internal static string NodeRef
 		{
 			get { return ResourceManager.GetString("NodeRef", Culture); }
