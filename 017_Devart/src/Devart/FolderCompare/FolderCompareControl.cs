@@ -70,7 +70,12 @@ namespace Devart.FolderCompare
 			serviceProvider.AddService(typeof(FolderCompareControl), this);
 			serviceProvider.AddService(typeof(ILogService), _logManager);
 			DiffLogProviders.SetServiceProvider(serviceProvider);
-			FolderComparePalette.Instance.UpdateColors(GetColorProvider());
+			if (serviceProvider.CanResolve(typeof(ColorProvider)))
+			{
+				ColorProvider colorProvider = serviceProvider.Resolve<ColorProvider>();
+				FolderComparePalette.Instance.UpdateColors(colorProvider);
+				colorProvider.Changed += ColorProvider_Changed;
+			}
 
 			_sourcePathBox = CreatePathBox(true);
 			_targetPathBox = CreatePathBox(false);
@@ -99,9 +104,9 @@ namespace Devart.FolderCompare
 			StartComparison();
 		}
 
-		private ColorProvider GetColorProvider()
+		private void ColorProvider_Changed(object sender, EventArgs e)
 		{
-			return _serviceProvider.CanResolve(typeof(ColorProvider)) ? _serviceProvider.Resolve<ColorProvider>() : new ColorProvider();
+			FolderComparePalette.Instance.UpdateColors((ColorProvider)sender);
 		}
 
 		private TextBox CreatePathBox(bool isSource)
@@ -564,6 +569,10 @@ namespace Devart.FolderCompare
 			{
 				_comparisonNumber++;
 				_options.OptionChanged -= Options_OptionChanged;
+				if (_serviceProvider.CanResolve(typeof(ColorProvider)))
+				{
+					_serviceProvider.Resolve<ColorProvider>().Changed -= ColorProvider_Changed;
+				}
 				if (_fileComparer != null)
 				{
 					_fileComparer.Dispose();

@@ -91,7 +91,7 @@ namespace Devart.Shell.Compare.TreeViewEx
 
 		public ImageList Images { get; set; }
 
-		public new HScrollBar HScroll
+		public HScrollBar HScroll
 		{
 			get { return hScroll; }
 		}
