@@ -47,6 +47,7 @@ namespace Devart.FolderCompare
 		private bool _isSourcePanelActive = true;
 		private int _comparisonNumber;
 		private IFileComparer _fileComparer;
+		private readonly SynchronizationContext _uiContext;
 
 		#endregion
 
@@ -57,6 +58,8 @@ namespace Devart.FolderCompare
 		public FolderCompareControl(IocServiceProvider serviceProvider, ComparedArgs comparedArgs)
 		{
 			_serviceProvider = serviceProvider;
+			// The comparison ends on a worker thread; its result is shown on this (the UI) thread.
+			_uiContext = SynchronizationContext.Current ?? new WindowsFormsSynchronizationContext();
 			_options = GlobalServices.OptionsStorage.GetOptions<FolderCompareOptions>();
 			_logManager = new LogManager(serviceProvider);
 			_searchService = new SearchService(this);
@@ -492,7 +495,7 @@ namespace Devart.FolderCompare
 			_targetFileSystem = DiffLogProviders.CreateFileSystemOperations(_targetFolder);
 			_engine = new FolderComparisonEngine(this, DiffLogProviders.CreateTreeProvider(_sourceFolder), DiffLogProviders.CreateTreeProvider(_targetFolder),
 				_sourceFileSystem, _targetFileSystem);
-			_engine.AddCompareCompletedHandler((sender, e) => SafeInvoker.BeginInvoke(new Action<FolderComparerResult, int>(ShowResult), e.Root, number));
+			_engine.AddCompareCompletedHandler((sender, e) => _uiContext.Post(state => ShowResult(e.Root, number), null));
 			FolderComparisonEngine engine = _engine;
 			ThreadPool.QueueUserWorkItem(state => engine.StartComparison());
 		}
@@ -524,6 +527,11 @@ namespace Devart.FolderCompare
 
 		public void OnOperationFailed(Exception ex)
 		{
+			if (SynchronizationContext.Current != _uiContext)
+			{
+				_uiContext.Post(state => OnOperationFailed(ex), null);
+				return;
+			}
 			_isBusy = false;
 			IOperationFailedProvider provider = _serviceProvider.TryResolve<IOperationFailedProvider>();
 			if (provider != null)
