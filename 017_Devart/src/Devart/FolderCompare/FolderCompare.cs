@@ -491,7 +491,7 @@ namespace Devart.FolderCompare
 
         public string Description
         {
-            get { return "Navigate to next Diff"; }
+            get { return "Navigate to previous Diff"; }
         }
 
         bool Devart.Common.IoC.IAction.Execute(object[] args)

@@ -55,8 +55,7 @@ namespace Devart.FolderCompare
 
     public void UpdateVisuals()
     {
-      // The checkbox is inverted: checked means CompareContentIfSizesAndDatesEqual is false.
-      cbContentOptionModificationDate.Checked = !options.CompareContentIfSizesAndDatesEqual;
+      cbContentOptionModificationDate.Checked = options.CompareContentIfSizesAndDatesEqual;
       // Setting Checked fires the radio handlers. They write back the same mode and enable or
       // disable the three rule checkboxes to match.
       rbContentOptionBinary.Checked = (options.CompareContentMode == CompareContentMode.Binary);
@@ -109,7 +108,7 @@ namespace Devart.FolderCompare
       this.cbContentOptionModificationDate.Text = "Compare content even when size and modified date are the same";
       this.cbContentOptionModificationDate.UseVisualStyleBackColor = true;
       this.cbContentOptionModificationDate.CheckedChanged += new System.EventHandler((object sender, EventArgs e) =>  {
-        options.CompareContentIfSizesAndDatesEqual = !cbContentOptionModificationDate.Checked;;
+        options.CompareContentIfSizesAndDatesEqual = cbContentOptionModificationDate.Checked;;
       });
       // 
       // rbContentOptionBinary

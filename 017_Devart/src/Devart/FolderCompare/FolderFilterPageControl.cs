@@ -56,8 +56,8 @@ namespace Devart.FolderCompare
 			// value does not overwrite the stored byte count.
 			m_updatingVisuals = true;
 
-			// One checkbox drives both flags, so it shows checked if either flag is set.
-			m_skipSystemCheckBox.Checked = m_folderCompareOptions.CompareSystemFiles || m_folderCompareOptions.CompareHiddenFiles;
+			// One checkbox drives both flags, so it shows checked if either kind is skipped.
+			m_skipSystemCheckBox.Checked = !m_folderCompareOptions.CompareSystemFiles || !m_folderCompareOptions.CompareHiddenFiles;
 
 			m_skipFilesMoreThanCheckBox.Checked = m_folderCompareOptions.IsSkipFilesMoreThenBytes;
 			m_skippingFileSizeUnits.Enabled = m_folderCompareOptions.IsSkipFilesMoreThenBytes;
@@ -199,8 +199,8 @@ namespace Devart.FolderCompare
 			this.m_skipSystemCheckBox.UseVisualStyleBackColor = true;
 			this.m_skipSystemCheckBox.CheckedChanged += new System.EventHandler(delegate(object sender, System.EventArgs e)
 				{
-					this.m_folderCompareOptions.CompareSystemFiles = this.m_skipSystemCheckBox.Checked;
-					this.m_folderCompareOptions.CompareHiddenFiles = this.m_skipSystemCheckBox.Checked;
+					this.m_folderCompareOptions.CompareSystemFiles = !this.m_skipSystemCheckBox.Checked;
+					this.m_folderCompareOptions.CompareHiddenFiles = !this.m_skipSystemCheckBox.Checked;
 				});
 			// 
 			// m_includeFileFilterBox
