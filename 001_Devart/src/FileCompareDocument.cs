@@ -65,8 +65,8 @@ sealed class FileCompareDocument : CompareDocumentBase, IFileCompareDocument, IT
   /// </summary>
   internal FileCompareControl GetFileCompareControl()
   {
-    if (DocumentProvider.CanResolve(typeof(FileCompareControl)))
-      return DocumentProvider.Resolve<FileCompareControl>();
+    if (GetServiceProvider().CanResolve(typeof(FileCompareControl)))
+      return GetServiceProvider().Resolve<FileCompareControl>();
     return null;
   }
 
@@ -96,7 +96,7 @@ sealed class FileCompareDocument : CompareDocumentBase, IFileCompareDocument, IT
 
   #region Private Methods
 
-  protected override string GetHelpUrl()
+  protected override string GetHelpTopic()
   {
     return OnlineDocumentationHelper.FileCompareHelpUrl;
   }
@@ -156,9 +156,9 @@ sealed class FileCompareDocument : CompareDocumentBase, IFileCompareDocument, IT
 
   #region InitBase Members
 
-  protected override IocDocumentView CreateCompareHelper()
+  protected override IocDocumentView CreateView()
   {
-    return new StructureNavigatorHost(DocumentProvider);
+    return new StructureNavigatorHost(GetServiceProvider());
   }
 
   /// <summary>
@@ -168,15 +168,15 @@ sealed class FileCompareDocument : CompareDocumentBase, IFileCompareDocument, IT
   protected override void RegisterServices()
   {
     base.RegisterServices();
-    DocumentProvider.Add(typeof (IFileCompareDocument), this);
-    DocumentProvider.Add(typeof(IComparableHostFactory), typeof(ComparableHostFactory));
-    DocumentProvider.Add(typeof(StudioDragDropService), typeof(StudioDragDropService));
-    DocumentProvider.Add(typeof(IFileObserver), typeof(StudioFileObserver));
-    DocumentProvider.Add(typeof(ILanguageObtainService), typeof(LanguageParserResolver));
-    DocumentProvider.Add(typeof(IStudioFilesHelper), typeof(StudioFilesHelper));
+    GetServiceProvider().Add(typeof (IFileCompareDocument), this);
+    GetServiceProvider().Add(typeof(IComparableHostFactory), typeof(ComparableHostFactory));
+    GetServiceProvider().Add(typeof(StudioDragDropService), typeof(StudioDragDropService));
+    GetServiceProvider().Add(typeof(IFileObserver), typeof(StudioFileObserver));
+    GetServiceProvider().Add(typeof(ILanguageObtainService), typeof(LanguageParserResolver));
+    GetServiceProvider().Add(typeof(IStudioFilesHelper), typeof(StudioFilesHelper));
   }
 
-  protected override void RegisterLanguageActions(IActionService actionService)
+  protected override void RegisterActions(IActionService actionService)
   {
     actionService.RegisterAction<ChooseLanguageAction>();
     actionService.RegisterAction<ChooseCSharpLanguageAction>();
@@ -193,7 +193,7 @@ sealed class FileCompareDocument : CompareDocumentBase, IFileCompareDocument, IT
     actionService.RegisterAction<ChooseXMLLanguageAction>();
   }
 
-  protected override void RegisterActions(ActionRegistry actionRegistry)
+  protected override void ConfigureActionRegistry(ActionRegistry actionRegistry)
   {
     actionRegistry.RegisterAction(typeof(CycleInputFocusByTabAction), StringLookup.hn(-326489459), CommandGroups.GetFileCompareGroup());
 
@@ -299,7 +299,7 @@ sealed class FileCompareDocument : CompareDocumentBase, IFileCompareDocument, IT
   /// </summary>
   private void Execute_ChooseLanguageAction(ICommand sender, ref CommandStatus status, object tag)
   {
-    var chooseAction = (ChooseLanguageAction)DocumentProvider.Resolve<ActionRegistry>().GetAction2(sender.Name, sender.Group);
+    var chooseAction = (ChooseLanguageAction)GetServiceProvider().Resolve<ActionRegistry>().GetAction2(sender.Name, sender.Group);
     if (chooseAction == null)
     {
       status = CommandStatus.Unknown;
@@ -314,7 +314,7 @@ sealed class FileCompareDocument : CompareDocumentBase, IFileCompareDocument, IT
   {
     // The cast result is used without a null check, so the command must always map to a
     // ChooseLanguageAction.
-    var chooseAction = (ChooseLanguageAction)DocumentProvider.Resolve<ActionRegistry>().GetAction2(sender.Name, sender.Group);
+    var chooseAction = (ChooseLanguageAction)GetServiceProvider().Resolve<ActionRegistry>().GetAction2(sender.Name, sender.Group);
     sender.Enabled = chooseAction.Enabled;
 
     IListCommand listCommand = sender as IListCommand;

@@ -22,10 +22,10 @@ namespace Devart.FileCompare
 				FileTextEditor fileEditor = new FileTextEditor(compareUnit.ComparedFile.File);
 				fileEditor.LanguageType = LanguageCatalog.DetectLanguage(compareUnit.ComparedFile);
 				if (control != null)
-					fileEditor.EditControl.TabPressed += delegate(object sender, Devart.Shell.TextEditor.TabKeyEventArgs e)
+					fileEditor.EditControl.TabPressed += delegate(object sender, Devart.Shell.HandledParamEventArgs<bool> e)
 					{
 						if (GlobalServices.OptionsStorage.GetOptions<CodeCompareOptions>().CycleInputFocusByTab && fileEditor.SelectedText.Length == 0)
-							e.Handled = e.Forward ? control.ActionService.ExecuteAction<ActivateNextAction>() : control.ActionService.ExecuteAction<ActivatePreviousAction>();
+							e.Handled = e.Param ? control.ActionService.ExecuteAction<ActivateNextAction>() : control.ActionService.ExecuteAction<ActivatePreviousAction>();
 					};
 				editor = fileEditor;
 			}

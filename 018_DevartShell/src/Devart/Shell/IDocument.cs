@@ -19,6 +19,8 @@ namespace Devart.Shell
 
 		bool Modified { get; }
 
+		object UndoManager { get; }
+
 		IDocumentWindow Window { get; set; }
 
 		void Load(string fileName);

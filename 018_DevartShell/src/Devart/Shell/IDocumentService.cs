@@ -14,7 +14,7 @@ namespace Devart.Shell
 
 		event DocumentSavingEventHandler DocumentSaving;
 
-		IDocument ActiveDocument { get; }
+		IDocument ActiveDocument { get; set; }
 
 		int Count { get; }
 

@@ -33,6 +33,7 @@ namespace Devart.Shell.Studio
 		public IDocument ActiveDocument
 		{
 			get { return this.activeDocument; }
+			set { this.SetActive(value); }
 		}
 
 		public int Count

@@ -11,14 +11,14 @@ namespace Devart.Shell.TextEditor
 	/// </summary>
 	public class PaneTextEditor : ITextEditorEx
 	{
-		private readonly TextEditControl control;
+		private readonly CustomSyntaxEdit control;
 		private readonly Dictionary<string, object> properties = new Dictionary<string, object>();
 		private readonly SpanTracker spanTracker = new SpanTracker();
 		private TextChangedEventHandler textChanged;
 
 		public PaneTextEditor()
 		{
-			this.control = new TextEditControl();
+			this.control = new CustomSyntaxEdit();
 			this.control.TextChangedEx += delegate
 			{
 				if (this.textChanged != null)
@@ -31,7 +31,7 @@ namespace Devart.Shell.TextEditor
 			};
 		}
 
-		public TextEditControl EditControl
+		public CustomSyntaxEdit EditControl
 		{
 			get { return this.control; }
 		}
@@ -96,8 +96,8 @@ namespace Devart.Shell.TextEditor
 
 		public Rectangle Selection
 		{
-			get { return this.control.Selection; }
-			set { this.control.Selection = value; }
+			get { return this.control.SelectionBounds; }
+			set { this.control.SelectionBounds = value; }
 		}
 
 		public string SelectedText

@@ -48,7 +48,7 @@ namespace Devart.Shell.TextEditor
 		public event EventHandler TextChangedEx;
 		public event EventHandler CaretMoved;
 		public event EventHandler Scrolled;
-		public event EventHandler<TabKeyEventArgs> TabPressed;
+		public event EventHandler<HandledParamEventArgs<bool>> TabPressed;
 
 		#region Text
 
@@ -171,7 +171,7 @@ namespace Devart.Shell.TextEditor
 		/// The selection as a rectangle: Location is the start (column, line), Width and Height the
 		/// column and line distance to the end, so an empty selection has zero size.
 		/// </summary>
-		public Rectangle Selection
+		public Rectangle SelectionBounds
 		{
 			get
 			{
@@ -521,7 +521,7 @@ namespace Devart.Shell.TextEditor
 				case Keys.Home: p = e.Control ? Point.Empty : new Point(0, p.Y); break;
 				case Keys.End: p = e.Control ? new Point(this.lines[this.lines.Count - 1].Length, this.lines.Count - 1) : new Point(this.lines[p.Y].Length, p.Y); break;
 				case Keys.Tab:
-					TabKeyEventArgs args = new TabKeyEventArgs(!shift);
+					HandledParamEventArgs<bool> args = new HandledParamEventArgs<bool>(!shift);
 					if (this.TabPressed != null)
 						this.TabPressed(this, args);
 					if (!args.Handled && !shift)
