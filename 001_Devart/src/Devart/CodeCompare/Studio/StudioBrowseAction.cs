@@ -1,5 +1,4 @@
 using Devart.Shell.Studio;
-using Devart.Studio;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -8,15 +7,9 @@ using Devart.Shell.TextCompare;
 using Devart.Shell.Compare;
 using Devart.Shell.Utils;
 using Devart.Shell;
-using Devart.Shell.Studio.Stubs;
-using Devart.Shell.CommonRes;
-using Devart.FolderCompare;
 using Devart.FileCompare;
 using Devart.Common.IoC;
-using Devart.FolderCompare.Controller;
-using Devart.FolderCompare.Options;
 using Devart.CodeCompare;
-using Devart.CodeCompare.Shell.Compare;
 
 namespace Devart.CodeCompare.Studio
 {
@@ -38,7 +31,7 @@ namespace Devart.CodeCompare.Studio
     ServiceProvider.Resolve<IMessageService>().ShowMessage(CodeCompareSR.MsgFileAlreadyOpened, MessageBoxIcon.Exclamation);
     return false;
    }
-   bool res = FileValidator.ValidateFile(filePath);
+   bool res = FileValidator.ValidateSingleFile(filePath);
    return res;
   }
 
@@ -54,7 +47,7 @@ namespace Devart.CodeCompare.Studio
    unitTypes = LanguageCatalog.DetectLanguageFromFile(baseUnit.ComparedFile, out fallback);
    // Plain text detected without fallback gets a generated name from the language name,
    // lower-cased, instead of the raw extension.
-   if (!fallback && unitTypes == LanguageTypes.PlainText)
+   if (!fallback && unitTypes == LanguageTypes.Text)
     baseExt = String.Format(StudioLexAuAsmEditors.AutoName + CodeCompareSR.MsgNoFileTypeSuffix, LanguageCatalog.GetLanguageName(unitTypes)).ToLower();
    foreach (CompareUnit unit in CompareControl.UnitsContainer)
     if (unit != baseUnit)
