@@ -2,11 +2,10 @@ using System;
 
 namespace Devart.Shell
 {
-	/// <summary>Knows the modules of the shell by their GUID.</summary>
+	/// <summary>The shell's loaded modules, found by their type's GUID.</summary>
 	public interface IModuleManager
 	{
-		bool IsModuleLoaded(Guid id);
-
-		IModule LoadModule(Guid id);
+		/// <summary>The loaded module whose type has this GUID, or null.</summary>
+		IModule LoadModule(Guid moduleGuid);
 	}
 }
