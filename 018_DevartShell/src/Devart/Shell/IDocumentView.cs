@@ -11,6 +11,6 @@ namespace Devart.Shell
 
 		Control Control { get; }
 
-		bool Visible { get; }
+		bool Visible { get; set; }
 	}
 }

@@ -68,6 +68,11 @@ namespace Devart.Shell
 			get { return GetService<IImageService>(); }
 		}
 
+		public static ITextEditorService TextEditors
+		{
+			get { return GetService<ITextEditorService>(); }
+		}
+
 		public static IErrorListService ErrorList
 		{
 			get { return GetService<IErrorListService>(); }

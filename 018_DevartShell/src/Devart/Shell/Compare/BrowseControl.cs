@@ -15,6 +15,9 @@ namespace Devart.Shell.Compare
 	/// </summary>
 	public class BrowseControl : UserControl
 	{
+		/// <summary>The file dialogs' filters; the text and all-files filters come last.</summary>
+		public static readonly string[] FileExtensions = { "Text files (*.txt)|*.txt", "All files (*.*)|*.*" };
+
 		private readonly IocServiceProvider serviceProvider;
 		private readonly BrowseControlMode mode;
 		private readonly int index;

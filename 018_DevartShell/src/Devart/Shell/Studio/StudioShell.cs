@@ -78,6 +78,7 @@ namespace Devart.Shell.Studio
 			ServiceManager.AddService(typeof(IVisualStyleService), new VisualStyleService());
 			ServiceManager.AddService(typeof(IImageService), new ImageService());
 			ServiceManager.AddService(typeof(IShortcutManager), new ShortcutManager());
+			ServiceManager.AddService(typeof(ITextEditorService), new TextEditorService());
 			ServiceManager.AddService(typeof(IModuleManager), new ModuleManager(this.parameters.Modules));
 
 			this.SetupUI(commands, commandBars);
