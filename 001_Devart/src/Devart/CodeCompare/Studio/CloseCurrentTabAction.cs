@@ -54,7 +54,7 @@ namespace Devart.CodeCompare.Studio
                 {
                     return false;
                 }
-                IntPtr mainWindowHandle = Process.GetCurrentProcess().MainWindowHandle;
+                IntPtr mainWindowHandle = AppCloseListener.Instance.MainWindowHandle;
                 IntPtr activeWindowHandle = UnsafeNativeMethods.GetForegroundWindow();
                 // Enabled only while the main window is in the foreground, so Escape in other
                 // windows of the process does nothing.

@@ -32,6 +32,7 @@ namespace Devart.CodeCompare.Studio
 			services.Add(typeof(IOperationFailedProvider), typeof(OperationFailedProvider));
 			services.Add(typeof(ColorProvider), typeof(StudioColorProvider));
 			services.Add(typeof(MemoryTrackService), typeof(StudioMemoryTrackService));
+			services.Resolve<IActionService>().RegisterAction(typeof(CloseCurrentTabAction), new CloseCurrentTabAction(services));
 		}
 
 		/// <summary>
@@ -41,6 +42,22 @@ namespace Devart.CodeCompare.Studio
 		{
 			CodeCompareUI.SetupUI();
 			this.RegisterCommandHandlers(CodeCompareIDs.GoProCmd, CommandGroups.GetTextCompareGroup(), this.OnGoPro, this.OnAlwaysEnabled);
+			this.RegisterCommandHandlers(CodeCompareIDs.CloseCurrentTabCmd, CommandGroups.GetTextCompareGroup(), this.OnCloseCurrentTab, this.OnCloseCurrentTabUpdate);
+		}
+
+		private static IAction CloseCurrentTab
+		{
+			get { return GlobalServices.ServiceProvider.Resolve<IActionService>().GetAction<CloseCurrentTabAction>(); }
+		}
+
+		private void OnCloseCurrentTab(ICommand command, ref CommandStatus status, object parameter)
+		{
+			CloseCurrentTab.Execute();
+		}
+
+		private void OnCloseCurrentTabUpdate(ICommand command, ref CommandStatus status, object parameter)
+		{
+			command.Enabled = CloseCurrentTab.Enabled;
 		}
 
 		/// <summary>Going pro means entering a licence key.</summary>
