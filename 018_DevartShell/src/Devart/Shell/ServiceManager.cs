@@ -133,6 +133,8 @@ namespace Devart.Shell
 		{
 			IWindowService windows = TryGetService<IWindowService>();
 			Control owner = windows != null ? windows.DialogOwner as Control : null;
+			if (owner != null && owner.IsDisposed)
+				owner = null;
 			if (owner != null && owner.InvokeRequired)
 			{
 				owner.BeginInvoke(new Action<object, Exception>(HandleExceptionThreadSafe), sender, exception);
