@@ -35,6 +35,7 @@ namespace Devart.Shell.Studio
 			this.Controls.Add(this.statusStrip);
 			this.MainMenuStrip = this.menuStrip;
 			this.updateTimer.Tick += (s, e) => this.UpdateCommands(this.commandItems.Keys);
+			this.tabControl.MouseUp += this.OnTabMouseUp;
 		}
 
 		public TabControl DocumentTabs
@@ -114,6 +115,35 @@ namespace Devart.Shell.Studio
 			this.UpdateBarVisibility();
 			this.UpdateCommands(this.commandItems.Keys);
 			this.updateTimer.Start();
+		}
+
+		/// <summary>Ctrl+F4 closes the active document window.</summary>
+		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+		{
+			IWindowService windows = ServiceManager.TryGetService<IWindowService>();
+			if (keyData == (Keys.Control | Keys.F4) && windows != null && windows.ActiveDocumentWindow != null)
+			{
+				windows.ActiveDocumentWindow.Close();
+				return true;
+			}
+			return base.ProcessCmdKey(ref msg, keyData);
+		}
+
+		/// <summary>A middle click on a tab closes its document window.</summary>
+		private void OnTabMouseUp(object sender, MouseEventArgs e)
+		{
+			if (e.Button != MouseButtons.Middle)
+				return;
+			for (int i = 0; i < this.tabControl.TabCount; i++)
+			{
+				if (this.tabControl.GetTabRect(i).Contains(e.Location))
+				{
+					IDocument document = ServiceManager.Documents.Documents.FirstOrDefault(d => d.Window is DocumentWindow && ((DocumentWindow)d.Window).Page == this.tabControl.TabPages[i]);
+					if (document != null)
+						document.Window.Close();
+					return;
+				}
+			}
 		}
 
 		protected override void OnFormClosed(FormClosedEventArgs e)

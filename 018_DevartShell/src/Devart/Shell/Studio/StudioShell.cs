@@ -93,6 +93,21 @@ namespace Devart.Shell.Studio
 			}
 			this.mainForm.BuildCommandBars(commands, commandBars);
 			this.CreateToolWindows(uiContexts);
+			this.mainForm.FormClosing += this.OnMainFormClosing;
+		}
+
+		/// <summary>The documents close with the window; one that refuses keeps the window open.</summary>
+		private void OnMainFormClosing(object sender, FormClosingEventArgs e)
+		{
+			IDocumentService documents = ServiceManager.Documents;
+			foreach (IDocument document in new List<IDocument>(documents.Documents))
+			{
+				if (!documents.CloseDocument(document, SaveOptions.Prompt))
+				{
+					e.Cancel = true;
+					return;
+				}
+			}
 		}
 
 		/// <summary>Shows the main window and returns when it is closed.</summary>
