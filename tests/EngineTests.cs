@@ -98,6 +98,8 @@ public class EngineTests
 		engine.SymbolComparison = SymbolComparisonType.CaseSensitive;
 		ITextCompareResults bySymbol = Compare(engine, "int value1 = 0;", "int value2 = 0;");
 		Assert.Equal("0:9+1", Inline(bySymbol.TargetBlocks[0]));
+		// A letter two different words happen to share is not shown as kept.
+		Assert.Equal("0:4+3", Inline(Compare(engine, "int abc;", "int xbz;").SourceBlocks[0]));
 		engine.SymbolComparison = SymbolComparisonType.None;
 		Assert.Empty(Compare(engine, "int value1 = 0;", "int value2 = 0;").SourceBlocks[0].InlineDifferences);
 	}

@@ -649,8 +649,59 @@ namespace Devart.Shell.TextCompare
 				int[] b = GetAtomIds(this.Target, targetAtoms);
 				List<int> matchesA, matchesB;
 				SequenceMatcher.Match(a, b, InlineBudget, out matchesA, out matchesB);
+				while (DropShortMatches(sourceAtoms, targetAtoms, matchesA, matchesB))
+				{
+				}
 				AddInlineDifferences(this.Source, sourceAtoms, matchesA, sourceBlock.InlineDifferences);
 				AddInlineDifferences(this.Target, targetAtoms, matchesB, targetBlock.InlineDifferences);
+			}
+
+			/// <summary>
+			/// Unmatches a run of matched atoms that is no longer (in characters) than the changes
+			/// on both of its sides, so that scattered letters two different words share are not
+			/// shown as kept. Returns true when a run was dropped.
+			/// </summary>
+			private static bool DropShortMatches(List<Atom> sourceAtoms, List<Atom> targetAtoms, List<int> matchesA, List<int> matchesB)
+			{
+				// Runs of consecutive matches: start index into the match lists and length.
+				List<int> runStarts = new List<int>();
+				List<int> runEnds = new List<int>();
+				for (int k = 0; k < matchesA.Count; k++)
+				{
+					if (k > 0 && matchesA[k] == matchesA[k - 1] + 1 && matchesB[k] == matchesB[k - 1] + 1)
+						runEnds[runEnds.Count - 1] = k + 1;
+					else
+					{
+						runStarts.Add(k);
+						runEnds.Add(k + 1);
+					}
+				}
+				for (int r = 0; r < runStarts.Count; r++)
+				{
+					int first = runStarts[r], last = runEnds[r] - 1;
+					int length = CountChars(sourceAtoms, matchesA[first], matchesA[last] + 1);
+					int beforeA = r > 0 ? matchesA[runEnds[r - 1] - 1] + 1 : 0;
+					int beforeB = r > 0 ? matchesB[runEnds[r - 1] - 1] + 1 : 0;
+					int afterA = r + 1 < runStarts.Count ? matchesA[runStarts[r + 1]] : sourceAtoms.Count;
+					int afterB = r + 1 < runStarts.Count ? matchesB[runStarts[r + 1]] : targetAtoms.Count;
+					int changedBefore = Math.Max(CountChars(sourceAtoms, beforeA, matchesA[first]), CountChars(targetAtoms, beforeB, matchesB[first]));
+					int changedAfter = Math.Max(CountChars(sourceAtoms, matchesA[last] + 1, afterA), CountChars(targetAtoms, matchesB[last] + 1, afterB));
+					if (length <= changedBefore && length <= changedAfter)
+					{
+						matchesA.RemoveRange(first, last - first + 1);
+						matchesB.RemoveRange(first, last - first + 1);
+						return true;
+					}
+				}
+				return false;
+			}
+
+			private static int CountChars(List<Atom> atoms, int start, int end)
+			{
+				int count = 0;
+				for (int i = start; i < end; i++)
+					count += atoms[i].Length;
+				return count;
 			}
 
 			private bool ByWords
