@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Text;
 using System.Windows.Forms;
 using Devart.CodeCompare;
 using Devart.CodeCompare.Studio;
@@ -7,6 +9,7 @@ using Devart.Common;
 using Devart.Common.IoC;
 using Devart.Shell.Compare;
 using Devart.Shell.Studio;
+using Devart.Shell.Utils;
 using Xunit;
 
 // The start test swaps process-wide services, and WinForms wants one test at a time.
@@ -14,6 +17,29 @@ using Xunit;
 
 public class StartTests
 {
+    // A document that handles one file comparison command.
+    class CompareDocument : Document, ICommandTarget
+    {
+        readonly CommandTargetHelper handlers = new CommandTargetHelper();
+
+        public CompareDocument() : base(null, null, "doc")
+        {
+            handlers.RegisterCommandHandlers(CodeCompareIDs.NextChangeCmd, CommandGroups.GetFileCompareGroup(), null, (ICommand c, ref CommandStatus s, object p) => c.Enabled = true);
+        }
+
+        public string ShortcutContext => string.Empty;
+        public void RegisterCommandHandlers(string name, string group, CommandHandler invoke, CommandHandler update) => handlers.RegisterCommandHandlers(name, group, invoke, update);
+        public CommandStatus UpdateCommand(ICommand command, object parameter) => handlers.UpdateCommand(command, parameter);
+        public CommandStatus InvokeCommand(ICommand command, object parameter) => handlers.InvokeCommand(command, parameter);
+    }
+
+    class Factory : IDocumentFactory
+    {
+        public IDocument CreateDocument(string moniker, ref string view, bool createNew, Encoding encoding, IHierarchy hierarchy, INode node) => new CompareDocument();
+        public IDocument CreateDocument(string moniker, ref string view, bool createNew, Encoding encoding, IHierarchy hierarchy, INode node, bool isCollection) => new CompareDocument();
+        public bool IsDocumentViewSupported(string moniker, string view) => true;
+    }
+
     [Fact]
     public void ShellBuildsItsCommandsMenusAndToolbarsFromSetupUI()
     {
@@ -37,13 +63,19 @@ public class StartTests
             Assert.Equal("&File", menus[0].Text);
             Assert.Equal("&Help", menus.Last().Text);
 
-            // The comparison bars follow their UI context.
+            // The comparison bars follow their UI context, active while the active document
+            // handles commands of its group.
             Assert.False(compareMenu.Available);
             Assert.False(ServiceManager.CommandBars.FindBar(CodeCompareIDs.CodeCompareToolbar).Visible);
-            ServiceManager.UIContexts.SetUIContextActive(CommandGroups.GetActivationGroup(), true);
+            Guid factory = Guid.NewGuid();
+            ServiceManager.Documents.RegisterDocumentFactory(factory, new Factory());
+            IDocument document = ServiceManager.Documents.OpenDocument("doc", factory, true);
+            Assert.Same(document, ServiceManager.Documents.ActiveDocument);
             Assert.True(compareMenu.Available);
             Assert.True(ServiceManager.CommandBars.FindBar(CodeCompareIDs.CodeCompareToolbar).Visible);
-            ServiceManager.UIContexts.SetUIContextActive(CommandGroups.GetActivationGroup(), false);
+            Assert.False(ServiceManager.CommandBars.FindBar(CodeCompareIDs.FolderCompareToolbar).Visible);
+            Assert.True(ServiceManager.Documents.CloseDocument(document, SaveOptions.NoPrompt));
+            Assert.False(compareMenu.Available);
 
             // No licence exists, so a licensed feature is refused.
             Assert.False(GlobalServices.ServiceProvider.Resolve<ILicenseChecker>().CheckLicense(ProFeature.StructureComparison));

@@ -94,6 +94,33 @@ namespace Devart.Shell.Studio
 			this.mainForm.BuildCommandBars(commands, commandBars);
 			this.CreateToolWindows(uiContexts);
 			this.mainForm.FormClosing += this.OnMainFormClosing;
+			ServiceManager.Documents.DocumentActivated += document => this.UpdateUIContexts(document, commands, uiContexts);
+		}
+
+		/// <summary>
+		/// A UI context is named after a command group; it is active while the active document (or
+		/// the document it belongs to) handles commands of that group.
+		/// </summary>
+		private void UpdateUIContexts(IDocument document, ICommandService commands, UIContextsService uiContexts)
+		{
+			IDependedDocument depended = document as IDependedDocument;
+			if (depended != null && depended.ParentDocument != null)
+				document = depended.ParentDocument;
+			ICommandTarget target = document as ICommandTarget;
+			foreach (string context in new List<string>(uiContexts.Contexts))
+			{
+				bool handled = false;
+				foreach (ICommand command in commands.Commands)
+				{
+					if (target == null || handled)
+						break;
+					if (command.Group != context)
+						continue;
+					CommandStatus status = target.UpdateCommand(command, null);
+					handled = status != CommandStatus.NotSupported && status != CommandStatus.Unknown && status != CommandStatus.ResumeNextHandler;
+				}
+				uiContexts.SetUIContextActiveByShell(context, handled);
+			}
 		}
 
 		/// <summary>The documents close with the window; one that refuses keeps the window open.</summary>

@@ -12,6 +12,7 @@ namespace Devart.Shell.Studio
 		private readonly ICommandBarService commandBars;
 		private readonly Dictionary<string, Guid> contexts = new Dictionary<string, Guid>();
 		private readonly HashSet<string> active = new HashSet<string>();
+		private readonly HashSet<string> setByCaller = new HashSet<string>();
 		private readonly Dictionary<string, string> barContexts = new Dictionary<string, string>();
 		private readonly Dictionary<Guid, string> toolWindowContexts = new Dictionary<Guid, string>();
 
@@ -34,6 +35,11 @@ namespace Devart.Shell.Studio
 			return this.toolWindowContexts.TryGetValue(toolWindow, out context) && this.active.Contains(context);
 		}
 
+		public IEnumerable<string> Contexts
+		{
+			get { return this.contexts.Keys; }
+		}
+
 		public void RegisterUIContext(string name, Guid guid)
 		{
 			this.contexts[name] = guid;
@@ -50,7 +56,21 @@ namespace Devart.Shell.Studio
 			this.toolWindowContexts[toolWindow] = context;
 		}
 
+		/// <summary>Sets a context; from then on the shell leaves that context to its caller.</summary>
 		public void SetUIContextActive(string name, bool isActive)
+		{
+			this.setByCaller.Add(name);
+			this.SetActive(name, isActive);
+		}
+
+		/// <summary>Sets a context for the shell, unless a caller has taken it over.</summary>
+		internal void SetUIContextActiveByShell(string name, bool isActive)
+		{
+			if (!this.setByCaller.Contains(name))
+				this.SetActive(name, isActive);
+		}
+
+		private void SetActive(string name, bool isActive)
 		{
 			if (isActive)
 				this.active.Add(name);
