@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace Devart.Shell
 {
 	/// <summary>Open documents, their factories and their life-cycle events.</summary>
-	public interface IDocumentService
+	public interface IDocumentService : IEnumerable<IDocument>
 	{
 		event DocumentEventHandler DocumentActivated;
 

@@ -6,6 +6,8 @@ namespace Devart.Shell
 	public interface IModuleManager
 	{
 		/// <summary>The loaded module whose type has this GUID, or null.</summary>
+		bool IsModuleLoaded(Guid moduleGuid);
+
 		IModule LoadModule(Guid moduleGuid);
 	}
 }

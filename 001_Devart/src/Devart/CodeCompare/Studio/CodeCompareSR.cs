@@ -1092,6 +1092,14 @@ namespace Devart.CodeCompare.Studio
         /// Message text is returned unformatted. If a translation adds or drops placeholders,
         /// string.Format calls made by callers will not match.
         /// </summary>
+        internal static string MsgNoFileTypeSuffix
+        {
+            get
+            {
+                return ResourceManager.GetString("MsgNoFileTypeSuffix", resourceCulture);
+            }
+        }
+
         internal static string MsgFileAlreadyOpened
         {
             get

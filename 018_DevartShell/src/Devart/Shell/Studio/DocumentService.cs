@@ -46,6 +46,16 @@ namespace Devart.Shell.Studio
 			get { return this.documents.AsReadOnly(); }
 		}
 
+		public IEnumerator<IDocument> GetEnumerator()
+		{
+			return this.documents.GetEnumerator();
+		}
+
+		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
+		{
+			return this.GetEnumerator();
+		}
+
 		public void RegisterDocumentFactory(Guid guid, IDocumentFactory factory)
 		{
 			this.factories[guid] = factory;
@@ -103,6 +113,15 @@ namespace Devart.Shell.Studio
 			if (cancel)
 				return false;
 			Document shellDocument = document as Document;
+			// A modified document asks first: Yes saves, No drops the changes, Cancel keeps it open.
+			if (options == SaveOptions.Prompt && document.Modified)
+			{
+				int answer = ServiceManager.Messages.ShowCustomMessage(ServiceManager.Windows.DialogOwner, "Save changes to " + document.Name + "?", null, new string[] { GlossaryRes.YesButton, GlossaryRes.NoButton, GlossaryRes.CancelButton }, 0, 2, System.Windows.Forms.MessageBoxIcon.Question);
+				if (answer == 2)
+					return false;
+				if (answer == 0 && shellDocument != null)
+					shellDocument.Save();
+			}
 			if (shellDocument != null)
 				shellDocument.OnClose();
 			this.documents.Remove(document);

@@ -13,6 +13,11 @@ namespace Devart.Shell.Studio
 			this.modules = modules;
 		}
 
+		public bool IsModuleLoaded(Guid moduleGuid)
+		{
+			return this.LoadModule(moduleGuid) != null;
+		}
+
 		public IModule LoadModule(Guid moduleGuid)
 		{
 			foreach (IModule module in this.modules)
