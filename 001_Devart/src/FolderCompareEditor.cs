@@ -39,13 +39,13 @@ sealed class FolderCompareEditor : CompareDocumentBase
 
 	public string GetSourceFolder()
 	{
-		FolderCompareControl control = ((IocContainer)GetContainer()).Resolve<FolderCompareControl>();
+		FolderCompareControl control = ((IocContainer)GetServiceProvider()).Resolve<FolderCompareControl>();
 		return control.SourceFolder;
 	}
 
 	public string GetTargetFolder()
 	{
-		FolderCompareControl control = ((IocContainer)GetContainer()).Resolve<FolderCompareControl>();
+		FolderCompareControl control = ((IocContainer)GetServiceProvider()).Resolve<FolderCompareControl>();
 		return control.TargetFolder;
 	}
 
@@ -68,7 +68,7 @@ sealed class FolderCompareEditor : CompareDocumentBase
 	/// <summary>
 	/// Get help from internet.
 	/// </summary>
-	protected override string GetDocumentationUrl()
+	protected override string GetHelpTopic()
 	{
 		return OnlineDocumentationHelper.FolderCompareHelpUrl;
 	}
@@ -77,18 +77,66 @@ sealed class FolderCompareEditor : CompareDocumentBase
 	/// Create instance of folder compare document view corresponded to current document.
 	/// </summary>
 	/// <returns>New instance of folder compare document view.</returns>
-	protected override IocDocumentView CreateControl()
+	protected override IocDocumentView CreateView()
 	{
 		// The view takes its compared arguments from the shared map by this document's moniker, so
 		// they must be stored there before this runs.
-		return new FolderCompareDocumentView(GetContainer());
+		return new FolderCompareDocumentView(GetServiceProvider());
 	}
 
 	/// <summary>
 	/// Register corresponding commands for the folder compare document.
 	/// </summary>
 	/// <param name="registry"></param>
-	protected override void OnRegisterCommands(ActionRegistry registry)
+	// The folder actions live in this document's own action service, where they find its
+	// FolderCompareControl; the tree and the commands below fetch them from there.
+	protected override void RegisterServices()
+	{
+		base.RegisterServices();
+		GetServiceProvider().AddService(typeof(IActionService), new ActionService(GetServiceProvider()));
+	}
+
+	protected override void RegisterActions(IActionService app)
+	{
+		app.RegisterAction<Devart.FolderCompare.CompareAction>();
+		app.RegisterAction<Devart.FolderCompare.CopyToLeftAction>();
+		app.RegisterAction<Devart.FolderCompare.CopyToRightAction>();
+		app.RegisterAction<Devart.FolderCompare.MergeAllToLeftAction>();
+		app.RegisterAction<Devart.FolderCompare.MergeAllToRightAction>();
+		app.RegisterAction<Devart.FolderCompare.CopyToFolderAction>();
+		app.RegisterAction<Devart.FolderCompare.DeleteAction>();
+		app.RegisterAction<Devart.FolderCompare.CreateFolderAction>();
+		app.RegisterAction<Devart.FolderCompare.RenameAction>();
+		app.RegisterAction<Devart.FolderCompare.SwapAction>();
+		app.RegisterAction<Devart.FolderCompare.ExpandAllAction>();
+		app.RegisterAction<Devart.FolderCompare.CollapseAllAction>();
+		app.RegisterAction<Devart.FolderCompare.RefreshAction>();
+		app.RegisterAction<Devart.FolderCompare.RefreshSelectedAction>();
+		app.RegisterAction<Devart.FolderCompare.BrowseAction>();
+		app.RegisterAction<Devart.FolderCompare.OpenFirstFolderAction>();
+		app.RegisterAction<Devart.FolderCompare.OpenSecondFolderAction>();
+		app.RegisterAction<Devart.FolderCompare.ActivateFirstAction>();
+		app.RegisterAction<Devart.FolderCompare.ActivateSecondAction>();
+		app.RegisterAction<Devart.FolderCompare.ActivateFirstPathAction>();
+		app.RegisterAction<Devart.FolderCompare.ActivateSecondPathAction>();
+		app.RegisterAction<Devart.FolderCompare.NavigateToNextAction>();
+		app.RegisterAction<Devart.FolderCompare.NavigateToPreviousAction>();
+		app.RegisterAction<Devart.FolderCompare.SelectAllAction>();
+		app.RegisterAction<Devart.FolderCompare.SelectAddedAction>();
+		app.RegisterAction<Devart.FolderCompare.SelectRemovedAction>();
+		app.RegisterAction<Devart.FolderCompare.SelectModifiedAction>();
+		app.RegisterAction<Devart.FolderCompare.InvertSelectionAction>();
+		app.RegisterAction<Devart.FolderCompare.ShowSizeColumnAction>();
+		app.RegisterAction<Devart.FolderCompare.ShowDateColumnAction>();
+		app.RegisterAction<Devart.FolderCompare.ShowNameColumnAction>();
+		app.RegisterAction<Devart.FolderCompare.HideIdenticalFilesAction>();
+		app.RegisterAction<Devart.FolderCompare.HideEmptyFoldersAction>();
+		app.RegisterAction<Devart.FolderCompare.ShowOptionsAction>();
+		app.RegisterAction<Devart.FolderCompare.CopyPathAction>();
+		app.RegisterAction<Devart.FolderCompare.OpenInExplorerAction>();
+	}
+
+	protected override void ConfigureActionRegistry(ActionRegistry registry)
 	{
 		registry.RegisterAction(typeof(CopyToLeftAction), Res.Command.Names.CopyToLeft, CommandGroups.GetLayoutGroup());
 		registry.RegisterAction(typeof(CopyToRightAction), Res.Command.Names.CopyToRight, CommandGroups.GetLayoutGroup());
@@ -107,14 +155,14 @@ sealed class FolderCompareEditor : CompareDocumentBase
 		registry.RegisterAction(typeof(RefreshAction), Res.Command.Names.Refresh, CommandGroups.GetTextCompareGroup());
 		registry.RegisterAction(typeof(RenameAction), Res.Command.Names.Rename, CommandGroups.GetLayoutGroup());
 		registry.RegisterAction(typeof(CreateFolderAction),Res.Command.Names.CreateSubFolder, CommandGroups.GetLayoutGroup()); 
-		registry.RegisterAction(typeof(ActivateFirstAction), Res.Command.Names.ActivateFirstAction, CommandGroups.GetLayoutGroup());
-		registry.RegisterAction(typeof(ActivateSecondAction), Res.Command.Names.ActivateSecondAction, CommandGroups.GetLayoutGroup());
-		registry.RegisterAction(typeof(ActivateFirstPathAction), Res.Command.Names.ActivateFirstPathAction, CommandGroups.GetLayoutGroup());
-		registry.RegisterAction(typeof(ActivateSecondPathAction), Res.Command.Names.ActivateSecondPathAction, CommandGroups.GetLayoutGroup());
+		registry.RegisterAction(typeof(Devart.FolderCompare.ActivateFirstAction), Res.Command.Names.ActivateFirstAction, CommandGroups.GetLayoutGroup());
+		registry.RegisterAction(typeof(Devart.FolderCompare.ActivateSecondAction), Res.Command.Names.ActivateSecondAction, CommandGroups.GetLayoutGroup());
+		registry.RegisterAction(typeof(Devart.FolderCompare.ActivateFirstPathAction), Res.Command.Names.ActivateFirstPathAction, CommandGroups.GetLayoutGroup());
+		registry.RegisterAction(typeof(Devart.FolderCompare.ActivateSecondPathAction), Res.Command.Names.ActivateSecondPathAction, CommandGroups.GetLayoutGroup());
 		registry.RegisterAction(typeof(ExpandAllAction), Res.Command.Names.ExpandAll, CommandGroups.GetLayoutGroup());
 		registry.RegisterAction(typeof(CollapseAllAction), Res.Command.Names.CollapseAll, CommandGroups.GetLayoutGroup());
-		registry.RegisterAction(typeof(NavigateToNextAction), Res.Command.Names.NextNode, CommandGroups.GetLayoutGroup());
-		registry.RegisterAction(typeof(NavigateToPreviousAction), Res.Command.Names.PrevNode, CommandGroups.GetLayoutGroup());
+		registry.RegisterAction(typeof(Devart.FolderCompare.NavigateToNextAction), Res.Command.Names.NextNode, CommandGroups.GetLayoutGroup());
+		registry.RegisterAction(typeof(Devart.FolderCompare.NavigateToPreviousAction), Res.Command.Names.PrevNode, CommandGroups.GetLayoutGroup());
 		registry.RegisterAction(typeof(HideIdenticalFilesAction), Res.Command.Names.HideIdenticalFiles, CommandGroups.GetLayoutGroup());
 		registry.RegisterAction(typeof(ShowDateColumnAction), Res.Command.Names.ShowDateColumn, CommandGroups.GetLayoutGroup());
 		registry.RegisterAction(typeof(ShowSizeColumnAction), Res.Command.Names.ShowSizeColumn, CommandGroups.GetLayoutGroup());

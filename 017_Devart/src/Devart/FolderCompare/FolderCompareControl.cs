@@ -48,6 +48,7 @@ namespace Devart.FolderCompare
 		private int _comparisonNumber;
 		private IFileComparer _fileComparer;
 		private readonly SynchronizationContext _uiContext;
+		private readonly Thread _uiThread;
 
 		#endregion
 
@@ -59,7 +60,8 @@ namespace Devart.FolderCompare
 		{
 			_serviceProvider = serviceProvider;
 			// The comparison ends on a worker thread; its result is shown on this (the UI) thread.
-			_uiContext = SynchronizationContext.Current ?? new WindowsFormsSynchronizationContext();
+			_uiThread = Thread.CurrentThread;
+			_uiContext = new WindowsFormsSynchronizationContext();
 			_options = GlobalServices.OptionsStorage.GetOptions<FolderCompareOptions>();
 			_logManager = new LogManager(serviceProvider);
 			_searchService = new SearchService(this);
@@ -527,7 +529,7 @@ namespace Devart.FolderCompare
 
 		public void OnOperationFailed(Exception ex)
 		{
-			if (SynchronizationContext.Current != _uiContext)
+			if (Thread.CurrentThread != _uiThread)
 			{
 				_uiContext.Post(state => OnOperationFailed(ex), null);
 				return;

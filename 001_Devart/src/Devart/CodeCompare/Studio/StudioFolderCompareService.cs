@@ -17,7 +17,7 @@ namespace Devart.CodeCompare.Studio
 		{
 			// The factory takes monikers that are rooted paths ending in its document type.
 			string moniker = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + "." + StringLookup.hn(-326490764).ToLower());
-			ComparedArgsMap.Instance.Add(moniker, new ComparedArgs(closeHandler,
+			Devart.FolderCompare.ComparedArgsMap.Instance.Add(moniker, new Devart.FolderCompare.ComparedArgs(closeHandler,
 				new ComparedFolder(folderPath1 ?? string.Empty, title1), new ComparedFolder(folderPath2 ?? string.Empty, title2)));
 			try
 			{
@@ -25,7 +25,7 @@ namespace Devart.CodeCompare.Studio
 			}
 			finally
 			{
-				ComparedArgsMap.Instance.Remove(moniker);
+				Devart.FolderCompare.ComparedArgsMap.Instance.Remove(moniker);
 			}
 		}
 
