@@ -78,6 +78,7 @@ namespace Devart.Shell.Studio
 			ServiceManager.AddService(typeof(IVisualStyleService), new VisualStyleService());
 			ServiceManager.AddService(typeof(IImageService), new ImageService());
 			ServiceManager.AddService(typeof(IShortcutManager), new ShortcutManager());
+			ServiceManager.AddService(typeof(ITextEditorService), new TextEditorService());
 			ServiceManager.AddService(typeof(IModuleManager), new ModuleManager(this.parameters.Modules));
 
 			this.SetupUI(commands, commandBars);
@@ -92,6 +93,21 @@ namespace Devart.Shell.Studio
 			}
 			this.mainForm.BuildCommandBars(commands, commandBars);
 			this.CreateToolWindows(uiContexts);
+			this.mainForm.FormClosing += this.OnMainFormClosing;
+		}
+
+		/// <summary>The documents close with the window; one that refuses keeps the window open.</summary>
+		private void OnMainFormClosing(object sender, FormClosingEventArgs e)
+		{
+			IDocumentService documents = ServiceManager.Documents;
+			foreach (IDocument document in new List<IDocument>(documents.Documents))
+			{
+				if (!documents.CloseDocument(document, SaveOptions.Prompt))
+				{
+					e.Cancel = true;
+					return;
+				}
+			}
 		}
 
 		/// <summary>Shows the main window and returns when it is closed.</summary>
