@@ -32,6 +32,8 @@ namespace Devart.CodeCompare.Studio
 			services.Add(typeof(IOperationFailedProvider), typeof(OperationFailedProvider));
 			services.Add(typeof(ColorProvider), typeof(StudioColorProvider));
 			services.Add(typeof(MemoryTrackService), typeof(StudioMemoryTrackService));
+			ServiceManager.Documents.RegisterDocumentFactory(typeof(FileCompareDocumentFactory).GUID, new FileCompareDocumentFactory());
+			FileValidator.SetServiceProvider(services);
 			services.Resolve<IActionService>().RegisterAction(typeof(CloseCurrentTabAction), new CloseCurrentTabAction(services));
 		}
 
@@ -42,6 +44,8 @@ namespace Devart.CodeCompare.Studio
 		{
 			CodeCompareUI.SetupUI();
 			this.RegisterCommandHandlers(CodeCompareIDs.GoProCmd, CommandGroups.GetTextCompareGroup(), this.OnGoPro, this.OnAlwaysEnabled);
+			this.RegisterCommandHandlers(CodeCompareIDs.NewFileCompareCmd, CommandGroups.GetTextCompareGroup(), this.OnNewFileCompare, this.OnAlwaysEnabled);
+			this.RegisterCommandHandlers(CodeCompareIDs.CreateFromExistingCmd, CommandGroups.GetTextCompareGroup(), this.OnCreateFromExisting, this.OnCreateFromExistingUpdate);
 			this.RegisterCommandHandlers(CodeCompareIDs.CloseCurrentTabCmd, CommandGroups.GetTextCompareGroup(), this.OnCloseCurrentTab, this.OnCloseCurrentTabUpdate);
 		}
 
@@ -58,6 +62,25 @@ namespace Devart.CodeCompare.Studio
 		private void OnCloseCurrentTabUpdate(ICommand command, ref CommandStatus status, object parameter)
 		{
 			command.Enabled = CloseCurrentTab.Enabled;
+		}
+
+		/// <summary>A new file comparison opens with two empty panes.</summary>
+		private void OnNewFileCompare(ICommand command, ref CommandStatus status, object parameter)
+		{
+			new Devart.Shell.Studio.StudioCreateFileCompareAction().Execute();
+			status = CommandStatus.Done;
+		}
+
+		/// <summary>Compares the active document with a new empty text of the same language.</summary>
+		private void OnCreateFromExisting(ICommand command, ref CommandStatus status, object parameter)
+		{
+			new StudioCreateFromExistingAction().Execute();
+			status = CommandStatus.Done;
+		}
+
+		private void OnCreateFromExistingUpdate(ICommand command, ref CommandStatus status, object parameter)
+		{
+			command.Enabled = new StudioCreateFromExistingAction().Enabled;
 		}
 
 		/// <summary>Going pro means entering a licence key.</summary>
