@@ -34,6 +34,7 @@ namespace Devart.CodeCompare.Studio
 			services.Add(typeof(MemoryTrackService), typeof(StudioMemoryTrackService));
 			ServiceManager.Documents.RegisterDocumentFactory(typeof(FileCompareDocumentFactory).GUID, new FileCompareDocumentFactory());
 			FileValidator.SetServiceProvider(services);
+			services.Add(typeof(IUIContextTracker), typeof(MergeContextTracker));
 			services.Resolve<IActionService>().RegisterAction(typeof(CloseCurrentTabAction), new CloseCurrentTabAction(services));
 		}
 

@@ -149,10 +149,28 @@ namespace Devart.Shell.Studio
 		{
 			if (this.activeDocument == document)
 				return;
+			// The views' type names are UI contexts: the active document's are on, so the bars of
+			// its kind of document show.
+			SetViewContextsActive(this.activeDocument, false);
 			this.activeDocument = document;
+			SetViewContextsActive(document, true);
 			DocumentEventHandler activated = this.DocumentActivated;
 			if (activated != null)
 				activated(document);
+		}
+
+		private static void SetViewContextsActive(IDocument document, bool isActive)
+		{
+			Document shellDocument = document as Document;
+			IUIContextsService contexts = ServiceManager.UIContexts;
+			if (shellDocument == null || contexts == null)
+				return;
+			foreach (IDocumentView view in shellDocument.Views)
+			{
+				Devart.Shell.Utils.DocumentView documentView = view as Devart.Shell.Utils.DocumentView;
+				if (documentView != null && !string.IsNullOrEmpty(documentView.TypeName))
+					contexts.SetUIContextActive(documentView.TypeName, isActive);
+			}
 		}
 	}
 }
