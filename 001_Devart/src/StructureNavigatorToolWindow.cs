@@ -168,9 +168,9 @@ internal sealed partial class StructureNavigatorToolWindow : ToolWindowControl
 				doc = ((IDependedDocument)doc).ParentDocument;
 
 			FileCompareDocument compDoc = doc as FileCompareDocument;
-			if (compDoc != null && ((IocContainer)compDoc.GetContainer()).CanResolve(typeof(IStructureNavigateProvider)))
+			if (compDoc != null && ((IocContainer)compDoc.GetServiceProvider()).CanResolve(typeof(IStructureNavigateProvider)))
 			{
-				IStructureNavigateProvider navigateProvider = ((IocContainer)compDoc.GetContainer()).Resolve<IStructureNavigateProvider>();
+				IStructureNavigateProvider navigateProvider = ((IocContainer)compDoc.GetServiceProvider()).Resolve<IStructureNavigateProvider>();
 				newView = navigateProvider.GetStructureNavigator().Control;
 			}
 

@@ -101,6 +101,9 @@ namespace Devart.CodeCompare.Studio
 
 		public IToolWindowControl CreateToolWindowControl(Guid persistenceSlot)
 		{
+			// The structure navigator is the module's tool window; it shows with a file comparison.
+			if (persistenceSlot == StudioGuids.StudioModuleGuid)
+				return new StructureNavigatorToolWindow();
 			return null;
 		}
 

@@ -1,7 +1,6 @@
 using System;
-using Devart.CodeCompare;
 
-namespace Devart.Shell.Compare
+namespace Devart.CodeCompare
 {
 	/// <summary>A document view that has a structure navigator for the navigator tool window.</summary>
 	public interface IStructureNavigateProvider
