@@ -35,7 +35,8 @@ public class FileCompareTests : IDisposable
     FileCompareControl Open(string left, string right)
     {
         string a = Path.Combine(folder, "a.txt"), b = Path.Combine(folder, "b.txt");
-        File.WriteAllText(a, left);
+        if (left != null)
+            File.WriteAllText(a, left);
         File.WriteAllText(b, right);
         var provider = new IocServiceProvider(GlobalServices.ServiceProvider);
         provider.Add(typeof(IComparableHostFactory), typeof(ComparableHostFactory));
@@ -116,5 +117,29 @@ public class FileCompareTests : IDisposable
 
         Assert.Equal(new[] { "a", "b" }, Lines(Right));
         Assert.False(control.ActionService.GetAction<MergeRemoveCurrentBlockAction>().Enabled);
+    }
+
+    [Fact]
+    public void MissingFileShowsAnEmptyPaneWithTheFileNotFoundWarning()
+    {
+        Open(null, "a\nb");
+
+        var warnings = ((IWarningProvider)Left.Editor).GetWarnings();
+        Assert.Contains(warnings, w => w is FileNotFoundWarning);
+        Assert.Equal(0, Left.Editor.TextLength);
+        Assert.Single(control.GetDifferences(Left, Right));
+    }
+
+    [Fact]
+    public void CommentsAreIgnoredOnceTheChosenLanguageLexerKnowsThem()
+    {
+        Open("int a = 1; // one\n", "int a = 1; // uno\n");
+        control.Options.IgnoreComments = true;
+        // Plain text has no comments.
+        Assert.Single(control.GetDifferences(Left, Right));
+
+        new Devart.CodeCompare.Studio.ChooseLanguageAction(control).Execute(LanguageCatalog.GetLanguageName(Devart.Shell.LanguageTypes.CSharp));
+
+        Assert.Empty(control.GetDifferences(Left, Right));
     }
 }
