@@ -46,6 +46,16 @@ namespace Devart.Shell.Studio
 			get { return this.documents.AsReadOnly(); }
 		}
 
+		public IEnumerator<IDocument> GetEnumerator()
+		{
+			return this.documents.GetEnumerator();
+		}
+
+		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
+		{
+			return this.GetEnumerator();
+		}
+
 		public void RegisterDocumentFactory(Guid guid, IDocumentFactory factory)
 		{
 			this.factories[guid] = factory;
@@ -103,6 +113,15 @@ namespace Devart.Shell.Studio
 			if (cancel)
 				return false;
 			Document shellDocument = document as Document;
+			// A modified document asks first: Yes saves, No drops the changes, Cancel keeps it open.
+			if (options == SaveOptions.Prompt && document.Modified)
+			{
+				int answer = ServiceManager.Messages.ShowCustomMessage(ServiceManager.Windows.DialogOwner, "Save changes to " + document.Name + "?", null, new string[] { GlossaryRes.YesButton, GlossaryRes.NoButton, GlossaryRes.CancelButton }, 0, 2, System.Windows.Forms.MessageBoxIcon.Question);
+				if (answer == 2)
+					return false;
+				if (answer == 0 && shellDocument != null)
+					shellDocument.Save();
+			}
 			if (shellDocument != null)
 				shellDocument.OnClose();
 			this.documents.Remove(document);
@@ -130,10 +149,28 @@ namespace Devart.Shell.Studio
 		{
 			if (this.activeDocument == document)
 				return;
+			// The views' type names are UI contexts: the active document's are on, so the bars of
+			// its kind of document show.
+			SetViewContextsActive(this.activeDocument, false);
 			this.activeDocument = document;
+			SetViewContextsActive(document, true);
 			DocumentEventHandler activated = this.DocumentActivated;
 			if (activated != null)
 				activated(document);
+		}
+
+		private static void SetViewContextsActive(IDocument document, bool isActive)
+		{
+			Document shellDocument = document as Document;
+			IUIContextsService contexts = ServiceManager.UIContexts;
+			if (shellDocument == null || contexts == null)
+				return;
+			foreach (IDocumentView view in shellDocument.Views)
+			{
+				Devart.Shell.Utils.DocumentView documentView = view as Devart.Shell.Utils.DocumentView;
+				if (documentView != null && !string.IsNullOrEmpty(documentView.TypeName))
+					contexts.SetUIContextActive(documentView.TypeName, isActive);
+			}
 		}
 	}
 }
