@@ -271,6 +271,7 @@ namespace Devart.Shell.Studio
 				if (this.subMenus.TryGetValue(bar.Id, out menu))
 					menu.Available = bar.Visible;
 			}
+			this.menuStrip.PerformLayout();
 		}
 
 		/// <summary>Asks the command targets for the state of each command and shows it.</summary>

@@ -66,10 +66,12 @@ namespace Devart.Shell.Studio
 			return window;
 		}
 
+		/// <summary>Removes the tab and disposes it with the view it shows.</summary>
 		internal void RemoveWindow(DocumentWindow window)
 		{
 			this.windows.Remove(window);
 			this.tabs.TabPages.Remove(window.Page);
+			window.Page.Dispose();
 			if (this.activeWindow == window)
 				this.SetActive(this.FindWindow(this.tabs.SelectedTab));
 		}
