@@ -13,5 +13,7 @@ namespace Devart.Shell
 		public const string ShellGroup = "Shell";
 		public const string HelpCommand = "Help";
 		public const string CheckUpdatesCommand = "CheckUpdates";
+		public const string SaveCommand = "Save";
+		public const string CloseCommand = "Close";
 	}
 }

@@ -172,6 +172,33 @@ namespace Devart.Shell.Studio
 			OnlineDocumentationHelper.ShowHelp(this.DefaultHelpKeyword);
 		}
 
+		/// <summary>Saves the active document (a comparison saves its changed panes).</summary>
+		private void Save_Invoke(ICommand command, ref CommandStatus status, object parameter)
+		{
+			Document document = ServiceManager.Documents.ActiveDocument as Document;
+			if (document != null)
+				document.Save();
+		}
+
+		private void Save_Update(ICommand command, ref CommandStatus status, object parameter)
+		{
+			IDocument document = ServiceManager.Documents.ActiveDocument;
+			command.Enabled = document != null && document.Modified;
+		}
+
+		/// <summary>Closes the active document; a modified one asks first.</summary>
+		private void Close_Invoke(ICommand command, ref CommandStatus status, object parameter)
+		{
+			IDocument document = ServiceManager.Documents.ActiveDocument;
+			if (document != null && document.Window != null)
+				document.Window.Close();
+		}
+
+		private void Close_Update(ICommand command, ref CommandStatus status, object parameter)
+		{
+			command.Enabled = ServiceManager.Documents.ActiveDocument != null;
+		}
+
 		/// <summary>The shell's own menus (File, View, Help) and commands.</summary>
 		private void SetupUI(ICommandService commands, ICommandBarService commandBars)
 		{
@@ -183,6 +210,12 @@ namespace Devart.Shell.Studio
 			commandBars.AddBarControl(CommandBarControlType.Button, StandardIDs.CheckUpdatesCommand, StandardIDs.ShellGroup, StandardIDs.HelpMenuBarID, 3010);
 			this.RegisterCommandHandlers(StandardIDs.HelpCommand, StandardIDs.ShellGroup, this.Help_Invoke, this.Help_Update);
 			this.RegisterCommandHandlers(StandardIDs.CheckUpdatesCommand, StandardIDs.ShellGroup, this.CheckUpdates_Invoke, this.CheckUpdates_Update);
+			commands.AddCommand(StandardIDs.SaveCommand, StandardIDs.ShellGroup, StandardIDs.ShellGroup, "&Save", "Save", -1, CommandBehaviour.Default);
+			commands.AddCommand(StandardIDs.CloseCommand, StandardIDs.ShellGroup, StandardIDs.ShellGroup, "&Close", "Close", -1, CommandBehaviour.Default);
+			commandBars.AddBarControl(CommandBarControlType.Button, StandardIDs.SaveCommand, StandardIDs.ShellGroup, StandardIDs.FileMenuBarID, 900);
+			commandBars.AddBarControl(CommandBarControlType.Button, StandardIDs.CloseCommand, StandardIDs.ShellGroup, StandardIDs.FileMenuBarID, 910);
+			this.RegisterCommandHandlers(StandardIDs.SaveCommand, StandardIDs.ShellGroup, this.Save_Invoke, this.Save_Update);
+			this.RegisterCommandHandlers(StandardIDs.CloseCommand, StandardIDs.ShellGroup, this.Close_Invoke, this.Close_Update);
 			commands.AddCommandTarget(this);
 		}
 	}
