@@ -13,7 +13,7 @@ namespace Devart.Shell.Compare
 		private readonly List<ConflictBlock> conflictBlocks = new List<ConflictBlock>();
 
 		public ComparedFile()
-			: this(string.Empty, string.Empty, string.Empty, ComparedItemType.NotDefined, false)
+			: this(string.Empty, string.Empty, string.Empty, ComparedItemType.File, false)
 		{
 		}
 
