@@ -27,7 +27,6 @@ namespace Devart.Shell.TextEditor
 		private int firstColumn;
 		private int charWidth = 7;
 		private int lineHeight = 15;
-		private bool updating;
 
 		public TextEditControl()
 		{
@@ -271,11 +270,9 @@ namespace Devart.Shell.TextEditor
 			if (line == this.firstLine)
 				return;
 			this.firstLine = line;
-			this.updating = true;
 			if (this.vScroll.Maximum < line)
 				this.vScroll.Maximum = line;
 			this.vScroll.Value = line;
-			this.updating = false;
 			Invalidate();
 			if (this.Scrolled != null)
 				this.Scrolled(this, EventArgs.Empty);
