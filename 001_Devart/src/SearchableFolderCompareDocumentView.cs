@@ -102,7 +102,10 @@ internal sealed class FolderCompareDocumentView : IocDocumentView, ISearchable, 
 	/// </summary>
 	private void DocumentNameChangedHandler(object sender, EventArgs e)
 	{
-		((IocContainer)GetServiceProvider()).Resolve<IDocument>().Name = GetDocumentTypeName();
+		IDocument owner = ((IocContainer)GetServiceProvider()).Resolve<IDocument>();
+		owner.Name = GetDocumentTypeName();
+		if (owner.Window != null)
+			owner.Window.OnDocumentStateChanged();
 	}
 
 	/// <summary>

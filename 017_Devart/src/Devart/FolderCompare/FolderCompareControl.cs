@@ -18,7 +18,7 @@ namespace Devart.FolderCompare
 	/// trees, which expand, scroll and select together; the actions work on it through the
 	/// members below, Controller (file operations) and CompareResultTreeView (tree operations).
 	/// </summary>
-	public class FolderCompareControl : UserControl
+	public class FolderCompareControl : UserControl, IStatusProvider
 	{
 		#region Fields
 
@@ -46,6 +46,7 @@ namespace Devart.FolderCompare
 		private bool _isBusy;
 		private bool _isSourcePanelActive = true;
 		private int _comparisonNumber;
+		private string _shownFolders;
 		private IFileComparer _fileComparer;
 		private readonly SynchronizationContext _uiContext;
 		private readonly Thread _uiThread;
@@ -53,6 +54,11 @@ namespace Devart.FolderCompare
 		#endregion
 
 		public event EventHandler DocumentNameChanged;
+
+		/// <summary>
+		/// Raised when a comparison starts or ends.
+		/// </summary>
+		public event EventHandler StatusChanged;
 
 		#region Constructor
 
@@ -74,6 +80,7 @@ namespace Devart.FolderCompare
 			// through the document's provider, so both are registered before any of them is made.
 			serviceProvider.AddService(typeof(FolderCompareControl), this);
 			serviceProvider.AddService(typeof(ILogService), _logManager);
+			serviceProvider.AddService(typeof(IStatusProvider), this);
 			DiffLogProviders.SetServiceProvider(serviceProvider);
 			if (serviceProvider.CanResolve(typeof(ColorProvider)))
 			{
@@ -176,6 +183,25 @@ namespace Devart.FolderCompare
 		public bool IsBusy
 		{
 			get { return _isBusy; }
+		}
+
+		public bool InProgress
+		{
+			get { return _isBusy; }
+		}
+
+		public string Status
+		{
+			get { return string.Empty; }
+		}
+
+		private void SetBusy(bool busy)
+		{
+			_isBusy = busy;
+			if (StatusChanged != null)
+			{
+				StatusChanged(this, EventArgs.Empty);
+			}
 		}
 
 		public bool ValidateCompareResult()
@@ -491,7 +517,7 @@ namespace Devart.FolderCompare
 			}
 			OnDocumentNameChanged();
 
-			_isBusy = true;
+			SetBusy(true);
 			int number = ++_comparisonNumber;
 			_sourceFileSystem = DiffLogProviders.CreateFileSystemOperations(_sourceFolder);
 			_targetFileSystem = DiffLogProviders.CreateFileSystemOperations(_targetFolder);
@@ -512,11 +538,14 @@ namespace Devart.FolderCompare
 			{
 				return;
 			}
-			FolderComparerResult oldResult = _compareResult;
+			// The open folders are kept only while the same two folders are compared again.
+			bool sameFolders = _shownFolders == _sourceFolder + "|" + _targetFolder;
+			_shownFolders = _sourceFolder + "|" + _targetFolder;
+			FolderComparerResult oldResult = sameFolders ? _compareResult : null;
 			_compareResult = result;
 			_searchService.State.IsFirstSearch = true;
 			_compareResultTreeView.Fill(oldResult, result);
-			_isBusy = false;
+			SetBusy(false);
 		}
 
 		internal void RefreshTrees()
@@ -534,7 +563,7 @@ namespace Devart.FolderCompare
 				_uiContext.Post(state => OnOperationFailed(ex), null);
 				return;
 			}
-			_isBusy = false;
+			SetBusy(false);
 			IOperationFailedProvider provider = _serviceProvider.TryResolve<IOperationFailedProvider>();
 			if (provider != null)
 			{

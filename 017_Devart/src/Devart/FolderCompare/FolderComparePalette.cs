@@ -106,12 +106,12 @@ namespace Devart.FolderCompare
         return selectedFontColor;
 
       if (state == ComparisonState.Modified)
-        return missingBackColor;
+        return newFontColor;
 
       if (dateTimeState == DateTimeState.Changed)
         return newFontColor;
 
-      return newBackColor;
+      return newFontColor;
     }
     #endregion
 

@@ -61,6 +61,8 @@ namespace Devart.CodeCompare.Studio
    colors.Add(ColorIndex.bsBack9, SystemColors.ControlDark);
    colors.Add(ColorIndex.bsBack10, SystemColors.ControlDark);
    colors.Add(ColorIndex.bsBack11, defaultDocumentColor);
+   colors.Add(ColorIndex.SelectedBackground, SystemColors.Highlight);
+   colors.Add(ColorIndex.TextSelected, SystemColors.HighlightText);
   }
 
   void StudioColorProvider_StyleChanged(object sender, EventArgs e)
