@@ -59,7 +59,8 @@ namespace Devart.Shell.Compare.TreeViewEx
 		/// </summary>
 		public void InsertAfter(Node node, Node nodeAfter)
 		{
-			Insert(nodeAfter == null ? 0 : items.IndexOf(nodeAfter) + 1, node);
+			int index = nodeAfter == null ? 0 : (nodeAfter == LastNode ? items.Count : items.IndexOf(nodeAfter) + 1);
+			Insert(index, node);
 		}
 
 		public void Insert(int index, Node node)
