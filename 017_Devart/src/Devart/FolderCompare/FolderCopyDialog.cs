@@ -224,7 +224,7 @@ namespace Devart.FolderCompare
 			this.m_directoryBox.Name = "m_directoryBox";
 			this.m_directoryBox.Size = new System.Drawing.Size(325, 20);
 			this.m_directoryBox.TabIndex = 1;
-			this.m_directoryBox.TextChanged += new System.EventHandler(delegate(object sender, EventArgs e) { this.m_ok.Enabled = this.m_directoryBox.Text != null; });
+			this.m_directoryBox.TextChanged += new System.EventHandler(delegate(object sender, EventArgs e) { this.m_ok.Enabled = !string.IsNullOrEmpty(this.m_directoryBox.Text); });
 			// 
 			// m_browseButton
 			// 
