@@ -1,0 +1,245 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Threading;
+using CodeCompareCmd;
+using Devart.CodeCompare.Ipc;
+using Devart.Common.Ipc;
+using Devart.Shell.Compare;
+using Xunit;
+
+// One class: the launcher's IPC service is one per process, so these run one after another.
+public class LauncherTests : IDisposable
+{
+    private readonly string dir = Path.Combine(Path.GetTempPath(), "ipc-tests-" + Guid.NewGuid().ToString("N"));
+    private readonly string left;
+    private readonly string right;
+
+    public LauncherTests()
+    {
+        Directory.CreateDirectory(this.dir);
+        this.left = Path.Combine(this.dir, "left.txt");
+        this.right = Path.Combine(this.dir, "right.txt");
+        File.WriteAllText(this.left, "one\ntwo\n");
+        File.WriteAllText(this.right, "one\n2\n");
+    }
+
+    public void Dispose()
+    {
+        Directory.Delete(this.dir, true);
+    }
+
+    [Fact]
+    public void LauncherSendsTheFilesToTheAppListeningAndExitsWhenToldTheComparisonClosed()
+    {
+        var adapter = new DirectAdapter();
+        var app = new PipeServer<IpcCommand, IpcResult>(adapter);
+        IpcCommand received = default(IpcCommand);
+        app.IpcCommandReceived += (sender, e) =>
+        {
+            received = e.Command;
+            e.Result = IpcResult.Processed;
+            // As IpcHelper does when the comparison closes: tell the waiting launcher.
+            ThreadPool.QueueUserWorkItem(state => IPCService.Instance.Send(received.Listener,
+                new IpcCommand(IpcCommandType.FinishWait, (string)null), 5000));
+        };
+        app.Start(ListenerType.Standalone);
+        try
+        {
+            // The pipe opens on the server's thread.
+            for (int i = 0; i < 100 && !IPCService.Instance.GetActiveListeners().Contains(app.PipeIdentifier); i++)
+                Thread.Sleep(50);
+            // The search is given this listener: an app running on the machine must not take the test's files.
+            var executor = new TestExecutor { Searcher = new StubSearcher(true, app.PipeIdentifier) };
+            int exitCode = RunSta(() => executor.Execute("-WAIT \"" + this.left + "\" \"" + this.right + "\""));
+
+            Assert.Equal(0, exitCode);
+            Assert.Equal(IpcCommandType.FileCompare, received.CommandType);
+            Assert.True(received.ShouldWait);
+            Assert.Equal(ListenerType.Client, received.Listener.ListenerType);
+            Assert.Equal(this.left, received.Items[0].FileName);
+            Assert.Equal(this.right, received.Items[1].FileName);
+            Assert.Equal(ComparedItemType.File, received.Items[1].Type);
+            Assert.Equal(ComparisonLayout.Auto, received.Layout);
+        }
+        finally
+        {
+            app.Stop();
+        }
+    }
+
+    [Fact]
+    public void CommandCrossesThePipeFieldByField()
+    {
+        var listener = PipeIdentifier.Create(IpcCommand.PipePrefix, ListenerType.Client);
+        var command = new IpcCommand(IpcCommandType.FileCompare, listener, true, true);
+        command.SourceControl = "TFS";
+        command.Layout = ComparisonLayout.ThreeWay;
+        command.Items[2] = new ComparedItemInfo(ComparedItemType.File, "/w/base.cs") { Title = "Base", Revision = "r7", InitialLine = 12 };
+        command.Items[2].ConflictBlocks.Add(new ConflictBlock(3, 10, 4, 99));
+
+        var stream = new MemoryStream();
+        command.Serialize(stream);
+        stream.Position = 0;
+        var copy = new IpcCommand();
+        copy.Deserialize(stream);
+
+        Assert.Equal(stream.Length, stream.Position);
+        Assert.Equal(IpcCommandType.FileCompare, copy.CommandType);
+        Assert.True(copy.ShouldWait && copy.NoActivate);
+        Assert.Equal("TFS", copy.SourceControl);
+        Assert.Equal(listener, copy.Listener);
+        Assert.Equal(listener.PipeName, copy.Listener.PipeName);
+        Assert.Equal(ComparisonLayout.ThreeWay, copy.Layout);
+        Assert.Equal(ComparedItemInfo.Empty, copy.Items[0]);
+        Assert.Equal("/w/base.cs", copy.Items[2].FileName);
+        Assert.Equal("Base", copy.Items[2].Title);
+        Assert.Equal("r7", copy.Items[2].Revision);
+        Assert.Equal(12, copy.Items[2].InitialLine);
+        Assert.Equal(10, Assert.Single(copy.Items[2].ConflictBlocks).StartLine);
+    }
+
+    [Fact]
+    public void OptionsFillTheirSidesAndPathsTakeTheFreeSlotsInOrder()
+    {
+        var executor = new TestExecutor { Searcher = new StubSearcher(true, null), SkipPerform = true };
+        int exitCode = RunSta(() => executor.Execute(
+            "-lt Mine -RIGHTTITLE Theirs -GOTOLINE 2:15 -TW \"" + this.left + "\" -wait \"" + this.right + "\""));
+
+        Assert.Equal(0, exitCode);
+        Assert.Equal(this.left, executor.Items[0].FileName);
+        Assert.Equal("Mine", executor.Items[0].Title);
+        // -WAIT takes no value: the path after it is still the right side.
+        Assert.Equal(this.right, executor.Items[1].FileName);
+        Assert.Equal("Theirs", executor.Items[1].Title);
+        Assert.Equal(15, executor.Items[1].InitialLine);
+        Assert.Equal(ComparedItemInfo.Empty, executor.Items[2]);
+    }
+
+    [Fact]
+    public void HelpExitsWithOne()
+    {
+        Assert.Equal(1, RunSta(() => new CompareExecutor().Execute("-?")));
+    }
+
+    [Fact]
+    public void FileAndFolderTogetherExitWithOne()
+    {
+        var executor = new TestExecutor { Searcher = new StubSearcher(true, null) };
+        Assert.Equal(1, RunSta(() => executor.Execute("\"" + this.left + "\" \"" + this.dir + "\"")));
+        Assert.Null(executor.Items);
+    }
+
+    [Fact]
+    public void NoHandlerExitsWithTwo()
+    {
+        var executor = new TestExecutor { Searcher = new StubSearcher(false, null) };
+        Assert.Equal(2, RunSta(() => executor.Execute("\"" + this.left + "\" \"" + this.right + "\"")));
+    }
+
+    [Fact]
+    public void HandlerThatDoesNotAnswerExitsWithTwo()
+    {
+        // A listener identity with no pipe behind it: the send times out.
+        var silent = PipeIdentifier.Create(IpcCommand.PipePrefix, ListenerType.Standalone);
+        var executor = new TestExecutor { Searcher = new StubSearcher(true, silent) };
+        try
+        {
+            Assert.Equal(2, RunSta(() => executor.Execute("\"" + this.left + "\" \"" + this.right + "\"")));
+        }
+        finally
+        {
+            IPCService.Instance.FinalizeListener();
+        }
+    }
+
+    // All launcher runs share one STA thread, as they would the launcher's main thread (Mono's
+    // WinForms keeps to the thread that first made a window).
+    private static readonly BlockingCollection<Action> staJobs = StartStaThread();
+
+    private static BlockingCollection<Action> StartStaThread()
+    {
+        var jobs = new BlockingCollection<Action>();
+        var thread = new Thread(() => { foreach (Action job in jobs.GetConsumingEnumerable()) job(); }) { IsBackground = true };
+        thread.SetApartmentState(ApartmentState.STA);
+        thread.Start();
+        return jobs;
+    }
+
+    private static int RunSta(Func<int> run)
+    {
+        int result = -1;
+        var done = new ManualResetEventSlim();
+        staJobs.Add(() => { try { result = run(); } finally { done.Set(); } });
+        Assert.True(done.Wait(60000), "launcher did not return");
+        return result;
+    }
+
+    private sealed class TestExecutor : CompareExecutor
+    {
+        public IHandlerSearcher Searcher;
+        public bool SkipPerform;
+        public ComparedItemInfo[] Items;
+
+        protected override IHandlerSearcher GetHandlerSearcher(bool isEmptyComparison)
+        {
+            return this.Searcher;
+        }
+
+        protected override int Perform()
+        {
+            this.Items = this.GetAllComparedItems();
+            return this.SkipPerform ? 0 : base.Perform();
+        }
+    }
+
+    private sealed class StubSearcher : IHandlerSearcher
+    {
+        private readonly bool found;
+
+        public StubSearcher(bool found, PipeIdentifier handler)
+        {
+            this.found = found;
+            this.FoundHandler = handler;
+        }
+
+        public bool IsHandlerFound
+        {
+            get { return this.found; }
+        }
+
+        public bool IsFoundHandlerUpdating
+        {
+            get { return false; }
+        }
+
+        public PipeIdentifier FoundHandler { get; private set; }
+
+        public bool IsHanlderReady(bool force)
+        {
+            return this.found;
+        }
+    }
+
+    // The app's adapter, but handling commands on the pipe's own thread (the test has no UI thread).
+    private sealed class DirectAdapter : IIpcAdapter<IpcCommand, IpcResult>
+    {
+        private readonly IPCService.CodeCompareIpcAdapter inner = new IPCService.CodeCompareIpcAdapter();
+
+        public object SafeInvoke(Delegate method, params object[] args) { return method.DynamicInvoke(args); }
+        public void BeginInvoke(Delegate method, params object[] args) { method.DynamicInvoke(args); }
+        public IpcResult GetProcessedResult() { return this.inner.GetProcessedResult(); }
+        public IpcResult GetFailedResult() { return this.inner.GetFailedResult(); }
+        public IpcResult GetTimeoutResult() { return this.inner.GetTimeoutResult(); }
+        public bool AreResultsEqual(IpcResult a, IpcResult b) { return this.inner.AreResultsEqual(a, b); }
+        public void SerializeCommand(Stream stream, ref IpcCommand command) { this.inner.SerializeCommand(stream, ref command); }
+        public void DeserializeCommand(Stream stream, ref IpcCommand command) { this.inner.DeserializeCommand(stream, ref command); }
+        public string GetPipePrefix() { return this.inner.GetPipePrefix(); }
+        public int ResultToInt(IpcResult result) { return this.inner.ResultToInt(result); }
+        public IpcResult IntToResult(int value) { return this.inner.IntToResult(value); }
+        public bool IsPingCommand(ref IpcCommand command) { return this.inner.IsPingCommand(ref command); }
+        public IpcCommand GetPingCommand() { return this.inner.GetPingCommand(); }
+        public string GetCommandName(ref IpcCommand command) { return this.inner.GetCommandName(ref command); }
+        public AppCloseListenerBase GetAppCloseListener() { return this.inner.GetAppCloseListener(); }
+    }
+}
