@@ -28,6 +28,15 @@ namespace Devart.Shell.Compare
 			return control.Invoke(method, args);
 		}
 
+		/// <summary>Runs a delegate on the thread of a control (directly when already there or when it has no window).</summary>
+		public static void Invoke(Control control, MethodInvoker method)
+		{
+			if (control != null && !control.IsDisposed && control.IsHandleCreated && control.InvokeRequired)
+				control.Invoke(method);
+			else
+				method();
+		}
+
 		public static void BeginInvoke(Delegate method, params object[] args)
 		{
 			Control control = mainThreadControl;

@@ -17,6 +17,7 @@ namespace Devart.Shell.Studio
 		private readonly Panel toolbarPanel = new Panel { Dock = DockStyle.Top, AutoSize = true };
 		private readonly TabControl tabControl = new TabControl { Dock = DockStyle.Fill };
 		private readonly StatusStrip statusStrip = new StatusStrip();
+		private readonly Dictionary<Guid, Control> toolWindows = new Dictionary<Guid, Control>();
 		private readonly Timer updateTimer = new Timer { Interval = 250 };
 		private readonly Dictionary<ToolStripItem, ICommand> commandItems = new Dictionary<ToolStripItem, ICommand>();
 		private readonly Dictionary<string, ToolStripMenuItem> subMenus = new Dictionary<string, ToolStripMenuItem>();
@@ -34,6 +35,7 @@ namespace Devart.Shell.Studio
 			this.Controls.Add(this.statusStrip);
 			this.MainMenuStrip = this.menuStrip;
 			this.updateTimer.Tick += (s, e) => this.UpdateCommands(this.commandItems.Keys);
+			this.tabControl.MouseUp += this.OnTabMouseUp;
 		}
 
 		public TabControl DocumentTabs
@@ -54,6 +56,29 @@ namespace Devart.Shell.Studio
 		public IEnumerable<ToolStrip> Toolbars
 		{
 			get { return this.toolbars.Values; }
+		}
+
+		/// <summary>Docks a tool window at the left of the document area, hidden until shown.</summary>
+		public void AddToolWindow(Guid guid, Control control)
+		{
+			Panel host = new Panel { Dock = DockStyle.Left, Width = 250, Visible = false };
+			control.Dock = DockStyle.Fill;
+			host.Controls.Add(control);
+			Splitter splitter = new Splitter { Dock = DockStyle.Left, Visible = false };
+			host.VisibleChanged += (s, e) => splitter.Visible = host.Visible;
+			this.Controls.Add(splitter);
+			this.Controls.Add(host);
+			this.Controls.SetChildIndex(splitter, 0);
+			this.Controls.SetChildIndex(host, 1);
+			this.tabControl.BringToFront();
+			this.toolWindows[guid] = host;
+		}
+
+		public void SetToolWindowVisible(Guid guid, bool visible)
+		{
+			Control host;
+			if (this.toolWindows.TryGetValue(guid, out host))
+				host.Visible = visible;
 		}
 
 		/// <summary>Builds the menus and toolbars from the command bar registry.</summary>
@@ -90,6 +115,35 @@ namespace Devart.Shell.Studio
 			this.UpdateBarVisibility();
 			this.UpdateCommands(this.commandItems.Keys);
 			this.updateTimer.Start();
+		}
+
+		/// <summary>Ctrl+F4 closes the active document window.</summary>
+		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+		{
+			IWindowService windows = ServiceManager.TryGetService<IWindowService>();
+			if (keyData == (Keys.Control | Keys.F4) && windows != null && windows.ActiveDocumentWindow != null)
+			{
+				windows.ActiveDocumentWindow.Close();
+				return true;
+			}
+			return base.ProcessCmdKey(ref msg, keyData);
+		}
+
+		/// <summary>A middle click on a tab closes its document window.</summary>
+		private void OnTabMouseUp(object sender, MouseEventArgs e)
+		{
+			if (e.Button != MouseButtons.Middle)
+				return;
+			for (int i = 0; i < this.tabControl.TabCount; i++)
+			{
+				if (this.tabControl.GetTabRect(i).Contains(e.Location))
+				{
+					IDocument document = ServiceManager.Documents.Documents.FirstOrDefault(d => d.Window is DocumentWindow && ((DocumentWindow)d.Window).Page == this.tabControl.TabPages[i]);
+					if (document != null)
+						document.Window.Close();
+					return;
+				}
+			}
 		}
 
 		protected override void OnFormClosed(FormClosedEventArgs e)
