@@ -274,7 +274,7 @@ namespace Devart.FolderCompare
 			{
 				if (_fileComparer == null)
 				{
-					_fileComparer = new FileCompareServiceComparer();
+					_fileComparer = new StudioFileComparer();
 				}
 				return _fileComparer;
 			}

@@ -33,6 +33,10 @@ namespace Devart.CodeCompare.Studio
 			services.Add(typeof(ColorProvider), typeof(StudioColorProvider));
 			services.Add(typeof(MemoryTrackService), typeof(StudioMemoryTrackService));
 			ServiceManager.Documents.RegisterDocumentFactory(typeof(FileCompareDocumentFactory).GUID, new FileCompareDocumentFactory());
+			ServiceManager.Documents.RegisterDocumentFactory(typeof(TextCompareDocumentFactory).GUID, new TextCompareDocumentFactory());
+			StudioFolderCompareService folderCompareService = new StudioFolderCompareService();
+			services.Add(typeof(IFolderCompareService), folderCompareService);
+			ServiceManager.AddService(typeof(IFolderCompareService), folderCompareService);
 			FileValidator.SetServiceProvider(services);
 			services.Add(typeof(IUIContextTracker), typeof(MergeContextTracker));
 			services.Resolve<IActionService>().RegisterAction(typeof(CloseCurrentTabAction), new CloseCurrentTabAction(services));
@@ -46,6 +50,7 @@ namespace Devart.CodeCompare.Studio
 			CodeCompareUI.SetupUI();
 			this.RegisterCommandHandlers(CodeCompareIDs.GoProCmd, CommandGroups.GetTextCompareGroup(), this.OnGoPro, this.OnAlwaysEnabled);
 			this.RegisterCommandHandlers(CodeCompareIDs.NewFileCompareCmd, CommandGroups.GetTextCompareGroup(), this.OnNewFileCompare, this.OnAlwaysEnabled);
+			this.RegisterCommandHandlers(CodeCompareIDs.NewFolderCompareCmd, CommandGroups.GetTextCompareGroup(), this.OnNewFolderCompare, this.OnAlwaysEnabled);
 			this.RegisterCommandHandlers(CodeCompareIDs.CreateFromExistingCmd, CommandGroups.GetTextCompareGroup(), this.OnCreateFromExisting, this.OnCreateFromExistingUpdate);
 			this.RegisterCommandHandlers(CodeCompareIDs.CloseCurrentTabCmd, CommandGroups.GetTextCompareGroup(), this.OnCloseCurrentTab, this.OnCloseCurrentTabUpdate);
 		}
@@ -69,6 +74,13 @@ namespace Devart.CodeCompare.Studio
 		private void OnNewFileCompare(ICommand command, ref CommandStatus status, object parameter)
 		{
 			new Devart.Shell.Studio.StudioCreateFileCompareAction().Execute();
+			status = CommandStatus.Done;
+		}
+
+		/// <summary>A new folder comparison opens with no folders; they are chosen in it.</summary>
+		private void OnNewFolderCompare(ICommand command, ref CommandStatus status, object parameter)
+		{
+			ServiceManager.GetService<IFolderCompareService>().Compare(null, string.Empty, string.Empty, string.Empty, string.Empty);
 			status = CommandStatus.Done;
 		}
 
