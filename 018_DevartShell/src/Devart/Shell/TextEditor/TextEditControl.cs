@@ -316,12 +316,10 @@ namespace Devart.Shell.TextEditor
 
 		private void MeasureFont()
 		{
-			using (Graphics g = CreateGraphics())
-			{
-				Size s = TextRenderer.MeasureText(g, new string('M', 10), this.Font, Size.Empty, TextFormatFlags.NoPadding);
-				this.charWidth = Math.Max(1, s.Width / 10);
-				this.lineHeight = Math.Max(1, s.Height + 1);
-			}
+			// Measured without a window, so making the control does not make its window.
+			Size s = TextRenderer.MeasureText(new string('M', 10), this.Font, Size.Empty, TextFormatFlags.NoPadding);
+			this.charWidth = Math.Max(1, s.Width / 10);
+			this.lineHeight = Math.Max(1, s.Height + 1);
 		}
 
 		protected override void OnFontChanged(EventArgs e)
