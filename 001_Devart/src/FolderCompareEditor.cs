@@ -84,10 +84,6 @@ sealed class FolderCompareEditor : CompareDocumentBase
 		return new FolderCompareDocumentView(GetServiceProvider());
 	}
 
-	/// <summary>
-	/// Register corresponding commands for the folder compare document.
-	/// </summary>
-	/// <param name="registry"></param>
 	// The folder actions live in this document's own action service, where they find its
 	// FolderCompareControl; the tree and the commands below fetch them from there.
 	protected override void RegisterServices()
@@ -136,6 +132,10 @@ sealed class FolderCompareEditor : CompareDocumentBase
 		app.RegisterAction<Devart.FolderCompare.OpenInExplorerAction>();
 	}
 
+	/// <summary>
+	/// Register corresponding commands for the folder compare document.
+	/// </summary>
+	/// <param name="registry"></param>
 	protected override void ConfigureActionRegistry(ActionRegistry registry)
 	{
 		registry.RegisterAction(typeof(CopyToLeftAction), Res.Command.Names.CopyToLeft, CommandGroups.GetLayoutGroup());
