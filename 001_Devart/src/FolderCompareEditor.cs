@@ -164,6 +164,7 @@ sealed class FolderCompareEditor : CompareDocumentBase
 		registry.RegisterAction(typeof(Devart.FolderCompare.NavigateToNextAction), Res.Command.Names.NextNode, CommandGroups.GetLayoutGroup());
 		registry.RegisterAction(typeof(Devart.FolderCompare.NavigateToPreviousAction), Res.Command.Names.PrevNode, CommandGroups.GetLayoutGroup());
 		registry.RegisterAction(typeof(HideIdenticalFilesAction), Res.Command.Names.HideIdenticalFiles, CommandGroups.GetLayoutGroup());
+		registry.RegisterAction(typeof(HideEmptyFoldersAction), Res.Command.Names.HideEmptyFolders, CommandGroups.GetLayoutGroup());
 		registry.RegisterAction(typeof(ShowDateColumnAction), Res.Command.Names.ShowDateColumn, CommandGroups.GetLayoutGroup());
 		registry.RegisterAction(typeof(ShowSizeColumnAction), Res.Command.Names.ShowSizeColumn, CommandGroups.GetLayoutGroup());
 		registry.RegisterAction(typeof(CopyToFolderAction), Res.Command.Names.CopyToFolder, CommandGroups.GetLayoutGroup());

@@ -48,6 +48,7 @@ namespace Devart.FolderCompare
 				public const string NextNode = CodeCompareIDs.FCNextChangeCmd;
 				public const string PrevNode = CodeCompareIDs.FCPreviousChangeCmd;
 				public const string HideIdenticalFiles = CodeCompareIDs.HideIdenticalFilesCmd;
+				public const string HideEmptyFolders = CodeCompareIDs.HideIdenticalFoldersCmd;
 				public const string ShowDateColumn = CodeCompareIDs.ShowDateColumnCmd;
 				public const string ShowSizeColumn = CodeCompareIDs.ShowSizeColumnCmd;
 				public const string CopyToFolder = CodeCompareIDs.CopyToFolderCmd;
