@@ -55,7 +55,7 @@ internal sealed class MergeContextTracker : IUIContextTracker
 	{
 		// Closing a document only clears the context once no documents remain; otherwise the next
 		// activation updates it.
-		if (((ICollection)ServiceManager.Documents).Count == 0)
+		if (ServiceManager.Documents.Count == 0)
 		{
 			SetMergeContextActive(false);
 		}

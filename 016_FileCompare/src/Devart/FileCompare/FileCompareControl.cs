@@ -425,6 +425,12 @@ namespace Devart.FileCompare
 			}
 		}
 
+		/// <summary>A slot can be shown when the comparison has a file for it.</summary>
+		public override bool CanShowUnit(UnitIndex index)
+		{
+			return _comparedArgs.GetComparedFile(index) != null || base.CanShowUnit(index);
+		}
+
 		/// <summary>
 		/// Registers this control so services resolved later can get it, for example through
 		/// GetService.
@@ -794,6 +800,10 @@ namespace Devart.FileCompare
 						}
 					}
 				}
+				// The file the comparison names as its result receives the accepted file.
+				ComparedFile resultFile = _compareControl.GetComparedFile(ComparedItemType.ResultFile);
+				if (fileToMerge != null && resultFile != null && !PathHelper.PathsAreEqual(fileToMerge.File, resultFile.File))
+					File.Copy(fileToMerge.File, resultFile.File, true);
 				ComparedArgs.OnCloseCompare(fileToMerge);
 			}
 

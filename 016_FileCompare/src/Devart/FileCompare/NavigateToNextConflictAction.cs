@@ -5,8 +5,8 @@ using Devart.Shell.TextCompare;
 namespace Devart.FileCompare
 {
 	/// <summary>
-	/// Selects the next conflict of a merge. Conflicts exist only with more than two panes; there
-	/// it moves between the differences of the active pane.
+	/// Selects the next conflict of a three-way comparison: a region of the base that mine and
+	/// theirs both changed, differently.
 	/// </summary>
 	public class NavigateToNextConflictAction : IAction
 	{
@@ -19,7 +19,7 @@ namespace Devart.FileCompare
 
 		public bool Enabled
 		{
-			get { return _compareControl.UnitsContainer.VisibleCount > 2 && _compareControl.HasDifference(true); }
+			get { return _compareControl.HasConflict(true); }
 		}
 
 		public string Description
@@ -29,7 +29,7 @@ namespace Devart.FileCompare
 
 		public bool Execute(params object[] args)
 		{
-			return Enabled && _compareControl.NavigateToDifference(true);
+			return _compareControl.NavigateToConflict(true);
 		}
 	}
 }

@@ -5,7 +5,7 @@ using Devart.Shell.TextCompare;
 namespace Devart.FileCompare
 {
 	/// <summary>
-	/// Selects the previous conflict of a merge (more than two panes), as NavigateToNextConflictAction.
+	/// Selects the previous conflict of a three-way comparison, as NavigateToNextConflictAction.
 	/// </summary>
 	public class NavigateToPreviousConflictAction : IAction
 	{
@@ -18,7 +18,7 @@ namespace Devart.FileCompare
 
 		public bool Enabled
 		{
-			get { return _compareControl.UnitsContainer.VisibleCount > 2 && _compareControl.HasDifference(false); }
+			get { return _compareControl.HasConflict(false); }
 		}
 
 		public string Description
@@ -28,7 +28,7 @@ namespace Devart.FileCompare
 
 		public bool Execute(params object[] args)
 		{
-			return Enabled && _compareControl.NavigateToDifference(false);
+			return _compareControl.NavigateToConflict(false);
 		}
 	}
 }

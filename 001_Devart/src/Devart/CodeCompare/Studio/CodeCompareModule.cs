@@ -39,6 +39,8 @@ namespace Devart.CodeCompare.Studio
 			ServiceManager.AddService(typeof(IFolderCompareService), folderCompareService);
 			FileValidator.SetServiceProvider(services);
 			services.Add(typeof(IUIContextTracker), typeof(MergeContextTracker));
+			// Built now, so it follows document activation from the first comparison on.
+			services.Resolve<IUIContextTracker>();
 			services.Resolve<IActionService>().RegisterAction(typeof(CloseCurrentTabAction), new CloseCurrentTabAction(services));
 		}
 

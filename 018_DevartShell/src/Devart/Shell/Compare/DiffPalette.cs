@@ -21,6 +21,7 @@ namespace Devart.Shell.Compare
 		public Color RemovedLine = Color.FromArgb(255, 250, 222, 222);
 		public Color InlineChange = Color.FromArgb(255, 160, 200, 255);
 		public Color SelectedBlock = Color.FromArgb(255, 255, 236, 160);
+		public Color Conflict = Color.FromArgb(255, 255, 190, 150);
 		public Color Link = Color.FromArgb(255, 150, 170, 200);
 	}
 }

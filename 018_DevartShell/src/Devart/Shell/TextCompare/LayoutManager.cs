@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace Devart.Shell.TextCompare
 {
@@ -36,6 +37,18 @@ namespace Devart.Shell.TextCompare
 			{
 				this.isUseForthUnit = value;
 				OnLayoutChanged();
+			}
+		}
+
+		/// <summary>The shown slots in visible order; the fourth slot follows them while IsUseForthUnit is set.</summary>
+		public IList<UnitIndex> VisibleOrder
+		{
+			get
+			{
+				IList<UnitIndex> order = this.layoutInfo.VisibleOrder;
+				if (this.isUseForthUnit && !order.Contains(UnitIndex.Forth))
+					order.Add(UnitIndex.Forth);
+				return order;
 			}
 		}
 

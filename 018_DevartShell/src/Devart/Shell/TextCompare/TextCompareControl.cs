@@ -30,6 +30,7 @@ namespace Devart.Shell.TextCompare
 		private LayoutManager layoutManager;
 		private ComparerManager comparerManager;
 		private CompareUnit activeUnit;
+		private IList<MergeBlock> mergeBlocks = new List<MergeBlock>();
 		private string status = string.Empty;
 		private bool syncingScroll;
 		private bool initialized;
@@ -235,8 +236,12 @@ namespace Devart.Shell.TextCompare
 			bool shouldRecompare;
 			SynchronizeEngineOptions(out shouldRecompare);
 			this.layoutManager = new LayoutManager(InitializeLayoutInfo);
-			foreach (UnitIndex index in this.layoutManager.LayoutInfo.VisibleOrder)
-				this.unitsContainer.Add(index, CreateUnitInstance(index, GetHostPanel(index)));
+			// Slots not shown yet get their panes too, so a view mode can show them and a base
+			// left out of the layout still takes part in the three-way comparison.
+			IList<UnitIndex> shown = this.layoutManager.VisibleOrder;
+			foreach (UnitIndex index in new UnitIndex[] { UnitIndex.Left, UnitIndex.Right, UnitIndex.Base, UnitIndex.Forth })
+				if (shown.Contains(index) || CanShowUnit(index))
+					this.unitsContainer.Add(index, CreateUnitInstance(index, GetHostPanel(index)));
 			this.layoutManager.LayoutChanged += LayoutChanged;
 			ArrangePanes();
 			foreach (CompareUnit unit in this.unitsContainer)
@@ -358,9 +363,9 @@ namespace Devart.Shell.TextCompare
 
 		protected virtual void LayoutChanged(object sender, EventArgs e)
 		{
-			foreach (UnitIndex index in this.layoutManager.LayoutInfo.VisibleOrder)
+			foreach (UnitIndex index in this.layoutManager.VisibleOrder)
 			{
-				if (this.unitsContainer[index] == null)
+				if (this.unitsContainer[index] == null && CanShowUnit(index))
 				{
 					CompareUnit unit = CreateUnitInstance(index, GetHostPanel(index));
 					this.unitsContainer.Add(index, unit);
@@ -464,10 +469,14 @@ namespace Devart.Shell.TextCompare
 			}
 			for (int i = 0; i + 1 < visible.Count; i++)
 			{
-				CompareUnit source = visible[i];
-				CompareUnit target = visible[i + 1];
-				if (source.Editor == null || target.Editor == null)
+				CompareUnit left = visible[i];
+				CompareUnit right = visible[i + 1];
+				if (left.Editor == null || right.Editor == null)
 					continue;
+				// Of three panes the middle one is the base: both sides are compared with it.
+				bool toMiddle = visible.Count == 3 && i == 1;
+				CompareUnit source = toMiddle ? right : left;
+				CompareUnit target = toMiddle ? left : right;
 				CompareCompletedResult result;
 				try
 				{
@@ -478,20 +487,65 @@ namespace Devart.Shell.TextCompare
 					OnOperationFailed(ex);
 					continue;
 				}
-				source.RightResultsContainer.Blocks = result.SourceResults;
-				source.RightResultsContainer.OtherBlocks = result.TargetResults;
-				source.RightResultsContainer.OtherUnit = target;
-				target.LeftResultsContainer.Blocks = result.TargetResults;
-				target.LeftResultsContainer.OtherBlocks = result.SourceResults;
-				target.LeftResultsContainer.OtherUnit = source;
+				IComparedBlocks leftBlocks = toMiddle ? result.TargetResults : result.SourceResults;
+				IComparedBlocks rightBlocks = toMiddle ? result.SourceResults : result.TargetResults;
+				left.RightResultsContainer.Blocks = leftBlocks;
+				left.RightResultsContainer.OtherBlocks = rightBlocks;
+				left.RightResultsContainer.OtherUnit = right;
+				right.LeftResultsContainer.Blocks = rightBlocks;
+				right.LeftResultsContainer.OtherBlocks = leftBlocks;
+				right.LeftResultsContainer.OtherUnit = left;
 				OnCompareCompleted(source, target, result);
 			}
+			this.mergeBlocks = CompareThreeWay();
 			UpdateMarks();
 			this.comparerManager.RaiseCompareCompleted();
 		}
 
 		protected virtual void OnCompareCompleted(CompareUnit sourceUnit, CompareUnit targetUnit, CompareCompletedResult compareCompletedResult)
 		{
+		}
+
+		/// <summary>
+		/// The changed regions of a three-way comparison, in base order: the first pane is mine,
+		/// the second theirs and the third the base, shown or not. Empty without a base.
+		/// </summary>
+		public IList<MergeBlock> MergeBlocks
+		{
+			get { return this.mergeBlocks; }
+		}
+
+		private IList<MergeBlock> CompareThreeWay()
+		{
+			ITextCompareEngineEx engineEx = this.engine as ITextCompareEngineEx;
+			CompareUnit mine = this.unitsContainer[UnitIndex.Left], theirs = this.unitsContainer[UnitIndex.Right], baseUnit = this.unitsContainer[UnitIndex.Base];
+			if (engineEx == null || mine == null || theirs == null || baseUnit == null || mine.Editor == null || theirs.Editor == null || baseUnit.Editor == null)
+				return new List<MergeBlock>();
+			try
+			{
+				return engineEx.CompareTexts(new CompareTextInfo(mine.Editor.Text, new TextLexicalParser(), null),
+					new CompareTextInfo(baseUnit.Editor.Text, new TextLexicalParser(), null),
+					new CompareTextInfo(theirs.Editor.Text, new TextLexicalParser(), null)).Blocks;
+			}
+			catch (Exception ex)
+			{
+				OnOperationFailed(ex);
+				return new List<MergeBlock>();
+			}
+		}
+
+		/// <summary>The lines of a merge block in a pane (mine, theirs or base), or null for another pane.</summary>
+		public BlockScope? GetMergeScope(CompareUnit unit, MergeBlock block)
+		{
+			if (unit == null)
+				return null;
+			if (unit == this.unitsContainer[UnitIndex.Left])
+				return block.MineScope;
+			if (unit == this.unitsContainer[UnitIndex.Right])
+				return block.TheirsScope;
+			if (unit == this.unitsContainer[UnitIndex.Base])
+				return block.BaseScope;
+			return null;
 		}
 
 		internal void OnUnitTextChanged(CompareUnit unit)
@@ -615,6 +669,12 @@ namespace Devart.Shell.TextCompare
 				List<TextMark> marks = new List<TextMark>();
 				AddMarks(marks, unit, unit.LeftResultsContainer, false);
 				AddMarks(marks, unit, unit.RightResultsContainer, true);
+				foreach (MergeBlock block in this.mergeBlocks)
+				{
+					BlockScope? scope = GetMergeScope(unit, block);
+					if (block.IsConflict && scope.HasValue)
+						marks.Add(new TextMark(scope.Value.StartLine, scope.Value.LineCount, this.palette.Conflict));
+				}
 				unit.Editor.SetMarks(marks);
 			}
 			foreach (LinkStrip strip in this.linkStrips)
@@ -638,6 +698,8 @@ namespace Devart.Shell.TextCompare
 					color = isSource ? this.palette.RemovedLine : this.palette.AddedLine;
 				else
 					color = block.State == ComparisonState.Modified ? this.palette.SimilarLine : this.palette.ChangedLine;
+				if (block.Result.IsConflict)
+					color = this.palette.Conflict;
 				if (block.Scope.LineCount == 0)
 					color = ControlPaint.Dark(color);
 				marks.Add(new TextMark(block.Scope.StartLine, block.Scope.LineCount, color));
@@ -683,6 +745,64 @@ namespace Devart.Shell.TextCompare
 			CompareUnit unit, other;
 			IList<ComparedBlock[]> pairs;
 			return FindNextDifference(next, out unit, out other, out pairs) >= 0;
+		}
+
+		/// <summary>
+		/// Moves the active pane (mine, theirs or base; else mine) to the next (or previous)
+		/// conflict from its caret and selects its lines in the three panes; false when there is none.
+		/// </summary>
+		public bool NavigateToConflict(bool next)
+		{
+			CompareUnit unit;
+			MergeBlock block = FindNextConflict(next, out unit);
+			if (block == null)
+				return false;
+			this.syncingScroll = true;
+			try
+			{
+				foreach (CompareUnit other in new CompareUnit[] { this.unitsContainer[UnitIndex.Left], this.unitsContainer[UnitIndex.Base], this.unitsContainer[UnitIndex.Right], unit })
+				{
+					BlockScope? scope = GetMergeScope(other, block);
+					if (scope.HasValue && other.Editor != null)
+						other.Editor.SelectLines(scope.Value.StartLine, scope.Value.LineCount);
+				}
+			}
+			finally
+			{
+				this.syncingScroll = false;
+			}
+			foreach (LinkStrip strip in this.linkStrips)
+				strip.Invalidate();
+			return true;
+		}
+
+		public bool HasConflict(bool next)
+		{
+			CompareUnit unit;
+			return FindNextConflict(next, out unit) != null;
+		}
+
+		private MergeBlock FindNextConflict(bool next, out CompareUnit unit)
+		{
+			unit = this.activeUnit;
+			if (unit == null || (unit != this.unitsContainer[UnitIndex.Right] && unit != this.unitsContainer[UnitIndex.Base]))
+				unit = this.unitsContainer[UnitIndex.Left];
+			if (unit == null || unit.Editor == null)
+				return null;
+			int line = unit.Editor.Selection.Y;
+			MergeBlock found = null;
+			foreach (MergeBlock block in this.mergeBlocks)
+			{
+				if (!block.IsConflict)
+					continue;
+				BlockScope scope = GetMergeScope(unit, block).Value;
+				bool contains = scope.LineCount == 0 ? line == scope.StartLine : line >= scope.StartLine && line < scope.EndLine;
+				if (next && scope.StartLine > line && !contains)
+					return block;
+				if (!next && scope.StartLine < line && !contains)
+					found = block;
+			}
+			return found;
 		}
 
 		private int FindNextDifference(bool next, out CompareUnit unit, out CompareUnit other, out IList<ComparedBlock[]> pairs)

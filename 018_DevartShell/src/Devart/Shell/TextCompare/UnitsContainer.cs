@@ -35,7 +35,7 @@ namespace Devart.Shell.TextCompare
 		{
 			get
 			{
-				foreach (UnitIndex index in this.compareControl.LayoutManager.LayoutInfo.VisibleOrder)
+				foreach (UnitIndex index in this.compareControl.LayoutManager.VisibleOrder)
 				{
 					CompareUnit unit = this[index];
 					if (unit != null)

@@ -19,7 +19,7 @@ namespace Devart.Shell.TextCompare
 		{
 			get
 			{
-				IList<UnitIndex> order = this.compareControl.LayoutManager.LayoutInfo.VisibleOrder;
+				IList<UnitIndex> order = this.compareControl.LayoutManager.VisibleOrder;
 				return order.Count > 0 ? order[0] : UnitIndex.None;
 			}
 		}

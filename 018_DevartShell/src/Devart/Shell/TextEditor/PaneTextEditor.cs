@@ -24,6 +24,7 @@ namespace Devart.Shell.TextEditor
 				if (this.textChanged != null)
 					this.textChanged(this, new TextChangedEventArgs());
 			};
+			this.control.LinesReplaced += this.spanTracker.Shift;
 			this.control.GotFocus += delegate
 			{
 				if (this.Activated != null)
@@ -198,7 +199,8 @@ namespace Devart.Shell.TextEditor
 		}
 
 		/// <summary>
-		/// Keeps the tracked line ranges as they were set; edits do not move them.
+		/// Keeps tracked line ranges in step with edits: lines put in or taken out above a range
+		/// move it, inside it they grow or shrink it.
 		/// </summary>
 		private sealed class SpanTracker : ISpanTracker
 		{
@@ -218,6 +220,22 @@ namespace Devart.Shell.TextEditor
 			public void RemoveTrackingSpan(int id)
 			{
 				this.spans.Remove(id);
+			}
+
+			public void Shift(int line, int removed, int inserted)
+			{
+				foreach (int id in new List<int>(this.spans.Keys))
+				{
+					IBlockScope scope = this.spans[id];
+					this.spans[id] = new BlockScope(Shift(scope.StartLine, line, removed, inserted), Shift(scope.EndLine, line, removed, inserted));
+				}
+			}
+
+			private static int Shift(int position, int line, int removed, int inserted)
+			{
+				if (position >= line + removed)
+					return position + inserted - removed;
+				return Math.Min(position, line + inserted);
 			}
 		}
 	}

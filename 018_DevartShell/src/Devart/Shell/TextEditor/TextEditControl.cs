@@ -45,6 +45,8 @@ namespace Devart.Shell.TextEditor
 		}
 
 		public event EventHandler TextChangedEx;
+		/// <summary>An edit replaced lines: first line, lines removed, lines put in their place.</summary>
+		public event Action<int, int, int> LinesReplaced;
 		public event EventHandler CaretMoved;
 		public event EventHandler Scrolled;
 		public event EventHandler<HandledParamEventArgs<bool>> TabPressed;
@@ -126,6 +128,8 @@ namespace Devart.Shell.TextEditor
 			string[] newLines = SplitLines(head + text + tail);
 			this.lines.RemoveRange(start.Y, end.Y - start.Y + 1);
 			this.lines.InsertRange(start.Y, newLines);
+			if (this.LinesReplaced != null)
+				this.LinesReplaced(start.Y, end.Y - start.Y + 1, newLines.Length);
 			int lastLine = start.Y + newLines.Length - 1;
 			this.caret = this.anchor = new Point(newLines[newLines.Length - 1].Length - tail.Length, lastLine);
 			this.modified = true;
