@@ -423,21 +423,34 @@ namespace Devart.Shell.TextCompare
 				return;
 			bool stacked = this.layoutManager.IsHorizontal;
 			const int strip = 24;
-			int total = (stacked ? this.ClientSize.Height : this.ClientSize.Width) - strip * (visible.Count - 1);
-			int size = Math.Max(10, total / visible.Count);
+			// The bottom place spans the width below the other panes.
+			CompareUnit bottom = stacked || visible.Count < 2 ? null : this.unitsContainer[this.layoutManager.LayoutInfo.BottomUnitIndex];
+			int height = bottom != null ? this.ClientSize.Height * 3 / 5 : this.ClientSize.Height;
+			int count = bottom != null ? visible.Count - 1 : visible.Count;
+			int total = (stacked ? this.ClientSize.Height : this.ClientSize.Width) - strip * (count - 1);
+			int size = Math.Max(10, total / count);
 			int pos = 0;
 			for (int i = 0; i < visible.Count; i++)
 			{
 				if (i > 0)
 				{
 					LinkStrip link = this.linkStrips[i - 1];
-					link.Bounds = stacked ? new Rectangle(0, pos, this.ClientSize.Width, strip) : new Rectangle(pos, 0, strip, this.ClientSize.Height);
-					link.Visible = !stacked;
-					pos += strip;
+					link.Visible = !stacked && visible[i - 1] != bottom && visible[i] != bottom;
+					if (link.Visible || stacked)
+					{
+						link.Bounds = stacked ? new Rectangle(0, pos, this.ClientSize.Width, strip) : new Rectangle(pos, 0, strip, height);
+						pos += strip;
+					}
 				}
 				HostPanel panel = visible[i].HostPanel;
+				if (visible[i] == bottom)
+				{
+					if (panel != null)
+						panel.Bounds = new Rectangle(0, height, this.ClientSize.Width, this.ClientSize.Height - height);
+					continue;
+				}
 				if (panel != null)
-					panel.Bounds = stacked ? new Rectangle(0, pos, this.ClientSize.Width, size) : new Rectangle(pos, 0, size, this.ClientSize.Height);
+					panel.Bounds = stacked ? new Rectangle(0, pos, this.ClientSize.Width, size) : new Rectangle(pos, 0, size, height);
 				pos += size;
 			}
 		}
