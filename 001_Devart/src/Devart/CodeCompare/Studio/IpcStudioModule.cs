@@ -21,6 +21,7 @@ namespace Devart.CodeCompare.Studio
 		{
 			// Commands arrive on the pipe's threads and are handled on this (the UI) thread.
 			SafeInvoker.SetCurrentThreadAsMain();
+			ServiceManager.AddService(typeof(IFileCompareService), new StudioFileCompareService());
 			IPCService.Instance.InitializeListener(ListenerType.Standalone);
 			IPCService.Instance.IpcCommandReceived += this.OnIpcCommandReceived;
 			IPCService.Instance.SelfCallCommandReceived += this.OnSelfCallCommandReceived;
