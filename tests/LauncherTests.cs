@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Concurrent;
 using System.IO;
 using System.Threading;
 using CodeCompareCmd;
@@ -51,7 +50,7 @@ public class LauncherTests : IDisposable
                 Thread.Sleep(50);
             // The search is given this listener: an app running on the machine must not take the test's files.
             var executor = new TestExecutor { Searcher = new StubSearcher(true, app.PipeIdentifier) };
-            int exitCode = RunSta(() => executor.Execute("-WAIT \"" + this.left + "\" \"" + this.right + "\""));
+            int exitCode = RunLauncher(() => executor.Execute("-WAIT \"" + this.left + "\" \"" + this.right + "\""));
 
             Assert.Equal(0, exitCode);
             Assert.Equal(IpcCommandType.FileCompare, received.CommandType);
@@ -103,7 +102,7 @@ public class LauncherTests : IDisposable
     public void OptionsFillTheirSidesAndPathsTakeTheFreeSlotsInOrder()
     {
         var executor = new TestExecutor { Searcher = new StubSearcher(true, null), SkipPerform = true };
-        int exitCode = RunSta(() => executor.Execute(
+        int exitCode = RunLauncher(() => executor.Execute(
             "-lt Mine -RIGHTTITLE Theirs -GOTOLINE 2:15 -TW \"" + this.left + "\" -wait \"" + this.right + "\""));
 
         Assert.Equal(0, exitCode);
@@ -119,14 +118,14 @@ public class LauncherTests : IDisposable
     [Fact]
     public void HelpExitsWithOne()
     {
-        Assert.Equal(1, RunSta(() => new CompareExecutor().Execute("-?")));
+        Assert.Equal(1, RunLauncher(() => new CompareExecutor().Execute("-?")));
     }
 
     [Fact]
     public void FileAndFolderTogetherExitWithOne()
     {
         var executor = new TestExecutor { Searcher = new StubSearcher(true, null) };
-        Assert.Equal(1, RunSta(() => executor.Execute("\"" + this.left + "\" \"" + this.dir + "\"")));
+        Assert.Equal(1, RunLauncher(() => executor.Execute("\"" + this.left + "\" \"" + this.dir + "\"")));
         Assert.Null(executor.Items);
     }
 
@@ -134,7 +133,7 @@ public class LauncherTests : IDisposable
     public void NoHandlerExitsWithTwo()
     {
         var executor = new TestExecutor { Searcher = new StubSearcher(false, null) };
-        Assert.Equal(2, RunSta(() => executor.Execute("\"" + this.left + "\" \"" + this.right + "\"")));
+        Assert.Equal(2, RunLauncher(() => executor.Execute("\"" + this.left + "\" \"" + this.right + "\"")));
     }
 
     [Fact]
@@ -145,7 +144,7 @@ public class LauncherTests : IDisposable
         var executor = new TestExecutor { Searcher = new StubSearcher(true, silent) };
         try
         {
-            Assert.Equal(2, RunSta(() => executor.Execute("\"" + this.left + "\" \"" + this.right + "\"")));
+            Assert.Equal(2, RunLauncher(() => executor.Execute("\"" + this.left + "\" \"" + this.right + "\"")));
         }
         finally
         {
@@ -153,26 +152,11 @@ public class LauncherTests : IDisposable
         }
     }
 
-    // All launcher runs share one STA thread, as they would the launcher's main thread (Mono's
-    // WinForms keeps to the thread that first made a window).
-    private static readonly BlockingCollection<Action> staJobs = StartStaThread();
-
-    private static BlockingCollection<Action> StartStaThread()
+    // The launcher runs on the test thread: Mono's WinForms keeps to the thread that first made a
+    // window, and the other WinForms tests make theirs on this one.
+    private static int RunLauncher(Func<int> run)
     {
-        var jobs = new BlockingCollection<Action>();
-        var thread = new Thread(() => { foreach (Action job in jobs.GetConsumingEnumerable()) job(); }) { IsBackground = true };
-        thread.SetApartmentState(ApartmentState.STA);
-        thread.Start();
-        return jobs;
-    }
-
-    private static int RunSta(Func<int> run)
-    {
-        int result = -1;
-        var done = new ManualResetEventSlim();
-        staJobs.Add(() => { try { result = run(); } finally { done.Set(); } });
-        Assert.True(done.Wait(60000), "launcher did not return");
-        return result;
+        return run();
     }
 
     private sealed class TestExecutor : CompareExecutor
