@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
@@ -91,9 +92,10 @@ namespace Devart.Common
 			return 0;
 		}
 
+		/// <summary>The active form; with no window manager to activate one, the form holding the focus.</summary>
 		public static IntPtr GetForegroundWindow()
 		{
-			Form form = Form.ActiveForm;
+			Form form = Form.ActiveForm ?? Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.ContainsFocus);
 			return form != null ? form.Handle : IntPtr.Zero;
 		}
 

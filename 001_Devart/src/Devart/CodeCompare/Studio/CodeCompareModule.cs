@@ -55,6 +55,8 @@ namespace Devart.CodeCompare.Studio
 			this.RegisterCommandHandlers(CodeCompareIDs.NewFolderCompareCmd, CommandGroups.GetTextCompareGroup(), this.OnNewFolderCompare, this.OnAlwaysEnabled);
 			this.RegisterCommandHandlers(CodeCompareIDs.CreateFromExistingCmd, CommandGroups.GetTextCompareGroup(), this.OnCreateFromExisting, this.OnCreateFromExistingUpdate);
 			this.RegisterCommandHandlers(CodeCompareIDs.CloseCurrentTabCmd, CommandGroups.GetTextCompareGroup(), this.OnCloseCurrentTab, this.OnCloseCurrentTabUpdate);
+			// The action closes the tab by Esc (the ClosingByEsc option).
+			((Devart.Shell.Studio.StudioMainForm)ServiceManager.GetService<IMainForm>()).AddShortcut(System.Windows.Forms.Keys.Escape, ServiceManager.Commands.FindCommand(CodeCompareIDs.CloseCurrentTabCmd, CommandGroups.GetTextCompareGroup()));
 		}
 
 		private static IAction CloseCurrentTab

@@ -22,6 +22,7 @@ namespace Devart.Shell.Studio
 		private readonly Dictionary<ToolStripItem, ICommand> commandItems = new Dictionary<ToolStripItem, ICommand>();
 		private readonly Dictionary<string, ToolStripMenuItem> subMenus = new Dictionary<string, ToolStripMenuItem>();
 		private readonly Dictionary<string, ToolStrip> toolbars = new Dictionary<string, ToolStrip>();
+		private readonly Dictionary<Keys, ICommand> shortcuts = new Dictionary<Keys, ICommand>();
 		private ICommandService commands;
 		private ICommandBarService commandBars;
 
@@ -117,7 +118,16 @@ namespace Devart.Shell.Studio
 			this.updateTimer.Start();
 		}
 
-		/// <summary>Ctrl+F4 closes the active document window.</summary>
+		/// <summary>Binds a key to a command; the key invokes it while the command is enabled.</summary>
+		public void AddShortcut(Keys keys, ICommand command)
+		{
+			this.shortcuts[keys] = command;
+		}
+
+		/// <summary>
+		/// Ctrl+F4 closes the active document window; a bound key invokes its command, except Esc
+		/// in a text box, which the box takes itself.
+		/// </summary>
 		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
 		{
 			IWindowService windows = ServiceManager.TryGetService<IWindowService>();
@@ -125,6 +135,16 @@ namespace Devart.Shell.Studio
 			{
 				windows.ActiveDocumentWindow.Close();
 				return true;
+			}
+			ICommand command;
+			if (this.shortcuts.TryGetValue(keyData, out command) && !(keyData == Keys.Escape && Control.FromHandle(msg.HWnd) is TextBoxBase))
+			{
+				this.commands.UpdateCommand(command, null);
+				if (command.Enabled)
+				{
+					this.Invoke(command);
+					return true;
+				}
 			}
 			return base.ProcessCmdKey(ref msg, keyData);
 		}

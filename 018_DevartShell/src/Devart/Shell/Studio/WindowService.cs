@@ -66,10 +66,19 @@ namespace Devart.Shell.Studio
 			return window;
 		}
 
-		/// <summary>Removes the tab and disposes it with the view it shows.</summary>
+		/// <summary>
+		/// Removes the tab and disposes it with the view it shows. The focus and the selection leave
+		/// the tab first: Mono's tab control, refocused or painted while its selected page goes,
+		/// reads a page it no longer has.
+		/// </summary>
 		internal void RemoveWindow(DocumentWindow window)
 		{
 			this.windows.Remove(window);
+			if (window.Page.ContainsFocus)
+				this.owner.ActiveControl = this.tabs;
+			int index = this.tabs.TabPages.IndexOf(window.Page);
+			if (index == this.tabs.SelectedIndex)
+				this.tabs.SelectedIndex = index > 0 ? index - 1 : this.tabs.TabCount > 1 ? 1 : -1;
 			this.tabs.TabPages.Remove(window.Page);
 			window.Page.Dispose();
 			if (this.activeWindow == window)
