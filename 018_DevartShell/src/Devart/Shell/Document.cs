@@ -35,7 +35,13 @@ namespace Devart.Shell
 		public string Name
 		{
 			get { return this.name; }
-			set { this.name = value; }
+			set
+			{
+				this.name = value;
+				// The window's caption follows the name.
+				if (this.Window != null)
+					this.Window.OnDocumentStateChanged();
+			}
 		}
 
 		public virtual string FileName

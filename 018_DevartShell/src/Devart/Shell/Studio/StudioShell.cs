@@ -204,7 +204,11 @@ namespace Devart.Shell.Studio
 		{
 			Document document = ServiceManager.Documents.ActiveDocument as Document;
 			if (document != null)
+			{
 				document.Save();
+				if (document.Window != null)
+					document.Window.OnDocumentStateChanged();
+			}
 		}
 
 		private void Save_Update(ICommand command, ref CommandStatus status, object parameter)

@@ -565,6 +565,10 @@ namespace Devart.Shell.TextCompare
 		{
 			this.recompareTimer.Stop();
 			this.recompareTimer.Start();
+			// The window of the comparison's document shows that it is modified now.
+			IDocument document = GetService<IDocument>();
+			if (document != null && document.Window != null)
+				document.Window.OnDocumentStateChanged();
 		}
 
 		internal void OnUnitScrolled(CompareUnit unit)
