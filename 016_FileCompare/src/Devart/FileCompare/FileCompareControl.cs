@@ -425,6 +425,18 @@ namespace Devart.FileCompare
 			}
 		}
 
+		/// <summary>The base of a merge is its base file, wherever it stands; else the third pane.</summary>
+		protected override CompareUnit MergeBaseUnit
+		{
+			get
+			{
+				foreach (FileCompareUnit unit in UnitsContainer)
+					if (unit.ComparedFile.Type == ComparedItemType.BaseFile)
+						return unit;
+				return base.MergeBaseUnit;
+			}
+		}
+
 		/// <summary>A slot can be shown when the comparison has a file for it.</summary>
 		public override bool CanShowUnit(UnitIndex index)
 		{

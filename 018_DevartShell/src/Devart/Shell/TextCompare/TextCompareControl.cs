@@ -374,6 +374,9 @@ namespace Devart.Shell.TextCompare
 			}
 			ArrangePanes();
 			RecompareTexts();
+			// A pane shown now scrolls with the others.
+			if (this.activeUnit != null && this.activeUnit.Editor != null)
+				OnUnitScrolled(this.activeUnit);
 		}
 
 		/// <summary>
@@ -521,17 +524,23 @@ namespace Devart.Shell.TextCompare
 
 		/// <summary>
 		/// The changed regions of a three-way comparison, in base order: the first pane is mine,
-		/// the second theirs and the third the base, shown or not. Empty without a base.
+		/// the second theirs and MergeBaseUnit the base, shown or not. Empty without a base.
 		/// </summary>
 		public IList<MergeBlock> MergeBlocks
 		{
 			get { return this.mergeBlocks; }
 		}
 
+		/// <summary>The pane of the three-way comparison's base: the third one.</summary>
+		protected virtual CompareUnit MergeBaseUnit
+		{
+			get { return this.unitsContainer[UnitIndex.Base]; }
+		}
+
 		private IList<MergeBlock> CompareThreeWay()
 		{
 			ITextCompareEngineEx engineEx = this.engine as ITextCompareEngineEx;
-			CompareUnit mine = this.unitsContainer[UnitIndex.Left], theirs = this.unitsContainer[UnitIndex.Right], baseUnit = this.unitsContainer[UnitIndex.Base];
+			CompareUnit mine = this.unitsContainer[UnitIndex.Left], theirs = this.unitsContainer[UnitIndex.Right], baseUnit = this.MergeBaseUnit;
 			if (engineEx == null || mine == null || theirs == null || baseUnit == null || mine.Editor == null || theirs.Editor == null || baseUnit.Editor == null)
 				return new List<MergeBlock>();
 			try
@@ -556,7 +565,7 @@ namespace Devart.Shell.TextCompare
 				return block.MineScope;
 			if (unit == this.unitsContainer[UnitIndex.Right])
 				return block.TheirsScope;
-			if (unit == this.unitsContainer[UnitIndex.Base])
+			if (unit == this.MergeBaseUnit)
 				return block.BaseScope;
 			return null;
 		}
@@ -773,7 +782,7 @@ namespace Devart.Shell.TextCompare
 			this.syncingScroll = true;
 			try
 			{
-				foreach (CompareUnit other in new CompareUnit[] { this.unitsContainer[UnitIndex.Left], this.unitsContainer[UnitIndex.Base], this.unitsContainer[UnitIndex.Right], unit })
+				foreach (CompareUnit other in new CompareUnit[] { this.unitsContainer[UnitIndex.Left], this.MergeBaseUnit, this.unitsContainer[UnitIndex.Right], unit })
 				{
 					BlockScope? scope = GetMergeScope(other, block);
 					if (scope.HasValue && other.Editor != null)
@@ -798,7 +807,7 @@ namespace Devart.Shell.TextCompare
 		private MergeBlock FindNextConflict(bool next, out CompareUnit unit)
 		{
 			unit = this.activeUnit;
-			if (unit == null || (unit != this.unitsContainer[UnitIndex.Right] && unit != this.unitsContainer[UnitIndex.Base]))
+			if (unit == null || (unit != this.unitsContainer[UnitIndex.Right] && unit != this.MergeBaseUnit))
 				unit = this.unitsContainer[UnitIndex.Left];
 			if (unit == null || unit.Editor == null)
 				return null;
