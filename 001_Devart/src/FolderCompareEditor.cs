@@ -84,10 +84,6 @@ sealed class FolderCompareEditor : CompareDocumentBase
 		return new FolderCompareDocumentView(GetServiceProvider());
 	}
 
-	/// <summary>
-	/// Register corresponding commands for the folder compare document.
-	/// </summary>
-	/// <param name="registry"></param>
 	// The folder actions live in this document's own action service, where they find its
 	// FolderCompareControl; the tree and the commands below fetch them from there.
 	protected override void RegisterServices()
@@ -136,6 +132,10 @@ sealed class FolderCompareEditor : CompareDocumentBase
 		app.RegisterAction<Devart.FolderCompare.OpenInExplorerAction>();
 	}
 
+	/// <summary>
+	/// Register corresponding commands for the folder compare document.
+	/// </summary>
+	/// <param name="registry"></param>
 	protected override void ConfigureActionRegistry(ActionRegistry registry)
 	{
 		registry.RegisterAction(typeof(CopyToLeftAction), Res.Command.Names.CopyToLeft, CommandGroups.GetLayoutGroup());
@@ -164,6 +164,7 @@ sealed class FolderCompareEditor : CompareDocumentBase
 		registry.RegisterAction(typeof(Devart.FolderCompare.NavigateToNextAction), Res.Command.Names.NextNode, CommandGroups.GetLayoutGroup());
 		registry.RegisterAction(typeof(Devart.FolderCompare.NavigateToPreviousAction), Res.Command.Names.PrevNode, CommandGroups.GetLayoutGroup());
 		registry.RegisterAction(typeof(HideIdenticalFilesAction), Res.Command.Names.HideIdenticalFiles, CommandGroups.GetLayoutGroup());
+		registry.RegisterAction(typeof(HideEmptyFoldersAction), Res.Command.Names.HideEmptyFolders, CommandGroups.GetLayoutGroup());
 		registry.RegisterAction(typeof(ShowDateColumnAction), Res.Command.Names.ShowDateColumn, CommandGroups.GetLayoutGroup());
 		registry.RegisterAction(typeof(ShowSizeColumnAction), Res.Command.Names.ShowSizeColumn, CommandGroups.GetLayoutGroup());
 		registry.RegisterAction(typeof(CopyToFolderAction), Res.Command.Names.CopyToFolder, CommandGroups.GetLayoutGroup());
