@@ -47,7 +47,21 @@ namespace Devart.CodeCompare.Studio
 			this.RegisterCommandHandlers(CodeCompareIDs.GoProCmd, CommandGroups.GetTextCompareGroup(), this.OnGoPro, this.OnAlwaysEnabled);
 			this.RegisterCommandHandlers(CodeCompareIDs.NewFileCompareCmd, CommandGroups.GetTextCompareGroup(), this.OnNewFileCompare, this.OnAlwaysEnabled);
 			this.RegisterCommandHandlers(CodeCompareIDs.CreateFromExistingCmd, CommandGroups.GetTextCompareGroup(), this.OnCreateFromExisting, this.OnCreateFromExistingUpdate);
+			this.RegisterCommandHandlers(CodeCompareIDs.ViewStructureNavigatorCmd, CommandGroups.GetTextCompareGroup(), this.OnViewStructureNavigator, this.OnViewStructureNavigatorUpdate);
 			this.RegisterCommandHandlers(CodeCompareIDs.CloseCurrentTabCmd, CommandGroups.GetTextCompareGroup(), this.OnCloseCurrentTab, this.OnCloseCurrentTabUpdate);
+		}
+
+		/// <summary>Shows the structure navigator; it is there while a file comparison is active.</summary>
+		private void OnViewStructureNavigator(ICommand command, ref CommandStatus status, object parameter)
+		{
+			Devart.Shell.Studio.StudioMainForm mainForm = ServiceManager.TryGetService<IMainForm>() as Devart.Shell.Studio.StudioMainForm;
+			if (mainForm != null)
+				mainForm.SetToolWindowVisible(StudioGuids.StudioModuleGuid, true);
+		}
+
+		private void OnViewStructureNavigatorUpdate(ICommand command, ref CommandStatus status, object parameter)
+		{
+			command.Enabled = ServiceManager.UIContexts.IsUIContextActive(CommandGroups.GetActivationGroup());
 		}
 
 		private static IAction CloseCurrentTab
