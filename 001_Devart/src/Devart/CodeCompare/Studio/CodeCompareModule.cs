@@ -54,9 +54,23 @@ namespace Devart.CodeCompare.Studio
 			this.RegisterCommandHandlers(CodeCompareIDs.NewFileCompareCmd, CommandGroups.GetTextCompareGroup(), this.OnNewFileCompare, this.OnAlwaysEnabled);
 			this.RegisterCommandHandlers(CodeCompareIDs.NewFolderCompareCmd, CommandGroups.GetTextCompareGroup(), this.OnNewFolderCompare, this.OnAlwaysEnabled);
 			this.RegisterCommandHandlers(CodeCompareIDs.CreateFromExistingCmd, CommandGroups.GetTextCompareGroup(), this.OnCreateFromExisting, this.OnCreateFromExistingUpdate);
+			this.RegisterCommandHandlers(CodeCompareIDs.ViewStructureNavigatorCmd, CommandGroups.GetTextCompareGroup(), this.OnViewStructureNavigator, this.OnViewStructureNavigatorUpdate);
 			this.RegisterCommandHandlers(CodeCompareIDs.CloseCurrentTabCmd, CommandGroups.GetTextCompareGroup(), this.OnCloseCurrentTab, this.OnCloseCurrentTabUpdate);
 			// The action closes the tab by Esc (the ClosingByEsc option).
 			((Devart.Shell.Studio.StudioMainForm)ServiceManager.GetService<IMainForm>()).AddShortcut(System.Windows.Forms.Keys.Escape, ServiceManager.Commands.FindCommand(CodeCompareIDs.CloseCurrentTabCmd, CommandGroups.GetTextCompareGroup()));
+		}
+
+		/// <summary>Shows the structure navigator; it is there while a file comparison is active.</summary>
+		private void OnViewStructureNavigator(ICommand command, ref CommandStatus status, object parameter)
+		{
+			Devart.Shell.Studio.StudioMainForm mainForm = ServiceManager.TryGetService<IMainForm>() as Devart.Shell.Studio.StudioMainForm;
+			if (mainForm != null)
+				mainForm.SetToolWindowVisible(StudioGuids.StudioModuleGuid, true);
+		}
+
+		private void OnViewStructureNavigatorUpdate(ICommand command, ref CommandStatus status, object parameter)
+		{
+			command.Enabled = ServiceManager.UIContexts.IsUIContextActive(CommandGroups.GetActivationGroup());
 		}
 
 		private static IAction CloseCurrentTab
