@@ -15,5 +15,7 @@ namespace Devart.Shell
 		public const string CheckUpdatesCommand = "CheckUpdates";
 		public const string SaveCommand = "Save";
 		public const string CloseCommand = "Close";
+		public const string FindCommand = "Find";
+		public const string FindNextCommand = "FindNext";
 	}
 }

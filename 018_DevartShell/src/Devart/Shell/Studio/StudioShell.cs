@@ -18,6 +18,7 @@ namespace Devart.Shell.Studio
 	public abstract class StudioShell : CommandTargetHelper
 	{
 		private readonly StudioInitParameters parameters;
+		private readonly SearchState search = new SearchState();
 		private StudioMainForm mainForm;
 		private CommandLine commandLine;
 
@@ -230,10 +231,45 @@ namespace Devart.Shell.Studio
 			command.Enabled = ServiceManager.Documents.ActiveDocument != null;
 		}
 
-		/// <summary>The shell's own menus (File, View, Help) and commands.</summary>
+		/// <summary>Asks for the text and options and finds them in the active document.</summary>
+		private void Find_Invoke(ICommand command, ref CommandStatus status, object parameter)
+		{
+			ITextSearchProvider target = SearchState.GetTarget(ServiceManager.Documents.ActiveDocument);
+			using (FindDialog dialog = new FindDialog(this.search.What, this.search.Options))
+			{
+				if (target != null && dialog.ShowDialog(this.mainForm) == DialogResult.OK && dialog.What.Length > 0)
+					this.ShowFound(this.search.Find(target, dialog.What, dialog.Options));
+			}
+		}
+
+		private void Find_Update(ICommand command, ref CommandStatus status, object parameter)
+		{
+			command.Enabled = SearchState.GetTarget(ServiceManager.Documents.ActiveDocument) != null;
+		}
+
+		private void FindNext_Invoke(ICommand command, ref CommandStatus status, object parameter)
+		{
+			ITextSearchProvider target = SearchState.GetTarget(ServiceManager.Documents.ActiveDocument);
+			if (target != null)
+				this.ShowFound(this.search.FindNext(target));
+		}
+
+		private void FindNext_Update(ICommand command, ref CommandStatus status, object parameter)
+		{
+			command.Enabled = this.search.What != null && SearchState.GetTarget(ServiceManager.Documents.ActiveDocument) != null;
+		}
+
+		private void ShowFound(bool found)
+		{
+			if (!found)
+				ServiceManager.Messages.ShowMessage(this.mainForm, "Not found: " + this.search.What);
+		}
+
+		/// <summary>The shell's own menus (File, Edit, View, Help) and commands.</summary>
 		private void SetupUI(ICommandService commands, ICommandBarService commandBars)
 		{
 			commandBars.AddCommandBar(CommandBarType.SubBar, StandardIDs.FileMenuBarID, "&File", StandardIDs.MenuBarID, 100, true, null, null, Guid.Empty);
+			commandBars.AddCommandBar(CommandBarType.SubBar, StandardIDs.EditMenuBarID, "&Edit", StandardIDs.MenuBarID, 200, true, null, null, Guid.Empty);
 			commandBars.AddCommandBar(CommandBarType.SubBar, StandardIDs.ViewMenuBarID, "&View", StandardIDs.MenuBarID, 300, true, null, null, Guid.Empty);
 			commandBars.AddCommandBar(CommandBarType.SubBar, StandardIDs.HelpMenuBarID, "&Help", StandardIDs.MenuBarID, 9000, true, null, null, Guid.Empty);
 			commands.AddCommand(StandardIDs.HelpCommand, StandardIDs.ShellGroup, StandardIDs.ShellGroup, "&Help", "Help", -1, CommandBehaviour.Default);
@@ -247,6 +283,14 @@ namespace Devart.Shell.Studio
 			commandBars.AddBarControl(CommandBarControlType.Button, StandardIDs.CloseCommand, StandardIDs.ShellGroup, StandardIDs.FileMenuBarID, 910);
 			this.RegisterCommandHandlers(StandardIDs.SaveCommand, StandardIDs.ShellGroup, this.Save_Invoke, this.Save_Update);
 			this.RegisterCommandHandlers(StandardIDs.CloseCommand, StandardIDs.ShellGroup, this.Close_Invoke, this.Close_Update);
+			commands.AddCommand(StandardIDs.FindCommand, StandardIDs.ShellGroup, StandardIDs.ShellGroup, "&Find...", "Find", -1, CommandBehaviour.Default);
+			commands.AddCommand(StandardIDs.FindNextCommand, StandardIDs.ShellGroup, StandardIDs.ShellGroup, "Find &Next", "Find next", -1, CommandBehaviour.Default);
+			commandBars.AddBarControl(CommandBarControlType.Button, StandardIDs.FindCommand, StandardIDs.ShellGroup, StandardIDs.EditMenuBarID, 100);
+			commandBars.AddBarControl(CommandBarControlType.Button, StandardIDs.FindNextCommand, StandardIDs.ShellGroup, StandardIDs.EditMenuBarID, 110);
+			this.RegisterCommandHandlers(StandardIDs.FindCommand, StandardIDs.ShellGroup, this.Find_Invoke, this.Find_Update);
+			this.RegisterCommandHandlers(StandardIDs.FindNextCommand, StandardIDs.ShellGroup, this.FindNext_Invoke, this.FindNext_Update);
+			this.mainForm.AddShortcut(Keys.Control | Keys.F, commands.FindCommand(StandardIDs.FindCommand, StandardIDs.ShellGroup));
+			this.mainForm.AddShortcut(Keys.F3, commands.FindCommand(StandardIDs.FindNextCommand, StandardIDs.ShellGroup));
 			commands.AddCommandTarget(this);
 		}
 	}
