@@ -42,6 +42,13 @@ namespace Devart.CodeCompare.Studio
 			// Built now, so it follows document activation from the first comparison on.
 			services.Resolve<IUIContextTracker>();
 			services.Resolve<IActionService>().RegisterAction(typeof(CloseCurrentTabAction), new CloseCurrentTabAction(services));
+			IOptionService options = ServiceManager.Options;
+			options.RegisterOptionsPage(null, CodeCompareSR.Options, () => new OptionsPageGeneral());
+			options.RegisterOptionsPage(null, CodeCompareSR.ColorsOptions, () => new OptionsPageColors());
+			options.RegisterOptionsPage(null, CodeCompareSR.FileOptions, () => new OptionsPageFile());
+			options.RegisterOptionsPage(CodeCompareSR.FolderOptions, CodeCompareSR.FolderComparison, () => new OptionsPageFolderComparison());
+			options.RegisterOptionsPage(CodeCompareSR.FolderOptions, CodeCompareSR.FolderFilter, () => new OptionsPageFolderFilter());
+			options.RegisterOptionsPage(CodeCompareSR.FolderOptions, CodeCompareSR.FolderMisc, () => new OptionsPageFolderMisc());
 		}
 
 		/// <summary>

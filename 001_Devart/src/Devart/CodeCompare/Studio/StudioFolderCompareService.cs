@@ -29,8 +29,10 @@ namespace Devart.CodeCompare.Studio
 			}
 		}
 
+		/// <summary>Opens the options dialog at the folder comparison page.</summary>
 		public void ShowOptionDialog(string navigateTo)
 		{
+			ServiceManager.Options.ShowOptionsDialog(typeof(OptionsPageFolderComparison));
 		}
 	}
 }

@@ -1,18 +1,20 @@
 using System;
 using System.Collections.Generic;
+using Devart.Shell.Controls;
 
 namespace Devart.Shell.Studio
 {
 	/// <summary>
 	/// Option groups by name, created by the shell on first request. An edit session works on a
 	/// second instance of the group; finishing it with apply copies the values back and raises
-	/// OptionsChanged.
+	/// OptionsChanged. The options pages registered here show in the options dialog.
 	/// </summary>
 	public sealed class OptionService : IOptionService
 	{
 		private readonly Func<string, IOptionGroup> createGroup;
 		private readonly Dictionary<string, IOptionGroup> groups = new Dictionary<string, IOptionGroup>(StringComparer.InvariantCultureIgnoreCase);
 		private readonly Dictionary<string, IOptionGroup> edits = new Dictionary<string, IOptionGroup>(StringComparer.InvariantCultureIgnoreCase);
+		private readonly List<PageInfo> pages = new List<PageInfo>();
 
 		public OptionService(Func<string, IOptionGroup> createGroup)
 		{
@@ -56,6 +58,26 @@ namespace Devart.Shell.Studio
 			OptionsChangedEventHandler handler = this.OptionsChanged;
 			if (handler != null)
 				handler(name);
+		}
+
+		/// <summary>Adds a page to the options dialog, under a category node when one is given.</summary>
+		public void RegisterOptionsPage(string category, string caption, Func<BaseOptionsControl> create)
+		{
+			this.pages.Add(new PageInfo { Category = category, Caption = caption, Create = create });
+		}
+
+		/// <summary>Shows the options dialog at the page of the given type (the first page when null).</summary>
+		public void ShowOptionsDialog(Type pageType)
+		{
+			using (OptionsDialog dialog = new OptionsDialog(this.pages, pageType))
+				dialog.ShowDialog(ServiceManager.Windows.DialogOwner);
+		}
+
+		internal sealed class PageInfo
+		{
+			public string Category;
+			public string Caption;
+			public Func<BaseOptionsControl> Create;
 		}
 	}
 }
