@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using CodeCompareCmd;
@@ -39,9 +40,13 @@ public class LauncherTests : IDisposable
         {
             received = e.Command;
             e.Result = IpcResult.Processed;
-            // As IpcHelper does when the comparison closes: tell the waiting launcher.
-            ThreadPool.QueueUserWorkItem(state => IPCService.Instance.Send(received.Listener,
-                new IpcCommand(IpcCommandType.FinishWait, (string)null), 5000));
+            // As IpcHelper does when the comparison closes: tell the waiting launcher, once it is waiting
+            // (its liveness pings come from its message loop).
+            ThreadPool.QueueUserWorkItem(state =>
+            {
+                adapter.Pinged.Wait(10000);
+                IPCService.Instance.Send(received.Listener, new IpcCommand(IpcCommandType.FinishWait, (string)null), 5000);
+            });
         };
         app.Start(ListenerType.Standalone);
         try
@@ -49,9 +54,27 @@ public class LauncherTests : IDisposable
             // The pipe opens on the server's thread.
             for (int i = 0; i < 100 && !IPCService.Instance.GetActiveListeners().Contains(app.PipeIdentifier); i++)
                 Thread.Sleep(50);
-            // The search is given this listener: an app running on the machine must not take the test's files.
-            var executor = new TestExecutor { Searcher = new StubSearcher(true, app.PipeIdentifier) };
-            int exitCode = RunSta(() => executor.Execute("-WAIT \"" + this.left + "\" \"" + this.right + "\""));
+            // The environment used last scores higher, so the launcher takes this listener even when an
+            // app is running on the machine.
+            Microsoft.Win32.Registry.CurrentUser.CreateSubKey(Devart.CodeCompare.ProductPaths.RegistryKey + @"\Settings").Dispose();
+            CompareRegistry.RecentUsedId = app.PipeIdentifier.Guid;
+            // The launcher as a user runs it, in its own process.
+            string launcher = Path.Combine(Path.GetDirectoryName(typeof(LauncherTests).Assembly.Location), "CodeCompareCmd.exe");
+            var start = new ProcessStartInfo("mono", "\"" + launcher + "\" -WAIT \"" + this.left + "\" \"" + this.right + "\"")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            };
+            int exitCode;
+            using (Process process = Process.Start(start))
+            {
+                process.StandardError.ReadToEndAsync();
+                process.StandardOutput.ReadToEndAsync();
+                if (!process.WaitForExit(60000))
+                    process.Kill();
+                exitCode = process.HasExited ? process.ExitCode : -1;
+            }
 
             Assert.Equal(0, exitCode);
             Assert.Equal(IpcCommandType.FileCompare, received.CommandType);
@@ -191,6 +214,7 @@ public class LauncherTests : IDisposable
             this.Items = this.GetAllComparedItems();
             return this.SkipPerform ? 0 : base.Perform();
         }
+
     }
 
     private sealed class StubSearcher : IHandlerSearcher
@@ -237,7 +261,15 @@ public class LauncherTests : IDisposable
         public string GetPipePrefix() { return this.inner.GetPipePrefix(); }
         public int ResultToInt(IpcResult result) { return this.inner.ResultToInt(result); }
         public IpcResult IntToResult(int value) { return this.inner.IntToResult(value); }
-        public bool IsPingCommand(ref IpcCommand command) { return this.inner.IsPingCommand(ref command); }
+        public readonly ManualResetEventSlim Pinged = new ManualResetEventSlim();
+
+        public bool IsPingCommand(ref IpcCommand command)
+        {
+            if (this.inner.IsPingCommand(ref command))
+                this.Pinged.Set();
+            return this.inner.IsPingCommand(ref command);
+        }
+
         public IpcCommand GetPingCommand() { return this.inner.GetPingCommand(); }
         public string GetCommandName(ref IpcCommand command) { return this.inner.GetCommandName(ref command); }
         public AppCloseListenerBase GetAppCloseListener() { return this.inner.GetAppCloseListener(); }

@@ -8,7 +8,6 @@ using Microsoft.Win32;
 using Devart.CodeCompare;
 using System.IO;
 using Devart.CodeCompare.Ipc;
-using Devart.Shell.Studio;
 
 namespace CodeCompareCmd
 {
