@@ -30,6 +30,7 @@ namespace Devart.Shell.TextCompare
 		private LayoutManager layoutManager;
 		private ComparerManager comparerManager;
 		private CompareUnit activeUnit;
+		private IList<MergeBlock> mergeBlocks = new List<MergeBlock>();
 		private string status = string.Empty;
 		private bool syncingScroll;
 		private bool initialized;
@@ -235,8 +236,12 @@ namespace Devart.Shell.TextCompare
 			bool shouldRecompare;
 			SynchronizeEngineOptions(out shouldRecompare);
 			this.layoutManager = new LayoutManager(InitializeLayoutInfo);
-			foreach (UnitIndex index in this.layoutManager.LayoutInfo.VisibleOrder)
-				this.unitsContainer.Add(index, CreateUnitInstance(index, GetHostPanel(index)));
+			// Slots not shown yet get their panes too, so a view mode can show them and a base
+			// left out of the layout still takes part in the three-way comparison.
+			IList<UnitIndex> shown = this.layoutManager.VisibleOrder;
+			foreach (UnitIndex index in new UnitIndex[] { UnitIndex.Left, UnitIndex.Right, UnitIndex.Base, UnitIndex.Forth })
+				if (shown.Contains(index) || CanShowUnit(index))
+					this.unitsContainer.Add(index, CreateUnitInstance(index, GetHostPanel(index)));
 			this.layoutManager.LayoutChanged += LayoutChanged;
 			ArrangePanes();
 			foreach (CompareUnit unit in this.unitsContainer)
@@ -358,9 +363,9 @@ namespace Devart.Shell.TextCompare
 
 		protected virtual void LayoutChanged(object sender, EventArgs e)
 		{
-			foreach (UnitIndex index in this.layoutManager.LayoutInfo.VisibleOrder)
+			foreach (UnitIndex index in this.layoutManager.VisibleOrder)
 			{
-				if (this.unitsContainer[index] == null)
+				if (this.unitsContainer[index] == null && CanShowUnit(index))
 				{
 					CompareUnit unit = CreateUnitInstance(index, GetHostPanel(index));
 					this.unitsContainer.Add(index, unit);
@@ -369,6 +374,9 @@ namespace Devart.Shell.TextCompare
 			}
 			ArrangePanes();
 			RecompareTexts();
+			// A pane shown now scrolls with the others.
+			if (this.activeUnit != null && this.activeUnit.Editor != null)
+				OnUnitScrolled(this.activeUnit);
 		}
 
 		/// <summary>
@@ -418,21 +426,34 @@ namespace Devart.Shell.TextCompare
 				return;
 			bool stacked = this.layoutManager.IsHorizontal;
 			const int strip = 24;
-			int total = (stacked ? this.ClientSize.Height : this.ClientSize.Width) - strip * (visible.Count - 1);
-			int size = Math.Max(10, total / visible.Count);
+			// The bottom place spans the width below the other panes.
+			CompareUnit bottom = stacked || visible.Count < 2 ? null : this.unitsContainer[this.layoutManager.LayoutInfo.BottomUnitIndex];
+			int height = bottom != null ? this.ClientSize.Height * 3 / 5 : this.ClientSize.Height;
+			int count = bottom != null ? visible.Count - 1 : visible.Count;
+			int total = (stacked ? this.ClientSize.Height : this.ClientSize.Width) - strip * (count - 1);
+			int size = Math.Max(10, total / count);
 			int pos = 0;
 			for (int i = 0; i < visible.Count; i++)
 			{
 				if (i > 0)
 				{
 					LinkStrip link = this.linkStrips[i - 1];
-					link.Bounds = stacked ? new Rectangle(0, pos, this.ClientSize.Width, strip) : new Rectangle(pos, 0, strip, this.ClientSize.Height);
-					link.Visible = !stacked;
-					pos += strip;
+					link.Visible = !stacked && visible[i - 1] != bottom && visible[i] != bottom;
+					if (link.Visible || stacked)
+					{
+						link.Bounds = stacked ? new Rectangle(0, pos, this.ClientSize.Width, strip) : new Rectangle(pos, 0, strip, height);
+						pos += strip;
+					}
 				}
 				HostPanel panel = visible[i].HostPanel;
+				if (visible[i] == bottom)
+				{
+					if (panel != null)
+						panel.Bounds = new Rectangle(0, height, this.ClientSize.Width, this.ClientSize.Height - height);
+					continue;
+				}
 				if (panel != null)
-					panel.Bounds = stacked ? new Rectangle(0, pos, this.ClientSize.Width, size) : new Rectangle(pos, 0, size, this.ClientSize.Height);
+					panel.Bounds = stacked ? new Rectangle(0, pos, this.ClientSize.Width, size) : new Rectangle(pos, 0, size, height);
 				pos += size;
 			}
 		}
@@ -464,10 +485,14 @@ namespace Devart.Shell.TextCompare
 			}
 			for (int i = 0; i + 1 < visible.Count; i++)
 			{
-				CompareUnit source = visible[i];
-				CompareUnit target = visible[i + 1];
-				if (source.Editor == null || target.Editor == null)
+				CompareUnit left = visible[i];
+				CompareUnit right = visible[i + 1];
+				if (left.Editor == null || right.Editor == null)
 					continue;
+				// Of three panes the middle one is the base: both sides are compared with it.
+				bool toMiddle = visible.Count == 3 && i == 1;
+				CompareUnit source = toMiddle ? right : left;
+				CompareUnit target = toMiddle ? left : right;
 				CompareCompletedResult result;
 				try
 				{
@@ -478,20 +503,71 @@ namespace Devart.Shell.TextCompare
 					OnOperationFailed(ex);
 					continue;
 				}
-				source.RightResultsContainer.Blocks = result.SourceResults;
-				source.RightResultsContainer.OtherBlocks = result.TargetResults;
-				source.RightResultsContainer.OtherUnit = target;
-				target.LeftResultsContainer.Blocks = result.TargetResults;
-				target.LeftResultsContainer.OtherBlocks = result.SourceResults;
-				target.LeftResultsContainer.OtherUnit = source;
+				IComparedBlocks leftBlocks = toMiddle ? result.TargetResults : result.SourceResults;
+				IComparedBlocks rightBlocks = toMiddle ? result.SourceResults : result.TargetResults;
+				left.RightResultsContainer.Blocks = leftBlocks;
+				left.RightResultsContainer.OtherBlocks = rightBlocks;
+				left.RightResultsContainer.OtherUnit = right;
+				right.LeftResultsContainer.Blocks = rightBlocks;
+				right.LeftResultsContainer.OtherBlocks = leftBlocks;
+				right.LeftResultsContainer.OtherUnit = left;
 				OnCompareCompleted(source, target, result);
 			}
+			this.mergeBlocks = CompareThreeWay();
 			UpdateMarks();
 			this.comparerManager.RaiseCompareCompleted();
 		}
 
 		protected virtual void OnCompareCompleted(CompareUnit sourceUnit, CompareUnit targetUnit, CompareCompletedResult compareCompletedResult)
 		{
+		}
+
+		/// <summary>
+		/// The changed regions of a three-way comparison, in base order: the first pane is mine,
+		/// the second theirs and MergeBaseUnit the base, shown or not. Empty without a base.
+		/// </summary>
+		public IList<MergeBlock> MergeBlocks
+		{
+			get { return this.mergeBlocks; }
+		}
+
+		/// <summary>The pane of the three-way comparison's base: the third one.</summary>
+		protected virtual CompareUnit MergeBaseUnit
+		{
+			get { return this.unitsContainer[UnitIndex.Base]; }
+		}
+
+		private IList<MergeBlock> CompareThreeWay()
+		{
+			ITextCompareEngineEx engineEx = this.engine as ITextCompareEngineEx;
+			CompareUnit mine = this.unitsContainer[UnitIndex.Left], theirs = this.unitsContainer[UnitIndex.Right], baseUnit = this.MergeBaseUnit;
+			if (engineEx == null || mine == null || theirs == null || baseUnit == null || mine.Editor == null || theirs.Editor == null || baseUnit.Editor == null)
+				return new List<MergeBlock>();
+			try
+			{
+				return engineEx.CompareTexts(new CompareTextInfo(mine.Editor.Text, new TextLexicalParser(), null),
+					new CompareTextInfo(baseUnit.Editor.Text, new TextLexicalParser(), null),
+					new CompareTextInfo(theirs.Editor.Text, new TextLexicalParser(), null)).Blocks;
+			}
+			catch (Exception ex)
+			{
+				OnOperationFailed(ex);
+				return new List<MergeBlock>();
+			}
+		}
+
+		/// <summary>The lines of a merge block in a pane (mine, theirs or base), or null for another pane.</summary>
+		public BlockScope? GetMergeScope(CompareUnit unit, MergeBlock block)
+		{
+			if (unit == null)
+				return null;
+			if (unit == this.unitsContainer[UnitIndex.Left])
+				return block.MineScope;
+			if (unit == this.unitsContainer[UnitIndex.Right])
+				return block.TheirsScope;
+			if (unit == this.MergeBaseUnit)
+				return block.BaseScope;
+			return null;
 		}
 
 		internal void OnUnitTextChanged(CompareUnit unit)
@@ -615,6 +691,12 @@ namespace Devart.Shell.TextCompare
 				List<TextMark> marks = new List<TextMark>();
 				AddMarks(marks, unit, unit.LeftResultsContainer, false);
 				AddMarks(marks, unit, unit.RightResultsContainer, true);
+				foreach (MergeBlock block in this.mergeBlocks)
+				{
+					BlockScope? scope = GetMergeScope(unit, block);
+					if (block.IsConflict && scope.HasValue)
+						marks.Add(new TextMark(scope.Value.StartLine, scope.Value.LineCount, this.palette.Conflict));
+				}
 				unit.Editor.SetMarks(marks);
 			}
 			foreach (LinkStrip strip in this.linkStrips)
@@ -638,6 +720,8 @@ namespace Devart.Shell.TextCompare
 					color = isSource ? this.palette.RemovedLine : this.palette.AddedLine;
 				else
 					color = block.State == ComparisonState.Modified ? this.palette.SimilarLine : this.palette.ChangedLine;
+				if (block.Result.IsConflict)
+					color = this.palette.Conflict;
 				if (block.Scope.LineCount == 0)
 					color = ControlPaint.Dark(color);
 				marks.Add(new TextMark(block.Scope.StartLine, block.Scope.LineCount, color));
@@ -683,6 +767,64 @@ namespace Devart.Shell.TextCompare
 			CompareUnit unit, other;
 			IList<ComparedBlock[]> pairs;
 			return FindNextDifference(next, out unit, out other, out pairs) >= 0;
+		}
+
+		/// <summary>
+		/// Moves the active pane (mine, theirs or base; else mine) to the next (or previous)
+		/// conflict from its caret and selects its lines in the three panes; false when there is none.
+		/// </summary>
+		public bool NavigateToConflict(bool next)
+		{
+			CompareUnit unit;
+			MergeBlock block = FindNextConflict(next, out unit);
+			if (block == null)
+				return false;
+			this.syncingScroll = true;
+			try
+			{
+				foreach (CompareUnit other in new CompareUnit[] { this.unitsContainer[UnitIndex.Left], this.MergeBaseUnit, this.unitsContainer[UnitIndex.Right], unit })
+				{
+					BlockScope? scope = GetMergeScope(other, block);
+					if (scope.HasValue && other.Editor != null)
+						other.Editor.SelectLines(scope.Value.StartLine, scope.Value.LineCount);
+				}
+			}
+			finally
+			{
+				this.syncingScroll = false;
+			}
+			foreach (LinkStrip strip in this.linkStrips)
+				strip.Invalidate();
+			return true;
+		}
+
+		public bool HasConflict(bool next)
+		{
+			CompareUnit unit;
+			return FindNextConflict(next, out unit) != null;
+		}
+
+		private MergeBlock FindNextConflict(bool next, out CompareUnit unit)
+		{
+			unit = this.activeUnit;
+			if (unit == null || (unit != this.unitsContainer[UnitIndex.Right] && unit != this.MergeBaseUnit))
+				unit = this.unitsContainer[UnitIndex.Left];
+			if (unit == null || unit.Editor == null)
+				return null;
+			int line = unit.Editor.Selection.Y;
+			MergeBlock found = null;
+			foreach (MergeBlock block in this.mergeBlocks)
+			{
+				if (!block.IsConflict)
+					continue;
+				BlockScope scope = GetMergeScope(unit, block).Value;
+				bool contains = scope.LineCount == 0 ? line == scope.StartLine : line >= scope.StartLine && line < scope.EndLine;
+				if (next && scope.StartLine > line && !contains)
+					return block;
+				if (!next && scope.StartLine < line && !contains)
+					found = block;
+			}
+			return found;
 		}
 
 		private int FindNextDifference(bool next, out CompareUnit unit, out CompareUnit other, out IList<ComparedBlock[]> pairs)

@@ -27,7 +27,6 @@ namespace Devart.Shell.TextEditor
 		private int firstColumn;
 		private int charWidth = 7;
 		private int lineHeight = 15;
-		private bool updating;
 
 		public TextEditControl()
 		{
@@ -46,6 +45,8 @@ namespace Devart.Shell.TextEditor
 		}
 
 		public event EventHandler TextChangedEx;
+		/// <summary>An edit replaced lines: first line, lines removed, lines put in their place.</summary>
+		public event Action<int, int, int> LinesReplaced;
 		public event EventHandler CaretMoved;
 		public event EventHandler Scrolled;
 		public event EventHandler<HandledParamEventArgs<bool>> TabPressed;
@@ -127,6 +128,8 @@ namespace Devart.Shell.TextEditor
 			string[] newLines = SplitLines(head + text + tail);
 			this.lines.RemoveRange(start.Y, end.Y - start.Y + 1);
 			this.lines.InsertRange(start.Y, newLines);
+			if (this.LinesReplaced != null)
+				this.LinesReplaced(start.Y, end.Y - start.Y + 1, newLines.Length);
 			int lastLine = start.Y + newLines.Length - 1;
 			this.caret = this.anchor = new Point(newLines[newLines.Length - 1].Length - tail.Length, lastLine);
 			this.modified = true;
@@ -271,11 +274,9 @@ namespace Devart.Shell.TextEditor
 			if (line == this.firstLine)
 				return;
 			this.firstLine = line;
-			this.updating = true;
 			if (this.vScroll.Maximum < line)
 				this.vScroll.Maximum = line;
 			this.vScroll.Value = line;
-			this.updating = false;
 			Invalidate();
 			if (this.Scrolled != null)
 				this.Scrolled(this, EventArgs.Empty);
@@ -319,12 +320,10 @@ namespace Devart.Shell.TextEditor
 
 		private void MeasureFont()
 		{
-			using (Graphics g = CreateGraphics())
-			{
-				Size s = TextRenderer.MeasureText(g, new string('M', 10), this.Font, Size.Empty, TextFormatFlags.NoPadding);
-				this.charWidth = Math.Max(1, s.Width / 10);
-				this.lineHeight = Math.Max(1, s.Height + 1);
-			}
+			// Measured without a window, so making the control does not make its window.
+			Size s = TextRenderer.MeasureText(new string('M', 10), this.Font, Size.Empty, TextFormatFlags.NoPadding);
+			this.charWidth = Math.Max(1, s.Width / 10);
+			this.lineHeight = Math.Max(1, s.Height + 1);
 		}
 
 		protected override void OnFontChanged(EventArgs e)
