@@ -22,6 +22,7 @@ namespace Devart.CodeCompare.Studio
 			// Commands arrive on the pipe's threads and are handled on this (the UI) thread.
 			SafeInvoker.SetCurrentThreadAsMain();
 			ServiceManager.AddService(typeof(IFileCompareService), new StudioFileCompareService());
+			ServiceManager.AddService(typeof(IFolderCompareService), new StudioFolderCompareService());
 			IPCService.Instance.InitializeListener(ListenerType.Standalone);
 			IPCService.Instance.IpcCommandReceived += this.OnIpcCommandReceived;
 			IPCService.Instance.SelfCallCommandReceived += this.OnSelfCallCommandReceived;
@@ -101,10 +102,17 @@ namespace Devart.CodeCompare.Studio
 
 		private void OnSelfCallCommandReceived(object sender, IpcCommandEventArgs<IpcCommand, IpcResult> e)
 		{
-			if (e.Command.CommandType == IpcCommandType.FileCompare)
-				IpcHelper.CompareFiles(e.Command, ServiceManager.TryGetService<IFileCompareService>());
-			else if (e.Command.CommandType == IpcCommandType.FolderCompare)
-				IpcHelper.CompareFolders(e.Command, ServiceManager.TryGetService<IFolderCompareService>());
+			try
+			{
+				if (e.Command.CommandType == IpcCommandType.FileCompare)
+					IpcHelper.CompareFiles(e.Command, ServiceManager.TryGetService<IFileCompareService>());
+				else if (e.Command.CommandType == IpcCommandType.FolderCompare)
+					IpcHelper.CompareFolders(e.Command, ServiceManager.TryGetService<IFolderCompareService>());
+			}
+			catch (Exception ex)
+			{
+				ServiceManager.HandleExceptionThreadSafe(this, ex);
+			}
 		}
 	}
 }
