@@ -22,9 +22,9 @@ namespace Devart.Shell.Studio
 				form.AutoSize = true;
 				form.AutoSizeMode = AutoSizeMode.GrowAndShrink;
 				form.Padding = new Padding(12);
-				FlowLayoutPanel layout = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, AutoSize = true, Dock = DockStyle.Fill };
+				FlowLayoutPanel layout = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, WrapContents = false, AutoSize = true, Dock = DockStyle.Fill };
 				layout.Controls.Add(new Label { Text = message, AutoSize = true, MaximumSize = new Size(480, 0), Margin = new Padding(0, 0, 0, 12) });
-				FlowLayoutPanel row = new FlowLayoutPanel { AutoSize = true };
+				FlowLayoutPanel row = new FlowLayoutPanel { WrapContents = false, AutoSize = true };
 				int result = cancelButton;
 				for (int i = 0; i < buttons.Length; i++)
 				{
