@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Runtime.InteropServices;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.TextManager.Interop;
@@ -38,7 +39,7 @@ namespace Devart.CodeCompare.Vs
             GetLastLineIndex(out span[0].iEndLine, out span[0].iEndIndex);
 
             IVsEnumHiddenRegions vsEnumHiddenRegions;
-            ErrorHandler.ThrowOnFailure(hiddenTextSession.EnumHiddenRegions((uint)FIND_HIDDEN_REGIONS.FHR_ALL_REGIONS, IntPtr.Zero, span, out vsEnumHiddenRegions));
+            ErrorHandler.ThrowOnFailure(hiddenTextSession.EnumHiddenRegions((uint)FIND_HIDDEN_REGION_FLAGS.FHR_ALL_REGIONS, IntPtr.Zero, span, out vsEnumHiddenRegions));
 
             try
             {

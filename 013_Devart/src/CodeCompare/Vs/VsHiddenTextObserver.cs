@@ -290,15 +290,15 @@ namespace Devart.CodeCompare.Vs
     {
       if (outliningAdapter != null)
         outliningAdapter.ResetCache();
-      CheckScrollInfo(editor);
+      CheckScrollInfo((VsEditorAdapter)editor);
     }
 
-    private void editorPane_ScrollChanged(ITextEditor editor, bool vertical)
+    private void editorPane_ScrollChanged(object editor, EventArgs e)
     {
-      CheckScrollInfo(editor);
+      CheckScrollInfo((VsEditorAdapter)editor);
     }
 
-    private void CheckScrollInfo(ITextEditor editor)
+    private void CheckScrollInfo(VsEditorAdapter editor)
     {
       try
       {

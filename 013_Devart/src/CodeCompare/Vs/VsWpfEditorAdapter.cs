@@ -20,11 +20,12 @@ using Devart.Shell;
 using Devart.Shell.Compare;
 using Devart.Shell.TextCompare;
 using Devart.Shell.Utils;
-using Devart.CodeCompare.VsUI;
+using VsUI;
 using Devart.Common;
 
 using Panel = System.Windows.Controls.Panel;
 using Control = System.Windows.Forms.Control;
+using ScrollBars = System.Windows.Forms.ScrollBars;
 
 namespace Devart.CodeCompare.Vs
 {

@@ -4,6 +4,7 @@ using Devart.Shell.Compare;
 using System.Windows;
 using Devart.Common;
 using System.IO;
+using MergeButtonState = Devart.FolderCompare.MergeButtonState;
 
 namespace Devart.Shell.TextCompare
 {

@@ -7,9 +7,10 @@ namespace Devart.FileCompare
 {
 	/// <summary>
 	/// Colours of the structure navigator: the text of an item shows its comparison state (added,
-	/// removed, changed, moved), the selected row is highlighted.
+	/// removed, changed, moved), the selected row is highlighted. As a DiffPalette it is recoloured
+	/// with the others and tells its views through Changed.
 	/// </summary>
-	public sealed class StructureNavigationPalette
+	public sealed class StructureNavigationPalette : DiffPalette
 	{
 		private static readonly StructureNavigationPalette instance = new StructureNavigationPalette();
 
@@ -17,8 +18,6 @@ namespace Devart.FileCompare
 		{
 			get { return instance; }
 		}
-
-		public event EventHandler Changed;
 
 		public Color GetForegroundColor(NavigateItem item, bool isSelected)
 		{
@@ -42,13 +41,6 @@ namespace Devart.FileCompare
 		public Color GetBackgroundColor(NavigateItem item, bool isSelected)
 		{
 			return isSelected ? SystemColors.Highlight : DiffPalette.Default.ChangedLine;
-		}
-
-		public void OnChanged()
-		{
-			EventHandler handler = this.Changed;
-			if (handler != null)
-				handler(this, EventArgs.Empty);
 		}
 	}
 }

@@ -3,7 +3,7 @@ namespace Devart.FolderCompare
 	/// <summary>
 	/// Visual state of a merge button; zero is Disabled.
 	/// </summary>
-	internal enum MergeButtonState
+	public enum MergeButtonState
 	{
 		Disabled = 0,
 		Normal = 1,

@@ -7,6 +7,29 @@ namespace Devart.Common
 	/// </summary>
 	public static class NativeMethods
 	{
+		// Structures of the Visual Studio package's editor adapter.
+
+		[StructLayout(LayoutKind.Sequential)]
+		public struct RECT
+		{
+			public int left;
+			public int top;
+			public int right;
+			public int bottom;
+		}
+
+		[StructLayout(LayoutKind.Sequential)]
+		public struct PAINTSTRUCT
+		{
+			public System.IntPtr hdc;
+			public bool fErase;
+			public RECT rcPaint;
+			public bool fRestore;
+			public bool fIncUpdate;
+			[MarshalAs(UnmanagedType.ByValArray, SizeConst = 32)]
+			public byte[] rgbReserved;
+		}
+
 		public const int SW_HIDE = 0;
 		public const int SW_SHOWMINIMIZED = 2;
 		public const int SW_SHOW = 5;

@@ -19,6 +19,54 @@ namespace Devart.Common
 		public const int WM_SETREDRAW = 0x000B;
 		public const uint SWP_NOSIZE = 0x0001;
 
+		// Win32 calls of the Visual Studio package's editor adapter.
+
+		public const int SM_CXVSCROLL = 2;
+		public const int S_OK = 0;
+		public const int E_INVALIDARG = unchecked((int)0x80070057);
+
+		public delegate IntPtr WndProc(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
+
+		[DllImport("user32.dll")]
+		public static extern IntPtr CallWindowProc(IntPtr previousWndProc, IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
+
+		[DllImport("user32.dll")]
+		public static extern int GetWindowLong(IntPtr hWnd, int index);
+
+		[DllImport("user32.dll")]
+		public static extern IntPtr GetParent(IntPtr hWnd);
+
+		[DllImport("user32.dll")]
+		public static extern bool GetWindowRect(IntPtr hWnd, ref NativeMethods.RECT rect);
+
+		/// <summary>The Win32 RECT lands in the rectangle as X = left, Y = top, Width = right, Height = bottom.</summary>
+		[DllImport("user32.dll")]
+		public static extern bool GetClientRect(IntPtr hWnd, ref System.Drawing.Rectangle rect);
+
+		[DllImport("user32.dll")]
+		public static extern bool ScreenToClient(IntPtr hWnd, ref System.Drawing.Point point);
+
+		[DllImport("user32.dll")]
+		public static extern bool InvalidateRect(IntPtr hWnd, IntPtr rect, bool erase);
+
+		[DllImport("user32.dll")]
+		public static extern bool RedrawWindow(IntPtr hWnd, IntPtr updateRect, IntPtr updateRegion, int flags);
+
+		[DllImport("user32.dll")]
+		public static extern IntPtr BeginPaint(IntPtr hWnd, ref NativeMethods.PAINTSTRUCT paint);
+
+		[DllImport("user32.dll")]
+		public static extern bool EndPaint(IntPtr hWnd, ref NativeMethods.PAINTSTRUCT paint);
+
+		[DllImport("user32.dll")]
+		public static extern int GetSystemMetrics(int index);
+
+		[DllImport("gdi32.dll")]
+		public static extern int SetPixel(IntPtr hdc, int x, int y, int color);
+
+		[DllImport("gdi32.dll")]
+		public static extern int GetPixel(IntPtr hdc, int x, int y);
+
 		/// <summary>
 		/// Drop target callbacks as OLE calls them; the adapter forwards them to WinForms drag events.
 		/// </summary>

@@ -29,7 +29,7 @@ namespace Devart.CodeCompare.Vs
 	/// text editor to the comparison UI. Subclasses supply per-line access and the span tracker
 	/// that is shifted when lines are inserted or deleted.
 	/// </summary>
-	public abstract class VsEditorAdapter : ICloseNotify, ISavableEditor, IWarningProvider, ICollapsableEditor, ICommandTarget, IHelpContextProvider, IPropertyProvider, ITextEditor, ITextEditorEx, IEncodingProvider, IVsWindowFrameNotify, IVsWindowFrameNotify3, IVsTextLinesEvents, IVsTextViewEvents, IComponent, IDisposable, IWin32Window
+	public abstract class VsEditorAdapter : ICloseNotify, ISavableEditor, IWarningProvider, ICommandTarget, ITextEditor, ITextEditorEx, IVsWindowFrameNotify, IVsWindowFrameNotify3, IVsTextLinesEvents, IVsTextViewEvents, IComponent, IDisposable, IWin32Window
 	{
 		#region constants
 
@@ -100,7 +100,7 @@ namespace Devart.CodeCompare.Vs
 
 		private Devart.Shell.ScrollBars _scrollBars = Devart.Shell.ScrollBars.Horizontal | Devart.Shell.ScrollBars.Vertical | Devart.Shell.ScrollBars.HorizontalAuto | Devart.Shell.ScrollBars.VerticalAuto;
 
-		private EditorOutlineTracker _regionScanner;
+		private VsHiddenTextObserver _regionScanner;
 		#endregion
 
 		public abstract string GetLine(int lineIndex);
@@ -120,7 +120,7 @@ namespace Devart.CodeCompare.Vs
 			_serviceProvider = serviceProvider;
 			_vsFrame = docFrame;
 
-			_vsTextLines = VsDocumentUtils.GetTextLines(docFrame);
+			_vsTextLines = VsDocumentUtils.GetTextBuffer(docFrame);
 			_vsCodeView = VsDocumentUtils.GetCodeWindow(docFrame);
 			_vsTextView = VsDocumentUtils.GetTextView(docFrame);
 
@@ -159,10 +159,10 @@ namespace Devart.CodeCompare.Vs
 			// calling into a disposed adapter.
 			DiffPalette.Changed += new EventHandler(OnDiffColorsChanged);
 			CompareOptionsBase options = GlobalServices.OptionsStorage.GetOptions<CodeCompareOptions>();
-			options.OptionChanged += new CompareOptionsChangeEventHandler(OnOptionChanged);
+			options.OptionChanged += OnOptionChanged;
 		}
 
-		internal bool TryExecuteShortcut(Guid guidCmdGroup, uint nCmdId)
+		internal bool ExecuteOverridenCommand(Guid guidCmdGroup, uint nCmdId)
 		{
 			return _commandsHandler.TryRunShortcutAction(guidCmdGroup, nCmdId);
 		}
@@ -185,19 +185,19 @@ namespace Devart.CodeCompare.Vs
 			return _vsTextViewCommandTarget.Exec(ref guid, nCmdId, 0, IntPtr.Zero, IntPtr.Zero);
 		}
 
-		internal void RaiseBeforeCollapseChanged()
+		internal void OnBeforeCollapseChanged()
 		{
 			if (_beforeCollapseChangedHandler != null)
 				_beforeCollapseChangedHandler(this, EventArgs.Empty);
 		}
 
-		internal void RaiseAfterCollapseChanged()
+		internal void OnAfterCollapseChanged()
 		{
 			if (_afterCollapseChangedHandler != null)
 				_afterCollapseChangedHandler(this, EventArgs.Empty);
 		}
 
-		internal void RaiseRegionScanCompleted()
+		internal void OnRegionScanCompleted()
 		{
 			if (_regionScanCompletedHandler != null)
 				_regionScanCompletedHandler(this, EventArgs.Empty);
@@ -326,7 +326,7 @@ namespace Devart.CodeCompare.Vs
                                     break;
                                 }
 							case WM_LBUTTONDBLCLK:
-								if (OnMouseAction(new TextMouseEventArgs(TextMouseAction.DoubleClick, MouseButtons.Left, false,
+								if (OnMouseAction(new TextMouseEventArgs(TextMouseAction.DblClick, MouseButtons.Left, false,
 									Control.MousePosition.X, Control.MousePosition.Y)))
 								{
 									return IntPtr.Zero;
@@ -397,13 +397,13 @@ namespace Devart.CodeCompare.Vs
 				// target and method.
 				DiffPalette.Changed -= new EventHandler(OnDiffColorsChanged);
 				CompareOptionsBase options = GlobalServices.OptionsStorage.GetOptions<CodeCompareOptions>();
-				options.OptionChanged -= new CompareOptionsChangeEventHandler(OnOptionChanged);
+				options.OptionChanged -= OnOptionChanged;
 				if (_vsFrameNotifyCke != 0)
 				{
 					(_vsFrame as IVsWindowFrame2).Unadvise(_vsFrameNotifyCke);
 					_vsFrameNotifyCke = 0;
 				}
-				EditorOutlineTracker.Detach(this);
+				VsHiddenTextObserver.ReleaseObserver(this);
 				_regionScanner = null;
 				DisconnectFromVsEventsInterface(_vsTextLines, typeof(IVsTextLinesEvents).GUID, ref _vsTextLinesEventsCke);
 				_vsTextLinesEventsCke = 0;
@@ -645,7 +645,7 @@ namespace Devart.CodeCompare.Vs
 			{
 				try
 				{
-					EnvDTE.Document document = VsDocumentUtils.GetActiveDocument();
+					EnvDTE.Document document = VsDocumentUtils.ActiveDocument;
 					if (document != null && document.FullName != null)
 					{
 						_isWordWrap = QueryEditStatus(VsMenus.guidStandardCommandSet2K,
@@ -673,13 +673,13 @@ namespace Devart.CodeCompare.Vs
 		/// <summary>
 		/// Attached lazily and never after Dispose, which detaches it. Callers must handle null.
 		/// </summary>
-		private EditorOutlineTracker RegionScanner
+		private VsHiddenTextObserver RegionScanner
 		{
 			get
 			{
 				if (_regionScanner == null && !_disposed)
 				{
-					_regionScanner = EditorOutlineTracker.Attach(this);
+					_regionScanner = VsHiddenTextObserver.RequestObserver(this);
 				}
 				return _regionScanner;
 			}
@@ -897,7 +897,7 @@ namespace Devart.CodeCompare.Vs
 			GCHandle rootHandle = GCHandle.Alloc(childWindows);
 			try
 			{
-				UnsafeNativeMethods.EnumWindowsCallback3 callback =
+				UnsafeNativeMethods.EnumChildProc callback =
 					delegate(IntPtr hwnd, IntPtr pointer)
 					{
 						GCHandle objHandle = GCHandle.FromIntPtr(pointer);
@@ -930,54 +930,6 @@ namespace Devart.CodeCompare.Vs
 		
 		#region ITextEditor interface implementation
 		
-		event KeyEventHandler ITextEditor.KeyUp
-		{
-			add
-			{
-				//events are not supported. commands should be used.
-			}
-			remove
-			{
-				//events are not supported. commands should be used.
-			}
-		}
-
-		event KeyEventHandler ITextEditor.KeyDown
-		{
-			add
-			{
-				//events are not supported. commands should be used.
-			}
-			remove
-			{
-				//events are not supported. commands should be used.
-			}
-		}
-
-		event EventHandler ITextEditor.KeyPressed
-		{
-			add
-			{
-				//events are not supported. commands should be used.
-			}
-			remove
-			{
-				//events are not supported. commands should be used.
-			}
-		}
-
-		event EventHandler<StringEventArgs> ITextEditor.Pasted
-		{
-			add
-			{
-				//events are not supported. commands should be used.
-			}
-			remove
-			{
-				//events are not supported. commands should be used.
-			}
-		}
-
 		public string CurrentWord
 		{
 			get
@@ -1068,16 +1020,16 @@ namespace Devart.CodeCompare.Vs
 			}
 		}
 
-		private ScrollChangesEventHandler _scrollChangedHandler;
-		public event ScrollChangesEventHandler ScrollChanged
+		private EventHandler _scrollChangedHandler;
+		public event EventHandler ScrollChanged
 		{
 			add 
 			{
-				_scrollChangedHandler = (ScrollChangesEventHandler)Delegate.Combine(_scrollChangedHandler, value);
+				_scrollChangedHandler = (EventHandler)Delegate.Combine(_scrollChangedHandler, value);
 			}
 			remove
 			{
-				_scrollChangedHandler = (ScrollChangesEventHandler)Delegate.Remove(_scrollChangedHandler, value);
+				_scrollChangedHandler = (EventHandler)Delegate.Remove(_scrollChangedHandler, value);
 			}
 		}
 
@@ -1288,14 +1240,6 @@ namespace Devart.CodeCompare.Vs
 			set
 			{
 				ReplaceText(new System.Drawing.Point(0, 0), new System.Drawing.Point(GetLineLength(LinesCount - 1), LinesCount), value);
-			}
-		}
-
-		public ITextMarkerCollection Markers
-		{
-			get
-			{
-				return null;
 			}
 		}
 
@@ -1512,6 +1456,72 @@ namespace Devart.CodeCompare.Vs
 		{
 			return DialogResult.Cancel;
 		}
+
+		/// <summary>
+		/// The editor is Visual Studio's own window: it has no WinForms control and takes drops
+		/// itself.
+		/// </summary>
+		public object DragDropTarget
+		{
+			get { return null; }
+		}
+
+		public Control Control
+		{
+			get { return null; }
+		}
+
+		/// <summary>The vertical scroll position, in lines.</summary>
+		public int FirstVisibleLine
+		{
+			get
+			{
+				int minimum, maximum, position, visibleUnits;
+				GetScrollInfo(true, out minimum, out maximum, out position, out visibleUnits);
+				return position;
+			}
+			set { SetScrollPosition(true, value); }
+		}
+
+		public int VisibleLinesCount
+		{
+			get
+			{
+				int minimum, maximum, position, visibleUnits;
+				GetScrollInfo(true, out minimum, out maximum, out position, out visibleUnits);
+				return visibleUnits;
+			}
+		}
+
+		public int GetLineTop(int lineIndex)
+		{
+			return PosToClient(lineIndex, 0).Y;
+		}
+
+		/// <summary>
+		/// Whole changed lines are drawn over the editor by the renderer, so only the changed
+		/// characters go to an editor that highlights them itself.
+		/// </summary>
+		public void SetMarks(IList<Devart.Shell.TextEditor.TextMark> marks)
+		{
+			IDiffTagsSupport tagsSupport = this as IDiffTagsSupport;
+			if (tagsSupport != null)
+			{
+				List<Devart.Shell.TextSpan> spans = new List<Devart.Shell.TextSpan>();
+				foreach (Devart.Shell.TextEditor.TextMark mark in marks)
+				{
+					if (!mark.IsWholeLine)
+						spans.Add(new Devart.Shell.TextSpan(mark.Column, mark.Line, mark.Column + mark.Length, mark.Line));
+				}
+				tagsSupport.SetDiffTags(spans);
+			}
+			Redraw(false);
+		}
+
+		public void SelectLines(int startLine, int lineCount)
+		{
+			Selection = new System.Drawing.Rectangle(0, startLine, 0, lineCount);
+		}
 		
 		#endregion ITextEditor interface implementation
 
@@ -1601,7 +1611,7 @@ namespace Devart.CodeCompare.Vs
 			if (propertyName == ResourceStrings.ResolveString(-971270588))
 				return true;
 			if (propertyName == ResourceStrings.ResolveString(-971270539))
-				return FontHelper.CreateFont(ResourceStrings.ResolveString(-971270498), 10f);
+				return new Font(ResourceStrings.ResolveString(-971270498), 10f);
 			if (propertyName == ResourceStrings.ResolveString(-971270534))
 				return CornerPanel;
 			if (propertyName == ResourceStrings.ResolveString(-971270552))
@@ -1628,7 +1638,8 @@ namespace Devart.CodeCompare.Vs
 				|| propertyName == ResourceStrings.ResolveString(-971273847)
 				|| propertyName == ResourceStrings.ResolveString(-971270588)
 				|| propertyName == ResourceStrings.ResolveString(-971270317)
-				|| propertyName == ResourceStrings.ResolveString(-971270325))
+				|| propertyName == ResourceStrings.ResolveString(-971270325)
+				|| propertyName == FileEditorProperty.IsAbleToChangeSection)
 				return;
 			if (propertyName == ResourceStrings.ResolveString(-971273820))
 			{
@@ -1690,7 +1701,7 @@ namespace Devart.CodeCompare.Vs
 		{
 			// Reports true when there is no scanner, so waiting callers are never blocked after
 			// Dispose.
-			get { return RegionScanner == null || RegionScanner.IsIdle(); }
+			get { return RegionScanner == null || RegionScanner.IsScanCompleted; }
 		}
 
 		public IList<ICollapsableRegion> GetCollapsableRegions()
@@ -1715,14 +1726,14 @@ namespace Devart.CodeCompare.Vs
 		/// </summary>
 		public void OnChangeLineText(TextLineChange[] pTextLineChange, int fLast)
 		{
-			ISpanTracker spanTracker = GetSpanTracker();
+			SpanTracker spanTracker = GetSpanTracker() as SpanTracker;
 			
 			try
 			{
 				for (int i = 0; i < pTextLineChange.Length; i++)
 				{
 					TextLineChange change = pTextLineChange[i];
-					_OnTextChanged(new TextChangedEventArgs(change.iStartLine, change.iStartIndex, change.iOldEndLine, change.iOldEndIndex, change.iNewEndLine, change.iNewEndIndex));
+					_OnTextChanged(new TextChangedEventArgs());
 					int deltaLine = change.iNewEndLine - change.iOldEndLine;
 					if (deltaLine != 0 && spanTracker != null)
 					{
@@ -1737,7 +1748,7 @@ namespace Devart.CodeCompare.Vs
 							startLine++;
 							endLine++;
 						}
-						spanTracker.UpdateSpans(startLine, endLine, deltaLine);
+						spanTracker.Shift(startLine, endLine - startLine, endLine - startLine + deltaLine);
 					}
 				}
 			}
@@ -1762,8 +1773,7 @@ namespace Devart.CodeCompare.Vs
 			{
 				if (_scrollChangedHandler != null)
 				{
-					// iBar 1 is SB_VERT, so the handler receives true for vertical scrolling.
-					_scrollChangedHandler(this, (iBar == 1));
+					_scrollChangedHandler(this, EventArgs.Empty);
 				}
 			}
 			catch (Exception ex)
@@ -1941,11 +1951,6 @@ namespace Devart.CodeCompare.Vs
 			throw new NotSupportedException();
 		}
 
-		public IHelpContext HelpContext
-		{
-			get { throw new NotSupportedException(); }
-		}
-
 		private EventHandler _saveEventHandler;
 		public event EventHandler Saved
 		{
@@ -1967,7 +1972,7 @@ namespace Devart.CodeCompare.Vs
 		public bool Save(bool saveAs)
 		{
 			int saveResult;
-			IVsPersistHierarchyItem iPHI = VsDocumentUtils.GetPersistItemChecked(_vsFrame, false);
+			IVsPersistHierarchyItem iPHI = VsDocumentUtils.GetDocumentHierarchyItem(_vsFrame, false);
 			if (iPHI == null)
 			{
 				if (!saveAs && DocData is IVsPersistDocData)
@@ -1980,7 +1985,7 @@ namespace Devart.CodeCompare.Vs
 				return false;
 			}
 
-			int itemId = VsDocumentUtils.GetFrameOrdinalChecked(_vsFrame, true);
+			int itemId = VsDocumentUtils.GetDocumentItemID(_vsFrame, true);
 			IntPtr docPointer = Marshal.GetIUnknownForObject(DocData);
 
 			bool result = iPHI.SaveItem(saveAs ? VSSAVEFLAGS.VSSAVE_SaveAs : VSSAVEFLAGS.VSSAVE_Save, String.Empty, (uint)itemId, docPointer, out saveResult) == VSConstants.S_OK;
@@ -2028,11 +2033,12 @@ namespace Devart.CodeCompare.Vs
 		{
 			private const uint SaveItemAsCmdId = 226;
 			private const uint SaveItemCmdId = 331;
+			private static readonly Guid EditorFactoryGuid = new Guid("0f43f2db-3cfe-4679-a607-2ae00d842ae3");
 
 			private readonly VsEditorAdapter _editor;
 
 			private readonly IVsRunningDocumentTable _rdt;
-			private readonly Dictionary<CommandContext, Type> _keyActions;
+			private readonly Dictionary<VsCommandKey, Type> _keyActions;
 
 			private IOleCommandTarget _commandNextTarget;
 
@@ -2052,17 +2058,17 @@ namespace Devart.CodeCompare.Vs
 				_keyActions = CreateKeyActions();
 			}
 
-			private Dictionary<CommandContext, Type> CreateKeyActions()
+			private Dictionary<VsCommandKey, Type> CreateKeyActions()
 			{
-				return new Dictionary<CommandContext, Type>()
+				return new Dictionary<VsCommandKey, Type>()
 				{
-					{new CommandContext(VSConstants.VSStd2K, 1800),
+					{new VsCommandKey(VSConstants.VSStd2K, 1800),
 						typeof(MergeReplaceToLeftAction)},
-					{new CommandContext(VSConstants.VSStd2K, 107),
+					{new VsCommandKey(VSConstants.VSStd2K, 107),
 						typeof(MergeReplaceToRightAction)},
-					{new CommandContext(CommandGuids.EditorFactoryGuid, 258),
+					{new VsCommandKey(EditorFactoryGuid, 258),
 						typeof(NavigateToPreviousAction)},
-					{new CommandContext(CommandGuids.EditorFactoryGuid, 259),
+					{new VsCommandKey(EditorFactoryGuid, 259),
 						typeof(NavigateToNextAction)},
 				};
 			}
@@ -2084,7 +2090,7 @@ namespace Devart.CodeCompare.Vs
 				// ModifierKeys must equal Alt exactly, so Alt combined with Shift or Ctrl does not
 				// match.
 				if (Control.ModifierKeys == Keys.Alt &&
-				    _keyActions.TryGetValue(new CommandContext(guid, (int) commandId), out command))
+				    _keyActions.TryGetValue(new VsCommandKey(guid, (int) commandId), out command))
 					return command;
 				return null;
 			}
@@ -2095,7 +2101,7 @@ namespace Devart.CodeCompare.Vs
 			/// </summary>
 			private bool IsCustomCaretMove(ref Guid guid, uint commandId)
 			{
-				if (guid != CommandGuids.EditorFactoryGuid)
+				if (guid != EditorFactoryGuid)
 					return false;
 
 				switch (commandId)
@@ -2126,7 +2132,7 @@ namespace Devart.CodeCompare.Vs
 					if (CanCommandBeProcessed(guid, commandId))
 						return VSConstants.S_OK;
 
-					result = (_editor.ServiceProvider.GetService(typeof(ActionDispatcher)) as ActionDispatcher).ExecuteCommand(
+					result = (_editor.ServiceProvider.GetService(typeof(VsCommandService)) as VsCommandService).Exec(
 						_editor.ServiceProvider.GetService(typeof(IActionService)) as IActionService, ref guid, commandId, options, pvaIn, pvaOut);
 					if (result != 0)
 						result = _commandNextTarget.Exec(ref guid, commandId, options, pvaIn, pvaOut);
@@ -2163,7 +2169,7 @@ namespace Devart.CodeCompare.Vs
 				int result = OLECMDERR_E_NOTSUPPORTED;
 				try
 				{
-					result = (_editor.ServiceProvider.GetService(typeof(ActionDispatcher)) as ActionDispatcher).QueryCommandStatus(
+					result = (_editor.ServiceProvider.GetService(typeof(VsCommandService)) as VsCommandService).QueryStatus(
 						_editor.ServiceProvider.GetService(typeof(IActionService)) as IActionService, ref guid, neededCmds, commands, pCmdText);
 					// When the dispatcher did not handle a single Save or Save-As query, the next
 					// target's answer is overridden. Save is always enabled. Save-As is enabled
@@ -2178,7 +2184,7 @@ namespace Devart.CodeCompare.Vs
 								bool modifyState = true;
 								if (commands[0].cmdID == SaveItemAsCmdId)
 								{
-									modifyState = VsDocumentUtils.GetPersistItemChecked(_editor.DocFrame, false) != null;
+									modifyState = VsDocumentUtils.GetDocumentHierarchyItem(_editor.DocFrame, false) != null;
 								}
 
 								commands[0].cmdf = (uint)OLECMDF.OLECMDF_SUPPORTED;
@@ -2187,7 +2193,7 @@ namespace Devart.CodeCompare.Vs
 									commands[0].cmdf |= (uint)OLECMDF.OLECMDF_ENABLED;
 								}
 
-								VsDocumentUtils.WriteOleCommandText(String.Format(commands[0].cmdID == SaveItemCmdId ? ResourceStrings.ResolveString(-971274196) : ResourceStrings.ResolveString(-971274191), VsDocumentUtils.GetCleanCaption(_editor.DocFrame)), ref pCmdText);
+								VsDocumentUtils.SetVsCommandText(String.Format(commands[0].cmdID == SaveItemCmdId ? ResourceStrings.ResolveString(-971274196) : ResourceStrings.ResolveString(-971274191), VsDocumentUtils.GetDocumentCaption(_editor.DocFrame)), ref pCmdText);
 
 								return VSConstants.S_OK;
 							}
@@ -2219,10 +2225,10 @@ namespace Devart.CodeCompare.Vs
 				if (command == null)
 					return false;
 
-				ShortcutProvider shortcutsProvider = _editor._serviceProvider.GetService(typeof(IShortcutProvider)) as ShortcutProvider;
+				VsShortcutProvider shortcutsProvider = _editor._serviceProvider.GetService(typeof(IShortcutProvider)) as VsShortcutProvider;
 
-				List<string> cmdIDShortcuts = shortcutsProvider.GetShortcutList((int)nCmdId, guidCmdGroup);
-				List<string> actionShortcuts = shortcutsProvider.GetShortcutList(command);
+				List<string> cmdIDShortcuts = shortcutsProvider.GetShortcut((int)nCmdId, guidCmdGroup);
+				List<string> actionShortcuts = shortcutsProvider.GetShortcuts(command);
 
 				if (cmdIDShortcuts != null && actionShortcuts != null &&
 					cmdIDShortcuts.Exists(delegate(string cmdIDShortcut)
@@ -2235,7 +2241,7 @@ namespace Devart.CodeCompare.Vs
 					))
 				{
 					IActionService actionService = _editor._serviceProvider.GetService(typeof(IActionService)) as IActionService;
-					actionService.ExecuteAction(command);
+					actionService.GetAction(command).Execute();
 					return true;
 				}
 
@@ -2257,8 +2263,8 @@ namespace Devart.CodeCompare.Vs
 						return false;
 
 					EnvDTE.TextSelection sel = null;
-					if (VsDocumentUtils.GetActiveDocument() != null)
-						sel = VsDocumentUtils.GetActiveDocument().ActiveWindow.Document.Selection as EnvDTE.TextSelection;
+					if (VsDocumentUtils.ActiveDocument != null)
+						sel = VsDocumentUtils.ActiveDocument.ActiveWindow.Document.Selection as EnvDTE.TextSelection;
 
 					if (tab)
 					{
@@ -2268,7 +2274,7 @@ namespace Devart.CodeCompare.Vs
 						if (sel.IsEmpty)
 						{
 							IActionService actionService = _editor._serviceProvider.GetService(typeof (IActionService)) as IActionService;
-							actionService.ExecuteAction(typeof (ActivateNextAction));
+							actionService.ExecuteAction<ActivateNextAction>();
 							return true;
 						}
 						// Tab with a selection is run by the editor on a collapsed selection,
@@ -2283,7 +2289,7 @@ namespace Devart.CodeCompare.Vs
 						if (sel.IsEmpty)
 						{
 							IActionService actionService = _editor._serviceProvider.GetService(typeof (IActionService)) as IActionService;
-							actionService.ExecuteAction(typeof (ActivatePreviousAction));
+							actionService.ExecuteAction<ActivatePreviousAction>();
 							return true;
 						}
 						return false;

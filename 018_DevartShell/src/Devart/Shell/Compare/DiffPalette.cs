@@ -1,12 +1,14 @@
+using System;
 using System.Drawing;
 
 namespace Devart.Shell.Compare
 {
 	/// <summary>
 	/// Colours the compare panes paint differences with: changed, added and removed lines, the
-	/// changed characters inside a line, and the links between the panes.
+	/// changed characters inside a line, and the links between the panes. Through IDiffPalette
+	/// Modified, New and Missing are the changed, added and removed lines.
 	/// </summary>
-	public class DiffPalette
+	public class DiffPalette : IDiffPalette
 	{
 		private static readonly DiffPalette defaultPalette = new DiffPalette();
 
@@ -23,5 +25,54 @@ namespace Devart.Shell.Compare
 		public Color SelectedBlock = Color.FromArgb(255, 255, 236, 160);
 		public Color Conflict = Color.FromArgb(255, 255, 190, 150);
 		public Color Link = Color.FromArgb(255, 150, 170, 200);
+
+		private int updateCount;
+		private bool changed;
+
+		public event EventHandler Changed;
+
+		public void BeginUpdate()
+		{
+			this.updateCount++;
+		}
+
+		/// <summary>The outermost EndUpdate raises Changed once if a colour differed.</summary>
+		public void EndUpdate()
+		{
+			if (--this.updateCount > 0 || !this.changed)
+				return;
+			this.changed = false;
+			this.OnChanged();
+		}
+
+		public Color GetColor(DiffPaletteColors item)
+		{
+			if (item == DiffPaletteColors.New)
+				return this.AddedLine;
+			return item == DiffPaletteColors.Missing ? this.RemovedLine : this.ChangedLine;
+		}
+
+		public void SetColor(DiffPaletteColors item, Color color)
+		{
+			this.BeginUpdate();
+			if (this.GetColor(item) != color)
+			{
+				this.changed = true;
+				if (item == DiffPaletteColors.New)
+					this.AddedLine = color;
+				else if (item == DiffPaletteColors.Missing)
+					this.RemovedLine = color;
+				else
+					this.ChangedLine = color;
+			}
+			this.EndUpdate();
+		}
+
+		protected virtual void OnChanged()
+		{
+			EventHandler handler = this.Changed;
+			if (handler != null)
+				handler(this, EventArgs.Empty);
+		}
 	}
 }

@@ -1,0 +1,10 @@
+namespace Devart.Shell
+{
+	public enum TextMouseAction
+	{
+		MouseMove,
+		MouseDown,
+		MouseUp,
+		DblClick
+	}
+}
