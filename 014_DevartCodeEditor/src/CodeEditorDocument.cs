@@ -184,7 +184,8 @@ namespace Devart.CodeEditor
 				// When the reservation fails, MemoryFailPoint throws InsufficientMemoryException
 				// before anything is read; both memory exceptions become the same "file too large"
 				// message.
-				using (MemoryFailPoint mfp = new MemoryFailPoint(estimatedSize))
+				// Mono does not implement MemoryFailPoint; there the check is skipped.
+				using (MemoryFailPoint mfp = Type.GetType("Mono.Runtime") == null ? new MemoryFailPoint(estimatedSize) : null)
 				{
 					Encoding textEncoding;
 					// FileShare.ReadWrite lets the file open while another process still has it

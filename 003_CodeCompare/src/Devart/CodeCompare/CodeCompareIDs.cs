@@ -10,12 +10,12 @@ namespace Devart.CodeCompare
         public const string AcceptMineCmd = "s-326489298";
         public const string AcceptResultCmd = "s-326489336";
         public const string AcceptTheirsCmd = "s-326489285";
-        public const string ActivateFirstCmd = "ActivateFirstCmd";
-        public const string ActivateFirstPathCmd = "ActivateFirstPathCmd";
-        public const string ActivateSecondCmd = "ActivateSecondCmd";
-        public const string ActivateSecondPathCmd = "ActivateSecondPathCmd";
-        public const string ActivateThirdCmd = "ActivateThirdCmd";
-        public const string ActivateThirdPathCmd = "ActivateThirdPathCmd";
+        public const string ActivateFirstCmd = "s-326489432";
+        public const string ActivateFirstPathCmd = "s-326489355";
+        public const string ActivateSecondCmd = "s-326489380";
+        public const string ActivateSecondPathCmd = "s-326489571";
+        public const string ActivateThirdCmd = "s-326489407";
+        public const string ActivateThirdPathCmd = "s-326489594";
         public const string AddToFileCompareCmd = "AddToFileCompareCmd";
         public const string AddToFileComparePopupMenu = "AddToFileComparePopupMenu";
         public const string AddToFolderCompareCmd = "AddToFolderCompareCmd";
@@ -84,7 +84,7 @@ namespace Devart.CodeCompare
         public const string NewFolderCompareCmd = "NewFolderCompareCmd";
         public const string NextChangeCmd = "s-326489554";
         public const string NextConflictCmd = "s-326489280";
-        public const string OpenFileCompareCommand = "OpenFileCompareCommand";
+        public const string OpenFileCompareCommand = Devart.Shell.StandardIDs.OpenCommand;
         public const string OpenFirstFileCmd = "s-326489141";
         public const string OpenFirstFolderCmd = "OpenFirstFolderCmd";
         public const string OpenInExplorerCmd = "OpenInExplorerCmd";
@@ -96,7 +96,7 @@ namespace Devart.CodeCompare
         public const string RefreshSelectedCmd = "RefreshSelectedCmd";
         public const string RemoveCurrentBlockCmd = "s-326488185";
         public const string RenameCmd = "RenameCmd";
-        public const string RepairLicense = "RepairLicense";
+        public const string RepairLicense = Devart.Shell.StandardIDs.RepairLicenseCommand;
         public const string ReplaceAllToLeftCmd = "s-326489156";
         public const string ReplaceAllToRightCmd = "s-326489181";
         public const string ReplaceToLeftCmd = "s-326495133";

@@ -17,5 +17,7 @@ namespace Devart.Shell
 		public const string CloseCommand = "Close";
 		public const string FindCommand = "Find";
 		public const string FindNextCommand = "FindNext";
+		public const string OpenCommand = "Open";
+		public const string RepairLicenseCommand = "RepairLicense";
 	}
 }

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Devart.CodeCompare;
 using Devart.Common;
 using Devart.Common.IoC;
+using Devart.Shell.Compare;
 using Devart.Shell.Utils;
 
 namespace Devart.Shell.Studio
@@ -200,6 +201,22 @@ namespace Devart.Shell.Studio
 			OnlineDocumentationHelper.ShowHelp(this.DefaultHelpKeyword);
 		}
 
+		/// <summary>Opens a chosen file in the code editor.</summary>
+		private void Open_Invoke(ICommand command, ref CommandStatus status, object parameter)
+		{
+			using (OpenFileDialog dialog = new OpenFileDialog())
+			{
+				if (dialog.ShowDialog(this.mainForm) == DialogResult.OK)
+					ServiceManager.Documents.OpenDocument(dialog.FileName, typeof(Devart.CodeEditor.CodeEditorDocumentFactory).GUID, false);
+			}
+		}
+
+		/// <summary>Runs the product's licence check again; it asks for a licence when none is valid.</summary>
+		private void RepairLicense_Invoke(ICommand command, ref CommandStatus status, object parameter)
+		{
+			GlobalServices.ServiceProvider.Resolve<ILicenseChecker>().CheckLicenseUpdate();
+		}
+
 		/// <summary>Saves the active document (a comparison saves its changed panes).</summary>
 		private void Save_Invoke(ICommand command, ref CommandStatus status, object parameter)
 		{
@@ -277,6 +294,10 @@ namespace Devart.Shell.Studio
 			commandBars.AddBarControl(CommandBarControlType.Button, StandardIDs.CheckUpdatesCommand, StandardIDs.ShellGroup, StandardIDs.HelpMenuBarID, 3010);
 			this.RegisterCommandHandlers(StandardIDs.HelpCommand, StandardIDs.ShellGroup, this.Help_Invoke, this.Help_Update);
 			this.RegisterCommandHandlers(StandardIDs.CheckUpdatesCommand, StandardIDs.ShellGroup, this.CheckUpdates_Invoke, this.CheckUpdates_Update);
+			commands.AddCommand(StandardIDs.OpenCommand, StandardIDs.ShellGroup, StandardIDs.ShellGroup, "&Open...", "Open", -1, CommandBehaviour.Default);
+			commands.AddCommand(StandardIDs.RepairLicenseCommand, StandardIDs.ShellGroup, StandardIDs.ShellGroup, "&Repair Licence...", "Repair licence", -1, CommandBehaviour.Default);
+			this.RegisterCommandHandlers(StandardIDs.OpenCommand, StandardIDs.ShellGroup, this.Open_Invoke, this.Help_Update);
+			this.RegisterCommandHandlers(StandardIDs.RepairLicenseCommand, StandardIDs.ShellGroup, this.RepairLicense_Invoke, this.Help_Update);
 			commands.AddCommand(StandardIDs.SaveCommand, StandardIDs.ShellGroup, StandardIDs.ShellGroup, "&Save", "Save", -1, CommandBehaviour.Default);
 			commands.AddCommand(StandardIDs.CloseCommand, StandardIDs.ShellGroup, StandardIDs.ShellGroup, "&Close", "Close", -1, CommandBehaviour.Default);
 			commandBars.AddBarControl(CommandBarControlType.Button, StandardIDs.SaveCommand, StandardIDs.ShellGroup, StandardIDs.FileMenuBarID, 900);

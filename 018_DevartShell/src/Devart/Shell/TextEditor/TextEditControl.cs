@@ -455,6 +455,12 @@ namespace Devart.Shell.TextEditor
 			return base.IsInputKey(keyData);
 		}
 
+		/// <summary>Typed characters are text, not the menus' mnemonics (Mono offers them to those otherwise).</summary>
+		protected override bool IsInputChar(char charCode)
+		{
+			return true;
+		}
+
 		private Point HitTest(int x, int y)
 		{
 			int line = Math.Max(0, Math.Min(this.lines.Count - 1, this.firstLine + y / this.lineHeight));
