@@ -1,0 +1,38 @@
+using Devart.CodeCompare;
+using Devart.CodeCompare.Studio;
+using Devart.Common;
+using Devart.Common.IoC;
+using Devart.FileCompare;
+using Devart.Shell;
+using Devart.Shell.Studio;
+using Devart.Shell.TextCompare;
+using Xunit;
+
+public class ActivatePaneTests
+{
+    // The app's activate-pane command reaches the action the file comparison binds to it.
+    [Fact]
+    public void ActivateSecondCommandFocusesTheSecondPane()
+    {
+        IocServiceProvider globalServices = GlobalServices.ServiceProvider;
+        IProductInfo productInfo = GlobalServices.ProductInfo;
+        GlobalServices.ServiceProvider = new IocServiceProvider();
+        var shell = new CodeCompareShell(new StudioInitParameters("test", new CodeCompareModule()));
+        shell.Initialize();
+        try
+        {
+            new StudioCreateFileCompareAction().Execute();
+            var control = ((CompareDocumentBase)ServiceManager.Documents.ActiveDocument).GetServiceProvider().Resolve<FileCompareControl>();
+            ICommand command = ServiceManager.Commands.FindCommand(CodeCompareIDs.ActivateSecondCmd, CommandGroups.GetFileCompareGroup());
+            Assert.Equal(CommandStatus.Done, ServiceManager.Commands.InvokeCommand(command, null));
+            Assert.Same(control.UnitsContainer[UnitIndex.Right], control.ActiveUnit);
+        }
+        finally
+        {
+            shell.MainForm.Dispose();
+            ServiceManager.Clear();
+            GlobalServices.ServiceProvider = globalServices;
+            GlobalServices.ProductInfo = productInfo;
+        }
+    }
+}
