@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 using System.Windows.Data;
-using Devart.CodeCompare.Vs.Resources;
+using Resources;
 
 namespace Devart.CodeCompare.Vs
 {

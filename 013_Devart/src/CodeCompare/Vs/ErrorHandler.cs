@@ -19,7 +19,6 @@ using Devart.Shell.Utils;
 using EnvDTE;
 using Exception=System.Exception;
 using System.ComponentModel;
-using Devart.Shell.Configuration;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
 using Microsoft.VisualStudio;

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Devart.CodeCompare.Shared;
-using Devart.CodeCompare.Vs.Core;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell.Interop;
 using Microsoft.VisualStudio.TextManager.Interop;

@@ -15,6 +15,7 @@ using Devart.Shell.TextCompare;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell;
 using EnvDTE;
+using Devart.CodeCompare.Studio;
 
 namespace Devart.CodeCompare.Vs
 {

@@ -8,6 +8,7 @@ using System.Diagnostics;
 using Microsoft.VisualStudio.OLE.Interop;
 using Microsoft.VisualStudio.TextManager.Interop;
 using Microsoft.VisualStudio;
+using IServiceProvider = System.IServiceProvider;
 
 namespace Devart.CodeCompare.Vs
 {

@@ -61,13 +61,13 @@ namespace Devart.CodeCompare.Vs
 				}
 				else
 				{
-					var files = new List<Devart.FileCompare.ComparedFile>();
+					var files = new List<Devart.Shell.Compare.ComparedFile>();
 					for (var i = 0; i < items.Length; i++)
 					{
 						if (items[i].Type != ComparedItemType.None)
 							files.Add(items[i].ConvertToComparedFile());
 					}
-					var args = new Devart.FileCompare.ComparedArgs(closeHandler, sourceControl, comparisonLayout, noActivate, files.ToArray());
+					var args = new Devart.Shell.Compare.ComparedArgs(closeHandler, sourceControl, comparisonLayout, noActivate, files.ToArray());
 					var createFileCompareAction = actionService.GetAction<VsCreateFileCompareAction>();
 					createFileCompareAction.Execute(args);
 				}

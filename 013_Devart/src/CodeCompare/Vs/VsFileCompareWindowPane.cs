@@ -8,7 +8,6 @@ using Devart.CodeCompare;
 using Devart.CodeCompare.Vs;
 using Devart.FileCompare;
 using Devart.Shell.Compare;
-using Devart.Shell.Compare.Controls;
 using Devart.Shell.TextCompare;
 using Devart.Shell.Utils;
 using Microsoft.VisualStudio;

@@ -1,4 +1,3 @@
-using Devart.CodeCompare.Src;
 using System;
 using Microsoft.VisualStudio.Shell.Interop;
 using Devart.Common.IoC;

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Devart.CodeCompare.Vs.Core;
 using EnvDTE;
 using EnvDTE80;
-using Devart.CodeCompare.Shared;
 using Devart.CodeCompare;
 using Devart.Shell.Compare;
 

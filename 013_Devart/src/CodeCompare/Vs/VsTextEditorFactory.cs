@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using Devart.CodeCompare.Vs.Core;
 using EnvDTE;
 using EnvDTE80;
 using Microsoft.VisualStudio;

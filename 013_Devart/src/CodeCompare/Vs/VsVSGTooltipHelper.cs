@@ -6,8 +6,6 @@ using System.Drawing;
 using Microsoft.Win32;
 using System.Globalization;
 using Devart.CodeCompare.Properties;
-using Devart.CodeCompare.Shared;
-using Devart.CodeCompare.Vs.Core;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
 using Devart.CodeCompare;

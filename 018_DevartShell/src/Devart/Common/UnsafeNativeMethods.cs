@@ -22,6 +22,7 @@ namespace Devart.Common
 		/// <summary>
 		/// Drop target callbacks as OLE calls them; the adapter forwards them to WinForms drag events.
 		/// </summary>
+		[ComVisible(true), Guid("00000122-0000-0000-C000-000000000046"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
 		public interface IOleDropTarget
 		{
 			int OleDragEnter(object dataObject, int keyState, long lpoint, ref int pdwEffect);
@@ -211,6 +212,14 @@ namespace Devart.Common
 				return 0;
 			}
 		}
+
+		// Win32 calls of the Visual Studio package alone (it runs inside Visual Studio on Windows).
+
+		[DllImport("ole32.dll")]
+		public static extern int RegisterDragDrop(IntPtr hwnd, IOleDropTarget target);
+
+		[DllImport("ole32.dll")]
+		public static extern int RevokeDragDrop(IntPtr hwnd);
 
 		private sealed class Snapshot
 		{

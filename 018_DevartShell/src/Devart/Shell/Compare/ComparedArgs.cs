@@ -11,7 +11,13 @@ namespace Devart.Shell.Compare
 		private readonly CodeCompareCloseHandler closeHandler;
 		private readonly ComparedFile[] files;
 
-		public ComparedArgs(CodeCompareCloseHandler closeHandler, string sourceControl, ComparisonLayout comparisonLayout, ComparedFile[] files)
+		public ComparedArgs(CodeCompareCloseHandler closeHandler, string sourceControl, ComparisonLayout comparisonLayout, bool noActivate, ComparedFile[] files)
+			: this(closeHandler, sourceControl, comparisonLayout, files)
+		{
+			this.NoActivate = noActivate;
+		}
+
+		public ComparedArgs(CodeCompareCloseHandler closeHandler, string sourceControl, ComparisonLayout comparisonLayout, params ComparedFile[] files)
 		{
 			this.closeHandler = closeHandler;
 			this.SourceControl = sourceControl;

@@ -18,6 +18,7 @@ namespace Devart.Shell.TextCompare
 		private HostPanel hostPanel;
 		private IComparableHost host;
 		private ITextEditorEx editor;
+		private static TextMessageFilter textMessageFilter;
 
 		protected CompareUnit(IocServiceProvider serviceProvider, TextCompareControl compareControl, HostPanel hostPanel)
 		{
@@ -25,6 +26,12 @@ namespace Devart.Shell.TextCompare
 			this.compareControl = compareControl;
 			// Set directly: subclasses override HostPanel and are not constructed yet.
 			this.hostPanel = hostPanel;
+		}
+
+		/// <summary>The thread's keyboard and mouse input, watched from first use.</summary>
+		public static TextMessageFilter TextMessageFilter
+		{
+			get { return textMessageFilter ?? (textMessageFilter = new TextMessageFilter()); }
 		}
 
 		public event EventHandler EditorChanged;

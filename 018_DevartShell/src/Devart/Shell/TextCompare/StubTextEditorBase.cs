@@ -115,8 +115,14 @@ namespace Devart.Shell.TextCompare
 		{
 		}
 
-		public void Activate()
+		public virtual void Activate()
 		{
+		}
+
+		/// <summary>A point of the editor in screen coordinates; a stub has no window of its own.</summary>
+		public virtual Point ClientToScreen(Point point)
+		{
+			return point;
 		}
 
 		public ISpanTracker GetSpanTracker()

@@ -1,0 +1,4 @@
+namespace Devart.Common
+{
+	public delegate void ParamEventHandler<T>(object sender, ParamEventArgs<T> e);
+}

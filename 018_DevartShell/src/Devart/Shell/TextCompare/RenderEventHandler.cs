@@ -1,0 +1,4 @@
+namespace Devart.Shell.TextCompare
+{
+	public delegate void RenderEventHandler(object sender, RenderEventArgs e);
+}
