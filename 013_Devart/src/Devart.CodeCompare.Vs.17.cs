@@ -5,6 +5,7 @@ namespace Devart
   using System.Globalization;
   using System.Windows.Forms;
   using Devart.CodeCompare;
+  using Devart.Common;
   using Devart.Shell.Controls;
 #nullable enable
 

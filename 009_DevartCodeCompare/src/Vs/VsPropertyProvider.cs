@@ -40,7 +40,7 @@ namespace Devart.CodeCompare.Vs
 				{
 					try
 					{
-						Properties properties = dte.get_Properties(category, page);
+						EnvDTE.Properties properties = dte.get_Properties(category, page);
 						if (properties.Count > 0)
 							property = properties.Item(propertyName);
 					}

@@ -134,7 +134,7 @@ namespace Devart.CodeCompare.Vs
 				{
 					// When DTE gives no version, the major file version of the host executable is
 					// used instead.
-					string processFullPath = Process.GetCurrentProcess().MainModule.FileName;
+					string processFullPath = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
 					FileVersionInfo versionInfo = FileVersionInfo.GetVersionInfo(processFullPath);
 					_vsVersion = versionInfo.FileMajorPart;
 				}
@@ -470,9 +470,9 @@ namespace Devart.CodeCompare.Vs
 			__VsLocalRegistryRootHandle handle = (__VsLocalRegistryRootHandle)localRegistryRootHandle;
 			// Only HKCU and HKLM roots are mapped. Any other handle gives null, and the caller
 			// then also clears the key name.
-			if (handle == __VsLocalRegistryRootHandle.RegistryRoot_HKEY_CURRENT_USER)
+			if (handle == __VsLocalRegistryRootHandle.RegHandle_CurrentUser)
 				return Registry.CurrentUser;
-			if (handle == __VsLocalRegistryRootHandle.RegistryRoot_HKEY_LOCAL_MACHINE)
+			if (handle == __VsLocalRegistryRootHandle.RegHandle_LocalMachine)
 				return Registry.LocalMachine;
 			return null;
 		}

@@ -10,11 +10,11 @@ namespace Devart.CodeCompare
     /// Identity and licence state of the installed product. No licence key exists here, so no
     /// licence is specified, the current licence is the free one and no trial days remain.
     /// </summary>
-    public class CodeCompareProductInfo : IProductInfo, ILaysenseInfo
+    public class CodeCompareProductInfo : ProductInfo, ILaysenseInfo
     {
         private LicenseInfo currentLicense = new LicenseInfo(LicenseType.Free, string.Empty);
 
-        public Version Version
+        public override Version Version
         {
             get { return Assembly.GetExecutingAssembly().GetName().Version; }
         }
@@ -30,7 +30,7 @@ namespace Devart.CodeCompare
             get { return false; }
         }
 
-        public LicenseInfo CurrentLicense
+        public override LicenseInfo CurrentLicense
         {
             get { return this.currentLicense; }
         }
@@ -56,7 +56,7 @@ namespace Devart.CodeCompare
         }
 
         /// <summary>Product names are the assembly's name; other strings are empty.</summary>
-        public string GetString(ProductInfoString id)
+        public override string GetString(ProductInfoString id)
         {
             switch (id)
             {
@@ -74,10 +74,22 @@ namespace Devart.CodeCompare
             }
         }
 
-        /// <summary>The application's icon as a bitmap.</summary>
-        public Image GetImage(ProductImage image)
+        /// <summary>The application's icon.</summary>
+        public override Icon Icon
         {
-            Icon icon = Icon.ExtractAssociatedIcon(Assembly.GetExecutingAssembly().Location);
+            get { return Icon.ExtractAssociatedIcon(Assembly.GetExecutingAssembly().Location); }
+        }
+
+        /// <summary>An offered update is shown only when it is newer.</summary>
+        public bool AlwaysShowUpdate
+        {
+            get { return false; }
+        }
+
+        /// <summary>The application's icon as a bitmap.</summary>
+        public override Image GetImage(ProductImage image)
+        {
+            Icon icon = this.Icon;
             return icon != null ? icon.ToBitmap() : null;
         }
     }

@@ -19,6 +19,7 @@ using Devart.Shell.Utils;
 using EnvDTE;
 using Exception=System.Exception;
 using System.ComponentModel;
+using Devart.Shell.Interfaces;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
 using Microsoft.VisualStudio;
@@ -100,7 +101,7 @@ namespace Devart.CodeCompare.Vs
       result.AppendFormat("{1} Extensions{2}{0}", Environment.NewLine, DelimiterTop, DelimiterBottom);
       try
       {
-        object extensionManager = VsUtils.ServiceProvider.GetService(typeof(SVsExtensionManager));
+        object extensionManager = VsUtils.ServiceProvider.GetService(Type.GetType("Microsoft.VisualStudio.ExtensionManager.SVsExtensionManager, Microsoft.VisualStudio.ExtensionManager", true));
         if (extensionManager != null)
         {
           var installedExtensions = extensionManager.GetType().InvokeMember("GetInstalledExtensions",

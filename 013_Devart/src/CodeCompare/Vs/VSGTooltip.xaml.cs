@@ -2,6 +2,7 @@ using System;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using Devart.Shell.Utils;
+using Devart.Common;
 
 namespace Devart.CodeCompare.Vs
 {

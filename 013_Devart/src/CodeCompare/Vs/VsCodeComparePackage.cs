@@ -15,7 +15,6 @@ using Devart.Shell.TextCompare;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell;
 using EnvDTE;
-using Devart.CodeCompare.Studio;
 
 namespace Devart.CodeCompare.Vs
 {

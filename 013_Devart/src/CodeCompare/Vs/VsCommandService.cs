@@ -67,7 +67,7 @@ namespace Devart.CodeCompare.Vs
             if (parentCommandService != null)
                 return parentCommandService.Exec(actionService, ref pguidCmdGroup, nCmdID, nCmdexecopt, pvaIn, pvaOut);
             else
-                return VSConstants.OLECMDERR_E_NOTSUPPORTED;
+                return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_NOTSUPPORTED;
         }
 
         public int QueryStatus(IActionService actionService, ref Guid pguidCmdGroup, UInt32 cCmds, OLECMD[] prgCmds, IntPtr pCmdText)
@@ -95,7 +95,7 @@ namespace Devart.CodeCompare.Vs
             if (parentCommandService != null)
                 return parentCommandService.QueryStatus(actionService, ref pguidCmdGroup, cCmds, prgCmds, pCmdText);
             else
-                return VSConstants.OLECMDERR_E_NOTSUPPORTED;
+                return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_NOTSUPPORTED;
         }
 
         /// <summary>

@@ -69,13 +69,13 @@ namespace Devart.CodeCompare.Vs
                             return VSConstants.S_OK;
                     }
                 }
-                return VSConstants.OLECMDERR_E_NOTSUPPORTED;
+                return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_NOTSUPPORTED;
             }
 
             public int QueryStatus(VsCommandService cmdSrv, IActionService actionService, VsCommandKey commandKey, OLECMD[] prgCmds, IntPtr pCmdText)
             {
                 // Status is left to the IDE so the Exit item keeps its normal state.
-                return VSConstants.OLECMDERR_E_NOTSUPPORTED;
+                return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_NOTSUPPORTED;
             }
         }
         #endregion

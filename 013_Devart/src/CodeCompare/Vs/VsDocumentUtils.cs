@@ -154,14 +154,14 @@ namespace Devart.CodeCompare.Vs {
       if (docFrame == null || GetDocumentParentHwnd(docFrame) == IntPtr.Zero)
         return null;
 
-      return GetFrameProperty(docFrame, (int)__VSFPROPID.VSFPROPID_ParentFrame, false) as IVsWindowFrame;
+      return GetFrameProperty(docFrame, (int)__VSFPROPID2.VSFPROPID_ParentFrame, false) as IVsWindowFrame;
     }
 
     public static IntPtr GetDocumentParentHwnd(IVsWindowFrame docFrame) {
       // The hwnd property is read as an int; a failed read gives null, which converts to 0 and so
       // reads as IntPtr.Zero.
       if (docFrame != null)
-        return new IntPtr(Convert.ToInt32(GetFrameProperty(docFrame, (int)__VSFPROPID.VSFPROPID_ParentHwnd, false)));
+        return new IntPtr(Convert.ToInt32(GetFrameProperty(docFrame, (int)__VSFPROPID2.VSFPROPID_ParentHwnd, false)));
 
       return IntPtr.Zero;
     }
@@ -212,7 +212,7 @@ namespace Devart.CodeCompare.Vs {
     }
 
     public static bool SetDocumentParentFrame(IVsWindowFrame childFrame, IVsWindowFrame parentFrame, bool isThrowException) {
-      return SetFrameProperty(childFrame, (int)__VSFPROPID.VSFPROPID_ParentFrame, parentFrame, isThrowException);
+      return SetFrameProperty(childFrame, (int)__VSFPROPID2.VSFPROPID_ParentFrame, parentFrame, isThrowException);
     }
 
     public static bool SetDocumentParentHwnd(IVsWindowFrame childFrame, IntPtr hwnd) {
@@ -220,7 +220,7 @@ namespace Devart.CodeCompare.Vs {
     }
 
     public static bool SetDocumentParentHwnd(IVsWindowFrame childFrame, IntPtr hwnd, bool isThrowException) {
-      return SetFrameProperty(childFrame, (int)__VSFPROPID.VSFPROPID_ParentHwnd, hwnd, isThrowException);
+      return SetFrameProperty(childFrame, (int)__VSFPROPID2.VSFPROPID_ParentHwnd, hwnd, isThrowException);
     }
 
     public static Guid GetDocumentParentKeyBindings(IVsWindowFrame childFrame) {
@@ -294,7 +294,7 @@ namespace Devart.CodeCompare.Vs {
       OLECMDTEXT vsCmdText = (OLECMDTEXT)Marshal.PtrToStructure(pCmdText, typeof(OLECMDTEXT));
 
       // Only a name request is filled in; status text requests leave the structure untouched.
-      if (vsCmdText.cmdtextf == (uint)tagOLECMDTEXTF.OLECMDTEXTF_NAME) {
+      if (vsCmdText.cmdtextf == (uint)OLECMDTEXTF.OLECMDTEXTF_NAME) {
         // A buffer of one char or less leaves no room for any text before the terminator, so
         // nothing is written.
         if (vsCmdText.cwBuf > 1) {

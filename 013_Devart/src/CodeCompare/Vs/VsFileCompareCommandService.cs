@@ -129,7 +129,7 @@ namespace Devart.CodeCompare.Vs
                 }
                 // Unknown group is returned when no extension chooser exists, so the base class
                 // does not try the parent.
-                return VSConstants.OLECMDERR_E_UNKNOWNGROUP;
+                return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_UNKNOWNGROUP;
             }
 
             public int QueryStatus(VsCommandService cmdSrv, IActionService actionService, VsCommandKey commandKey, OLECMD[] prgCmds, IntPtr pCmdText)
@@ -139,7 +139,7 @@ namespace Devart.CodeCompare.Vs
                     cmdSrv.SetActionStatus(actionService.GetAction<VsChooseExtensionAction>(), prgCmds, pCmdText);
                     return VSConstants.S_OK;
                 }
-                return VSConstants.OLECMDERR_E_UNKNOWNGROUP;
+                return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_UNKNOWNGROUP;
             }
         }
 
@@ -183,7 +183,7 @@ namespace Devart.CodeCompare.Vs
                                 {
                                     try
                                     {
-                                        SafeInvoker.Invoke((Delegate)new Action(() => chooseExtensionAction.Execute((object)str)));
+                                        SafeInvoker.Invoke((Delegate)new Action(() => chooseExtensionAction.Execute(str)));
                                     }
                                     catch (Exception ex)
                                     {
@@ -207,7 +207,7 @@ namespace Devart.CodeCompare.Vs
                     }
                     return VSConstants.S_OK;
                 }
-                return VSConstants.OLECMDERR_E_UNKNOWNGROUP;
+                return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_UNKNOWNGROUP;
             }
 
             public int QueryStatus(VsCommandService cmdSrv, IActionService actionService, VsCommandKey commandKey, OLECMD[] prgCmds, IntPtr pCmdText)
@@ -217,7 +217,7 @@ namespace Devart.CodeCompare.Vs
                     cmdSrv.SetActionStatus(actionService.GetAction<VsChooseExtensionAction>(), prgCmds, pCmdText);
                     return VSConstants.S_OK;
                 }
-                return VSConstants.OLECMDERR_E_UNKNOWNGROUP;
+                return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_UNKNOWNGROUP;
             }
         }
         #endregion
@@ -231,7 +231,7 @@ namespace Devart.CodeCompare.Vs
         {
             public int Execute(VsCommandService cmdSrv, IActionService actionService, VsCommandKey commandKey, IntPtr pvaIn, IntPtr pvaOut)
             {
-                return VSConstants.OLECMDERR_E_UNKNOWNGROUP;
+                return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_UNKNOWNGROUP;
             }
 
             public int QueryStatus(VsCommandService cmdSrv, IActionService actionService, VsCommandKey commandKey, OLECMD[] prgCmds, IntPtr pCmdText)
@@ -259,7 +259,7 @@ namespace Devart.CodeCompare.Vs
                     return VSConstants.S_OK;
                 }
                 else
-                    return VSConstants.OLECMDERR_E_UNKNOWNGROUP;
+                    return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_UNKNOWNGROUP;
             }
         }
         #endregion

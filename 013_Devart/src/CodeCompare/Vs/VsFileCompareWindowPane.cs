@@ -545,7 +545,7 @@ namespace Devart.CodeCompare.Vs
 		public int Exec(ref Guid pguidCmdGroup, uint nCmdID, uint nCmdexecopt, IntPtr pvaIn, IntPtr pvaOut)
 		{
 			if (_compareControl == null || _compareControl.IsDisposed)
-				return Microsoft.VisualStudio.VSConstants.OLECMDERR_E_NOTSUPPORTED;
+				return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_NOTSUPPORTED;
 
 			// ActiveUnit is dereferenced without a null check, so this expects a compared unit to
 			// exist once the control is built.
@@ -589,10 +589,10 @@ namespace Devart.CodeCompare.Vs
 			catch (Exception ex)
 			{
 				VsOperationFailedProvider.HandleException(ex);
-				return Microsoft.VisualStudio.VSConstants.OLECMDERR_E_CANCELED;
+				return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_CANCELED;
 			}
 
-			return Microsoft.VisualStudio.VSConstants.OLECMDERR_E_NOTSUPPORTED;
+			return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_NOTSUPPORTED;
 		}
 
 		public int QueryStatus(ref Guid pguidCmdGroup, uint cCmds, OLECMD[] prgCmds, IntPtr pCmdText)
@@ -613,9 +613,9 @@ namespace Devart.CodeCompare.Vs
 			catch (Exception ex)
 			{
 				VsOperationFailedProvider.HandleException(ex);
-				return Microsoft.VisualStudio.VSConstants.OLECMDERR_E_CANCELED;
+				return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_CANCELED;
 			}
-			return Microsoft.VisualStudio.VSConstants.OLECMDERR_E_NOTSUPPORTED;
+			return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_NOTSUPPORTED;
 		}
 
 		#endregion

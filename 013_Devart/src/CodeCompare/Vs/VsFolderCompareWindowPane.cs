@@ -21,6 +21,8 @@ using SearchService = Devart.FolderCompare.SearchService;
 using System.Windows.Forms;
 using Microsoft.VisualStudio.TextManager.Interop;
 using IServiceProvider = System.IServiceProvider;
+using ComparedArgs = Devart.FolderCompare.ComparedArgs;
+using ComparedArgsMap = Devart.FolderCompare.ComparedArgsMap;
 
 namespace Devart.CodeCompare.Vs
 {
@@ -216,9 +218,9 @@ namespace Devart.CodeCompare.Vs
       catch (Exception e)
       {
         VsOperationFailedProvider.HandleException(e);
-        return VSConstants.OLECMDERR_E_CANCELED;
+        return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_CANCELED;
       }
-      return VSConstants.OLECMDERR_E_NOTSUPPORTED;
+      return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_NOTSUPPORTED;
     }
 
     public int QueryStatus(
@@ -248,9 +250,9 @@ namespace Devart.CodeCompare.Vs
       catch (Exception e)
       {
         VsOperationFailedProvider.HandleException(e);
-        return VSConstants.OLECMDERR_E_CANCELED;
+        return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_CANCELED;
       }
-      return VSConstants.OLECMDERR_E_NOTSUPPORTED;
+      return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_NOTSUPPORTED;
     }
     #endregion
     #region IVsPersistDocData Members

@@ -66,11 +66,11 @@ namespace Devart.CodeCompare.Vs
 		private static readonly Dictionary<string, CodeParserEnum> extensionsToParser = new Dictionary<string, CodeParserEnum>
 		{
 			{ ".cs", CodeParserEnum.CSharp },
-			{ ".cpp", CodeParserEnum.CPlusPlus },
+			{ ".cpp", CodeParserEnum.Cpp },
 			{ ".vb", CodeParserEnum.VisualBasic },
-			{ ".js", CodeParserEnum.JScript },
-			{ ".xml", CodeParserEnum.XML },
-			{ ".xaml", CodeParserEnum.XML }
+			{ ".js", CodeParserEnum.JavaScript },
+			{ ".xml", CodeParserEnum.Xml },
+			{ ".xaml", CodeParserEnum.Xml }
 		};
 
 		private static readonly Dictionary<Guid, CodeParserEnum> parsersCache = new Dictionary<Guid, CodeParserEnum>();

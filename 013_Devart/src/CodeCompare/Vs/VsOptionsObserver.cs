@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Collections.Generic;
 using Devart.CodeCompare;
+using Devart.Shell.Compare;
 using Microsoft.VisualStudio.ComponentModelHost;
 using Microsoft.VisualStudio.Editor;
 using Microsoft.VisualStudio.Shell;
@@ -43,7 +44,7 @@ namespace Devart.CodeCompare.Vs {
 			IComponentModel componentModel = serviceProvider.GetService(typeof(SComponentModel)) as IComponentModel;
 			this.editorAdapterFactorySvc = componentModel.GetService<IVsEditorAdaptersFactoryService>();
 			this.outliningManagerSvc = componentModel.GetService<IOutliningManagerService>();
-			vsVersion = FileVersionInfo.GetVersionInfo(Process.GetCurrentProcess().MainModule.FileName).FileMajorPart;
+			vsVersion = FileVersionInfo.GetVersionInfo(System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName).FileMajorPart;
 
 			try {
 				GlobalServices.OptionsStorage.GetOptions<CodeCompareOptions>().OptionChanged += GlobalOptionsChanged;

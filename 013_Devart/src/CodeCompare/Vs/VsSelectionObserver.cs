@@ -1,3 +1,4 @@
+using Devart.Shell.Compare;
 using System;
 using Microsoft.VisualStudio.Shell.Interop;
 using Devart.Common.IoC;

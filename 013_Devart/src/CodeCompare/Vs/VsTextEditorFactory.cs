@@ -16,6 +16,7 @@ using Devart.Shell.TextCompare;
 using Microsoft.VisualStudio.Text.Editor;
 using Microsoft.VisualStudio.Text.Outlining;
 using Microsoft.VisualStudio.Utilities;
+using Tracer = Devart.Common.Tracer;
 
 namespace Devart.CodeCompare.Vs {
 	internal class VsTextEditorFactory : IVsTextEditorFactory {

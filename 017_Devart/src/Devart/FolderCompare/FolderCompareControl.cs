@@ -60,6 +60,9 @@ namespace Devart.FolderCompare
 		/// </summary>
 		public event EventHandler StatusChanged;
 
+		/// <summary>The host should refresh its command states (a comparison started or ended).</summary>
+		public event EventHandler RequestUpdateUI;
+
 		#region Constructor
 
 		public FolderCompareControl(IocServiceProvider serviceProvider, ComparedArgs comparedArgs)
@@ -202,6 +205,8 @@ namespace Devart.FolderCompare
 			{
 				StatusChanged(this, EventArgs.Empty);
 			}
+			if (RequestUpdateUI != null)
+				RequestUpdateUI(this, EventArgs.Empty);
 		}
 
 		public bool ValidateCompareResult()

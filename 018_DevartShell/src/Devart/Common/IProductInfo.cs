@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 
 namespace Devart.Common
 {
@@ -7,6 +8,14 @@ namespace Devart.Common
 	{
 		Version Version { get; }
 
+		LicenseInfo CurrentLicense { get; }
+
+		BuildType BuildType { get; }
+
+		Icon Icon { get; }
+
 		string GetString(ProductInfoString id);
+
+		Image GetImage(ProductImage image);
 	}
 }

@@ -21,5 +21,10 @@ namespace Devart.Common
 		{
 			get { return this.DaysBeforeExpired <= 0 && this.LicenseType != LicenseType.Free; }
 		}
+
+		public bool IsSubscriptionExpired
+		{
+			get { return this.LicenseType == LicenseType.Subscription && this.IsExpired; }
+		}
 	}
 }

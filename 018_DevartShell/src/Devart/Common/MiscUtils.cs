@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.Drawing;
 
 namespace Devart.Common
 {
@@ -17,6 +19,29 @@ namespace Devart.Common
 			{
 				Tracer.WriteError(exception);
 			}
+		}
+
+		/// <summary>The bold heading font of the product's dialogs.</summary>
+		public static Font FontTahomaBold
+		{
+			get { return new Font("Tahoma", 8.25f, FontStyle.Bold); }
+		}
+
+		/// <summary>The running processes of this program (the current one included).</summary>
+		public static List<Process> GetCurrentProcessInstances()
+		{
+			return new List<Process>(Process.GetProcessesByName(Process.GetCurrentProcess().ProcessName));
+		}
+
+		/// <summary>Orders two byte arrays (null first) by their bytes, then by length.</summary>
+		public static int Compare(byte[] x, byte[] y)
+		{
+			if (x == null || y == null)
+				return (x == null ? 0 : 1) - (y == null ? 0 : 1);
+			for (int i = 0; i < x.Length && i < y.Length; i++)
+				if (x[i] != y[i])
+					return x[i].CompareTo(y[i]);
+			return x.Length.CompareTo(y.Length);
 		}
 
 		/// <summary>Opens a link of the maker's site; the campaign tag is not used here.</summary>

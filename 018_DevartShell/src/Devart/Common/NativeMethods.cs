@@ -44,5 +44,67 @@ namespace Devart.Common
 			public int x;
 			public int y;
 		}
+
+		// Structures of the Win32 calls of the Visual Studio package alone.
+
+		public enum TOKEN_ACCESS_LEVELS : uint
+		{
+			TOKEN_QUERY = 0x0008
+		}
+
+		public enum TOKEN_INFORMATION_CLASS
+		{
+			TokenElevationType = 18
+		}
+
+		public enum TOKEN_ELEVATION_TYPE
+		{
+			TokenElevationTypeDefault = 1,
+			TokenElevationTypeFull,
+			TokenElevationTypeLimited
+		}
+
+		[StructLayout(LayoutKind.Sequential)]
+		public struct SYSTEMINFO
+		{
+			public ushort wProcessorArchitecture;
+			public ushort wReserved;
+			public uint dwPageSize;
+			public System.IntPtr lpMinimumApplicationAddress;
+			public System.IntPtr lpMaximumApplicationAddress;
+			public System.UIntPtr dwActiveProcessorMask;
+			public uint dwNumberOfProcessors;
+			public uint dwProcessorType;
+			public uint dwAllocationGranularity;
+			public ushort wProcessorLevel;
+			public ushort wProcessorRevision;
+		}
+
+		[StructLayout(LayoutKind.Sequential)]
+		public struct MEMORYSTATUSEX
+		{
+			public uint dwLength;
+			public uint dwMemoryLoad;
+			public ulong ullTotalPhys;
+			public ulong ullAvailPhys;
+			public ulong ullTotalPageFile;
+			public ulong ullAvailPageFile;
+			public ulong ullTotalVirtual;
+			public ulong ullAvailVirtual;
+			public ulong ullAvailExtendedVirtual;
+		}
+
+		[StructLayout(LayoutKind.Sequential)]
+		public struct MEMORYSTATUS
+		{
+			public uint dwLength;
+			public uint dwMemoryLoad;
+			public uint dwTotalPhys;
+			public uint dwAvailPhys;
+			public uint dwTotalPageFile;
+			public uint dwAvailPageFile;
+			public uint dwTotalVirtual;
+			public uint dwAvailVirtual;
+		}
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 
 namespace Devart.Common
 {
@@ -11,6 +12,20 @@ namespace Devart.Common
 	{
 		private const int MaxCount = 20;
 		private static readonly Dictionary<int, PathHistory> files = new Dictionary<int, PathHistory>();
+		private static string storeFolder;
+
+		/// <summary>
+		/// From now on each history is kept in a file of the folder: read when first asked for,
+		/// written when a path is added.
+		/// </summary>
+		public static void InitalizeStore(string folder)
+		{
+			lock (files)
+			{
+				storeFolder = folder;
+				files.Clear();
+			}
+		}
 
 		public static PathHistory GetFiles(int index)
 		{
@@ -19,7 +34,7 @@ namespace Devart.Common
 				PathHistory history;
 				if (!files.TryGetValue(index, out history))
 				{
-					history = new PathHistory();
+					history = new PathHistory(storeFolder != null ? Path.Combine(storeFolder, "PathHistory" + index + ".txt") : null);
 					files.Add(index, history);
 				}
 				return history;
@@ -29,6 +44,14 @@ namespace Devart.Common
 		public sealed class PathHistory
 		{
 			private readonly List<string> items = new List<string>();
+			private readonly string file;
+
+			public PathHistory(string file)
+			{
+				this.file = file;
+				if (file != null && File.Exists(file))
+					this.items.AddRange(File.ReadAllLines(file));
+			}
 
 			public string[] Items
 			{
@@ -48,6 +71,11 @@ namespace Devart.Common
 					this.items.Insert(0, path);
 					if (this.items.Count > MaxCount)
 						this.items.RemoveAt(this.items.Count - 1);
+					if (this.file != null)
+					{
+						Directory.CreateDirectory(Path.GetDirectoryName(this.file));
+						File.WriteAllLines(this.file, this.items);
+					}
 				}
 			}
 		}

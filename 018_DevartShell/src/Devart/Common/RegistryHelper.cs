@@ -38,6 +38,12 @@ namespace Devart.Common
 				return key != null ? key.GetSubKeyNames() : new string[0];
 		}
 
+		/// <summary>A key path and a subkey path joined with one backslash.</summary>
+		public static string Combine(string keyPath, string subKeyPath)
+		{
+			return string.IsNullOrEmpty(keyPath) ? subKeyPath : keyPath.TrimEnd('\\') + "\\" + subKeyPath.TrimStart('\\');
+		}
+
 		public static void SaveUserValue(string keyPath, string valueName, object value)
 		{
 			using (RegistryKey key = Registry.CurrentUser.CreateSubKey(keyPath))

@@ -221,6 +221,47 @@ namespace Devart.Common
 		[DllImport("ole32.dll")]
 		public static extern int RevokeDragDrop(IntPtr hwnd);
 
+		public delegate bool EnumChildProc(IntPtr hwnd, IntPtr lParam);
+
+		[DllImport("user32.dll")]
+		public static extern bool ClientToScreen(IntPtr hWnd, ref System.Drawing.Point point);
+
+		[DllImport("user32.dll")]
+		public static extern IntPtr SetParent(IntPtr hWndChild, IntPtr hWndNewParent);
+
+		[DllImport("user32.dll")]
+		public static extern IntPtr GetWindow(IntPtr hWnd, uint command);
+
+		[DllImport("user32.dll")]
+		public static extern bool EnumChildWindows(IntPtr hWndParent, EnumChildProc callback, IntPtr lParam);
+
+		[DllImport("user32.dll", CharSet = CharSet.Unicode)]
+		public static extern int GetClassName(IntPtr hWnd, System.Text.StringBuilder className, int maxCount);
+
+		[DllImport("gdi32.dll")]
+		public static extern bool DeleteObject(IntPtr hObject);
+
+		[DllImport("advapi32.dll", SetLastError = true)]
+		public static extern bool OpenProcessToken(IntPtr processHandle, uint desiredAccess, out IntPtr tokenHandle);
+
+		[DllImport("advapi32.dll", SetLastError = true)]
+		public static extern bool GetTokenInformation(IntPtr tokenHandle, NativeMethods.TOKEN_INFORMATION_CLASS informationClass, IntPtr information, uint informationLength, out uint returnLength);
+
+		[DllImport("kernel32.dll")]
+		public static extern bool IsWow64Process(IntPtr process, ref bool wow64Process);
+
+		[DllImport("kernel32.dll")]
+		public static extern void GetNativeSystemInfo(ref NativeMethods.SYSTEMINFO systemInfo);
+
+		[DllImport("kernel32.dll")]
+		public static extern void GetSystemInfo(ref NativeMethods.SYSTEMINFO systemInfo);
+
+		[DllImport("kernel32.dll")]
+		public static extern bool GlobalMemoryStatusEx(ref NativeMethods.MEMORYSTATUSEX buffer);
+
+		[DllImport("kernel32.dll")]
+		public static extern void GlobalMemoryStatus(ref NativeMethods.MEMORYSTATUS buffer);
+
 		private sealed class Snapshot
 		{
 			public List<NativeMethods.PROCESSENTRY32> Entries;

@@ -9,7 +9,7 @@ namespace Devart.Common.IoC
 	/// </summary>
 	public class IocServiceProvider : IocContainer, IServiceProvider
 	{
-		private readonly IServiceProvider outerProvider;
+		private IServiceProvider outerProvider;
 
 		public IocServiceProvider()
 			: base(null)
@@ -21,6 +21,12 @@ namespace Devart.Common.IoC
 		{
 			if (!(parent is IocContainer))
 				this.outerProvider = parent;
+		}
+
+		/// <summary>Makes an outer (non-IoC) provider the one asked for what the container lacks.</summary>
+		public void SetParent(IServiceProvider parent)
+		{
+			this.outerProvider = parent;
 		}
 
 		public object GetService(Type serviceType)

@@ -32,6 +32,7 @@ namespace Devart.Shell.TextCompare
 		private CompareUnit activeUnit;
 		private IList<MergeBlock> mergeBlocks = new List<MergeBlock>();
 		private string status = string.Empty;
+		private bool showDifferences = true;
 		private bool syncingScroll;
 		private bool initialized;
 
@@ -56,6 +57,12 @@ namespace Devart.Shell.TextCompare
 		public event EventHandler ComparedUnitActivated;
 
 		public event EventHandler StatusChanged;
+
+		/// <summary>The host should refresh its command states: the comparison or its options changed.</summary>
+		public event EventHandler RequestUpdateUI;
+
+		/// <summary>An option of this comparison (not a global one) changed.</summary>
+		public event EventHandler LocalOptionsChanged;
 
 		#endregion
 
@@ -123,7 +130,26 @@ namespace Devart.Shell.TextCompare
 				EventHandler handler = this.ComparedUnitActivated;
 				if (handler != null)
 					handler(this, EventArgs.Empty);
+				OnRequestUpdateUI();
 			}
+		}
+
+		/// <summary>Whether the differences are drawn; a comparison that is not visible draws none.</summary>
+		public bool ShowDifferences
+		{
+			get { return this.showDifferences; }
+			set
+			{
+				this.showDifferences = value;
+				Invalidate(true);
+			}
+		}
+
+		/// <summary>Gives the active pane's editor the focus.</summary>
+		public void Activate()
+		{
+			if (this.activeUnit != null && this.activeUnit.Editor != null)
+				this.activeUnit.Editor.Activate();
 		}
 
 		public string Status
@@ -344,6 +370,15 @@ namespace Devart.Shell.TextCompare
 			SynchronizeEngineOptions(out shouldRecompare);
 			if (shouldRecompare)
 				RecompareTexts();
+			if (LocalOptionsChanged != null)
+				LocalOptionsChanged(this, EventArgs.Empty);
+			OnRequestUpdateUI();
+		}
+
+		private void OnRequestUpdateUI()
+		{
+			if (RequestUpdateUI != null)
+				RequestUpdateUI(this, EventArgs.Empty);
 		}
 
 		#endregion
@@ -516,6 +551,7 @@ namespace Devart.Shell.TextCompare
 			this.mergeBlocks = CompareThreeWay();
 			UpdateMarks();
 			this.comparerManager.RaiseCompareCompleted();
+			OnRequestUpdateUI();
 		}
 
 		protected virtual void OnCompareCompleted(CompareUnit sourceUnit, CompareUnit targetUnit, CompareCompletedResult compareCompletedResult)
