@@ -53,7 +53,7 @@ namespace Devart.CodeCompare.Ipc.Vs
             await base.InitializeAsync(cancellationToken, progress);
 
             IPCService ipcService = IPCService.Instance;
-            ipcService.InitializeListener(ListenerType.MainWindow);
+            ipcService.InitializeListener(ListenerType.VisualStudio);
             ipcService.IpcCommandReceived += IpcCommandReceived;
             ipcService.SelfCallCommandReceived += SelfCallCommandReceived;
 
@@ -78,7 +78,7 @@ namespace Devart.CodeCompare.Ipc.Vs
             IpcResult.File1ShouldBeCopied, IpcResult.File2ShouldBeCopied, IpcResult.File3ShouldBeCopied, IpcResult.File4ShouldBeCopied };
 
         private static readonly IpcResult[] fileInProjectFlags = {
-            IpcResult.SelectedFile1InSolution, IpcResult.SelectedFile2InSolution, IpcResult.SelectedFile3InSolution, IpcResult.SelectedFile4InSolution };
+            IpcResult.File1InProject, IpcResult.File2InProject, IpcResult.File3InProject, IpcResult.File4InProject };
 
         private void IpcCommandReceived(object sender, IpcCommandEventArgs<IpcCommand, IpcResult> e)
         {
@@ -87,16 +87,16 @@ namespace Devart.CodeCompare.Ipc.Vs
             // is open.
             if (!appCloseListener.HasMainWindow || appCloseListener.FindQuickStartWindow())
             {
-                e.Result = IpcResult.MainWindowIsNotAllowed;
+                e.Result = IpcResult.NoWindow;
                 return;
             }
 
             try
             {
-                e.Result = IpcResult.OK;
+                e.Result = IpcResult.Ok;
                 switch (e.Command.CommandType)
                 {
-                    case IpcCommandType.QuerySelectedFiles:
+                    case IpcCommandType.FileSupported:
                         int len = Math.Min(e.Command.Items.Length, fileShouldBeCopiedFlags.Length);
                         IVsSolution2 solution = GetService(typeof(SVsSolution)) as IVsSolution2;
                         for (int i = 0; i < len; i++)
@@ -123,24 +123,24 @@ namespace Devart.CodeCompare.Ipc.Vs
                             // The service is used here only to confirm that the component is
                             // present; the command is handled by IpcHelper.
                             IpcHelper.ProcessCommand(e.Command);
-                            e.Result = IpcResult.FileCompareStarted;
+                            e.Result = IpcResult.Processed;
                         }
                         else
-                            e.Result = IpcResult.ComponentIsNotInstalled;
+                            e.Result = IpcResult.NotSupported;
                         break;
                     case IpcCommandType.FolderCompare:
                         IFolderCompareService folderCompareService = GetService(typeof(VsFolderCompareService)) as IFolderCompareService;
                         if (folderCompareService != null)
                         {
                             IpcHelper.ProcessCommand(e.Command);
-                            e.Result = IpcResult.FileCompareStarted;
+                            e.Result = IpcResult.Processed;
                         }
                         else
-                            e.Result = IpcResult.ComponentIsNotInstalled;
+                            e.Result = IpcResult.NotSupported;
                         break;
                     default:
                         // Any other command type is answered as not allowed.
-                        e.Result = IpcResult.MainWindowIsNotAllowed;
+                        e.Result = IpcResult.NoWindow;
                         break;
                 }
             }
@@ -161,7 +161,7 @@ namespace Devart.CodeCompare.Ipc.Vs
         {
             if (!AppCloseListener.Instance.HasMainWindow)
             {
-                e.Result = IpcResult.MainWindowIsNotAllowed;
+                e.Result = IpcResult.NoWindow;
                 return;
             }
 
@@ -171,14 +171,14 @@ namespace Devart.CodeCompare.Ipc.Vs
                 {
                     case IpcCommandType.FileCompare:
                         IpcHelper.CompareFiles(e.Command, GetService(typeof(VsFileCompareService)) as IFileCompareService);
-                        e.Result = IpcResult.FileCompareStarted;
+                        e.Result = IpcResult.Processed;
                         break;
                     case IpcCommandType.FolderCompare:
                         IpcHelper.CompareFolders(e.Command, GetService(typeof(VsFolderCompareService)) as IFolderCompareService);
-                        e.Result = IpcResult.FileCompareStarted;
+                        e.Result = IpcResult.Processed;
                         break;
                     default:
-                        e.Result = IpcResult.MainWindowIsNotAllowed;
+                        e.Result = IpcResult.NoWindow;
                         break;
                 }
             }
@@ -225,7 +225,7 @@ namespace Devart.CodeCompare.Ipc.Vs
             uint pitemid;
             Microsoft.VisualStudio.OLE.Interop.IServiceProvider pSP;
             int fOpen;
-            ErrorHandler.ThrowOnFailure(vsUIShellOpenDocument.IsDocumentInAProject(moniker, out pHier, out pitemid, out pSP, out fOpen));
+            Microsoft.VisualStudio.ErrorHandler.ThrowOnFailure(vsUIShellOpenDocument.IsDocumentInAProject(moniker, out pHier, out pitemid, out pSP, out fOpen));
             // The value returned in fOpen is read as the in-project status.
             return (__VSDOCINPROJECT)fOpen;
         }

@@ -48,7 +48,7 @@ namespace Devart.CodeCompare.Vs
             viewToTagger.Add(textView, tagger);
             // Listeners get a null sender and the view that was just registered.
             if (DiffTagerRegistered != null)
-                DiffTagerRegistered(null, ParamEventArgs.From(textView));
+                DiffTagerRegistered(null, new ParamEventArgs<ITextView>(textView));
         }
 
         public static event ParamEventHandler<ITextView> DiffTagerRegistered;

@@ -1,3 +1,5 @@
+using System;
+using System.Runtime.InteropServices;
 using Devart.Common.Ipc;
 
 namespace Devart.Shell.Compare
@@ -17,5 +19,17 @@ namespace Devart.Shell.Compare
 		{
 			get { return instance; }
 		}
+
+		/// <summary>
+		/// Visual Studio's start window stands in for its main window, which stays hidden while the
+		/// start window is open.
+		/// </summary>
+		public bool FindQuickStartWindow()
+		{
+			return HasMainWindow && !IsWindowVisible(MainWindowHandle);
+		}
+
+		[DllImport("user32.dll")]
+		private static extern bool IsWindowVisible(IntPtr hWnd);
 	}
 }
