@@ -19,7 +19,9 @@ public abstract class AppCloseListenerBase
   public IntPtr MainWindowHandle {
     get {
       var mainWindow = MainWindow;
-      return (mainWindow != null && mainWindow.IsHandleCreated) ? mainWindow.Handle : IntPtr.Zero;
+      // A host whose main window is no WinForms form (Visual Studio, for its packages) has the
+      // process's own.
+      return (mainWindow != null && mainWindow.IsHandleCreated) ? mainWindow.Handle : Process.GetCurrentProcess().MainWindowHandle;
     }
   }
 
