@@ -85,7 +85,8 @@ public class StartTests
             shell.MainForm.Dispose();
             ServiceManager.Clear();
             GlobalServices.ServiceProvider = globalServices;
-            GlobalServices.ProductInfo = productInfo;
+            // The first file comparison's licence checker stays for the process and reads the product info.
+            GlobalServices.ProductInfo = productInfo ?? GlobalServices.ProductInfo;
         }
     }
 }

@@ -320,6 +320,7 @@ namespace Devart.CodeCompare.Vs
             this.ServiceProvider.AddService(typeof(IFolderCompareService), folderCompareService, true);
 
             ServiceProvider.Add(typeof(VsCodeComparePackage), this);
+            ServiceProvider.Add(typeof(Package), this);
             ServiceProvider.Add(typeof(IActionService), typeof(ActionService));
             ServiceProvider.Add(typeof(IComparableHostFactory), typeof(VsComparableHostFactory));
             ServiceProvider.Add(typeof(IVsTextEditorFactory), typeof(VsTextEditorFactory));

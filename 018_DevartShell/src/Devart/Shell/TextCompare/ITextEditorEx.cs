@@ -25,10 +25,16 @@ namespace Devart.Shell.TextCompare
 
 		event EventHandler Activated;
 
+		/// <summary>The editor painted its text; a compare pane draws its marks over it.</summary>
+		event PaintEventHandler TextPainted;
+
 		string GetLine(int lineIndex);
 
 		/// <summary>Client Y of the top of a line, for drawing the links between panes.</summary>
 		int GetLineTop(int lineIndex);
+
+		/// <summary>Repaints the editor, at once or when its window next paints.</summary>
+		void Redraw(bool immediately);
 
 		void SetMarks(IList<TextMark> marks);
 

@@ -20,6 +20,8 @@ namespace Devart.Shell.TextCompare
 
 		public event EventHandler Activated { add { } remove { } }
 
+		public event PaintEventHandler TextPainted { add { } remove { } }
+
 		public virtual string Text
 		{
 			get { return string.Empty; }
@@ -123,6 +125,10 @@ namespace Devart.Shell.TextCompare
 		public virtual Point ClientToScreen(Point point)
 		{
 			return point;
+		}
+
+		public virtual void Redraw(bool immediately)
+		{
 		}
 
 		public ISpanTracker GetSpanTracker()

@@ -145,6 +145,17 @@ namespace Devart.Shell.TextCompare
 			}
 		}
 
+		/// <summary>Redraws the pane of an editor and the links between the panes.</summary>
+		public void Invalidate(ITextEditor editor)
+		{
+			foreach (CompareUnit unit in this.unitsContainer)
+				if (unit.Editor == editor && unit.HostPanel != null)
+					unit.HostPanel.Invalidate(true);
+			foreach (Control control in this.Controls)
+				if (control is LinkStrip)
+					control.Invalidate();
+		}
+
 		/// <summary>Gives the active pane's editor the focus.</summary>
 		public void Activate()
 		{

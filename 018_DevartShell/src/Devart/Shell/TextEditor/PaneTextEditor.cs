@@ -62,6 +62,19 @@ namespace Devart.Shell.TextEditor
 
 		public event EventHandler Activated;
 
+		public event PaintEventHandler TextPainted
+		{
+			add { this.control.Paint += value; }
+			remove { this.control.Paint -= value; }
+		}
+
+		public void Redraw(bool immediately)
+		{
+			this.control.Invalidate();
+			if (immediately)
+				this.control.Update();
+		}
+
 		public virtual string Text
 		{
 			get { return this.control.Text; }
