@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel.Design;
 
 namespace Devart.Common.IoC
 {
@@ -55,13 +56,19 @@ namespace Devart.Common.IoC
 			this.Add(serviceType, instance);
 		}
 
-		/// <summary>With promote set, the service goes to the topmost container.</summary>
+		/// <summary>
+		/// With promote set, the service goes to the topmost container, and to its outer provider when
+		/// that is a service container (the Visual Studio package, which answers for the services it proffers).
+		/// </summary>
 		public void AddService(Type serviceType, object instance, bool promote)
 		{
 			IocContainer target = this;
 			while (promote && target.Parent != null)
 				target = target.Parent;
 			target.Add(serviceType, instance);
+			IocServiceProvider top = target as IocServiceProvider;
+			if (promote && top != null && top.outerProvider is IServiceContainer)
+				((IServiceContainer)top.outerProvider).AddService(serviceType, instance);
 		}
 
 		public void RemoveService(Type serviceType)
