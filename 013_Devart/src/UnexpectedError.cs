@@ -43,7 +43,7 @@ namespace Devart
       using (ErrorReportForm form = new ErrorReportForm(Application.ProductName, productName, contents, terminating, fatal, productInfo.GetImage(ProductImage.Application)))
       {
         if (form.ShowDialog() == DialogResult.Yes)
-          SendMail.Send(SupportAddress, productName, Environment.UserName, productName + ": " + exception.GetType().Name, report.ToString(), null, form.Handle);
+          SendMail.Send(SupportAddress, StringsRes.ErrorReport_MailToName, StringsRes.ErrorReport_MailFromName, StringsRes.ErrorReport_MailSubject, report.ToString(), null, form.Handle);
       }
     }
   }
