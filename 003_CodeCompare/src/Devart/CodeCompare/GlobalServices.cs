@@ -8,6 +8,7 @@ namespace Devart.CodeCompare
 	{
 		private static IocServiceProvider serviceProvider = new IocServiceProvider();
 		private static readonly OptionsStorage optionsStorage = new OptionsStorage();
+		private static IProductInfo productInfo;
 
 		public static IocServiceProvider ServiceProvider
 		{
@@ -20,6 +21,14 @@ namespace Devart.CodeCompare
 			get { return optionsStorage; }
 		}
 
-		public static IProductInfo ProductInfo { get; set; }
+		/// <summary>
+		/// The product info the app's module sets; without one, the one registered in the root container
+		/// (as the Visual Studio package registers it).
+		/// </summary>
+		public static IProductInfo ProductInfo
+		{
+			get { return productInfo ?? serviceProvider.TryResolve<IProductInfo>(); }
+			set { productInfo = value; }
+		}
 	}
 }

@@ -244,9 +244,9 @@ namespace Devart.CodeCompare.Vs
                 if (actionService.HasAction<SymbolComparisonBySymbolAction>())
                     symbolComparisonAction = actionService.GetAction<SymbolComparisonBySymbolAction>();
 
-                SymbolComparisonByWordAction symbolComparisonByLinesAction = null;
-                if (actionService.HasAction<SymbolComparisonByWordAction>())
-                    symbolComparisonByLinesAction = actionService.GetAction<SymbolComparisonByWordAction>();
+                FileComparisonByWordAction symbolComparisonByLinesAction = null;
+                if (actionService.HasAction<FileComparisonByWordAction>())
+                    symbolComparisonByLinesAction = actionService.GetAction<FileComparisonByWordAction>();
 
                 // Both actions must exist; either one enabled or latched makes the controller
                 // enabled or latched.
