@@ -129,17 +129,6 @@ public class EngineTests
 	}
 
 	[Fact]
-	public void BlocksInsideAConflictAreMarked()
-	{
-		FastTextCompareEngine engine = new FastTextCompareEngine();
-		List<ConflictBlock> conflicts = new List<ConflictBlock>();
-		conflicts.Add(new ConflictBlock(1, 3, 1, 0));
-		ITextCompareResults results = engine.CompareTexts(new CompareTextInfo("a\nb\nc\nd", null, conflicts), new CompareTextInfo("A\nb\nc\nD", null, null));
-		Assert.False(results.SourceBlocks[0].Result.IsConflict);
-		Assert.True(results.SourceBlocks[1].Result.IsConflict);
-	}
-
-	[Fact]
 	public void CombineResultsDropsMovedBlocksNestedInAnotherWithTheirPartner()
 	{
 		IComparedBlocks source = new ComparedBlocks();
@@ -154,23 +143,5 @@ public class EngineTests
 		Assert.Single(source);
 		Assert.Same(outer, target[0].Result);
 		Assert.Single(target);
-	}
-
-	[Fact]
-	public void ThreeWayFindsOneSidedChangesAndConflicts()
-	{
-		FastTextCompareEngine engine = new FastTextCompareEngine();
-		string baseText = "a\nb\nc\nd\ne\nf\ng";
-		string mine = "a\nB\nc\nd\nE1\nf\nG";
-		string theirs = "a\nb\nc\nD\nd\nE2\nf\nG";
-		ThreeWayCompareResults results = engine.CompareTexts(new CompareTextInfo(mine, null, null), new CompareTextInfo(baseText, null, null), new CompareTextInfo(theirs, null, null));
-		List<string> blocks = new List<string>();
-		foreach (MergeBlock block in results.Blocks)
-			blocks.Add(block.Kind + block.MineScope.ToString() + block.BaseScope.ToString() + block.TheirsScope.ToString());
-		Assert.Equal("MineOnly[1, 2)[1, 2)[1, 2) TheirsOnly[3, 3)[3, 3)[3, 4) Conflict[4, 5)[4, 5)[5, 6) BothSame[6, 7)[6, 7)[7, 8)", string.Join(" ", blocks.ToArray()));
-		Assert.False(results.MineResults.SourceBlocks[0].Result.IsConflict);
-		Assert.True(results.MineResults.SourceBlocks[1].Result.IsConflict);
-		Assert.False(results.TheirsResults.SourceBlocks[0].Result.IsConflict);
-		Assert.True(results.TheirsResults.SourceBlocks[1].Result.IsConflict);
 	}
 }

@@ -1,44 +1,60 @@
 using System;
 using System.Collections.Generic;
-using System.Text.RegularExpressions;
+using System.IO;
+using System.Windows.Forms;
+using Devart.CodeCompare;
+using Devart.CodeCompare.Studio;
+using Devart.Common;
+using Devart.Common.IoC;
+using Devart.FolderCompare;
 using Devart.Shell;
+using Devart.Shell.Compare;
 using Devart.Shell.Studio;
 using Xunit;
 
 public class FindTests
 {
-    class Target : ITextSearchProvider
-    {
-        public readonly List<string> Calls = new List<string>();
-        public bool Find(string what, TextSearchOptions options, Regex regex) { Calls.Add("Find " + what + " " + options); return true; }
-        public bool FindNext() { Calls.Add("FindNext"); return true; }
-        public TextSearchOptions Options { get; set; }
-        public FindReplaceOperations SupportedOperations => FindReplaceOperations.Find;
-        public bool FirstSearch { get; set; }
-        public string DocumentMoniker => null;
-        public string DocumentView => null;
-        public Guid EditorFactoryId => Guid.Empty;
-        public string CurrentText => null;
-        public ITargetSelection TargetSelection => null;
-        public void Release() { }
-        public bool FindAll(string what, TextSearchOptions options, Regex regex, IList<ISearchResult> results) => false;
-        public int MarkAll(string what, TextSearchOptions options, Regex regex, bool clearResults) => 0;
-        public bool ReplaceCurrent(string what, TextSearchOptions options, Match match) => false;
-        public int ReplaceAll(string what, string replaceWith, TextSearchOptions options, Regex regex, IList<ISearchResult> results) => 0;
-        public void GoToResult(ISearchResult result) { }
-        public void TrackResults(IList<ISearchResult> results) { }
-        public void SearchIncremental(bool back, bool caseSensetive) { }
-    }
-
     [Fact]
-    public void FindNextGoesOnInTheSearchedTargetAndStartsTheSameSearchInAnother()
+    public void FindInAFolderComparisonSelectsTheMatchingRowsInTurn()
     {
-        var search = new SearchState();
-        Target first = new Target(), second = new Target();
-        search.Find(first, "x", TextSearchOptions.MatchCase);
-        search.FindNext(first);
-        search.FindNext(second);
-        Assert.Equal(new[] { "Find x MatchCase", "FindNext" }, first.Calls);
-        Assert.Equal(new[] { "Find x MatchCase" }, second.Calls);
+        string root = Path.Combine(Path.GetTempPath(), "find-tests-" + Guid.NewGuid().ToString("N"));
+        string left = Directory.CreateDirectory(Path.Combine(root, "left")).FullName;
+        string right = Directory.CreateDirectory(Path.Combine(root, "right")).FullName;
+        File.WriteAllText(Path.Combine(left, "a.txt"), "a");
+        File.WriteAllText(Path.Combine(left, "Match1.txt"), "m");
+        File.WriteAllText(Path.Combine(right, "match2.txt"), "m");
+        IocServiceProvider globalServices = GlobalServices.ServiceProvider;
+        IProductInfo productInfo = GlobalServices.ProductInfo;
+        GlobalServices.ServiceProvider = new IocServiceProvider();
+        var shell = new CodeCompareShell(new StudioInitParameters("test", new CodeCompareModule()));
+        shell.Initialize();
+        try
+        {
+            Assert.True(GlobalServices.ServiceProvider.Resolve<IFolderCompareService>().Compare(null, left, right, left, right));
+            Control view = ServiceManager.Documents.ActiveDocument.Window.ActiveView.Control;
+            var control = (FolderCompareControl)view.Controls[0];
+            for (DateTime end = DateTime.Now.AddSeconds(20); (control.IsBusy || control.CompareResult == null) && DateTime.Now < end; )
+                Application.DoEvents();
+            ITextSearchProvider target = ((ISearchable)view).SearchTarget;
+
+            // Names match without case unless MatchCase is asked; Find Next wraps to the first.
+            Assert.True(target.Find("match", TextSearchOptions.None, null));
+            Assert.Equal("Match1.txt", control.SelectedNode.SourceNode.Name);
+            Assert.True(target.FindNext());
+            Assert.Equal("match2.txt", control.SelectedNode.TargetNode.Name);
+            Assert.True(target.FindNext());
+            Assert.Equal("Match1.txt", control.SelectedNode.SourceNode.Name);
+            var results = new List<ISearchResult>();
+            Assert.True(target.FindAll("match", TextSearchOptions.MatchCase, null, results));
+            Assert.Single(results);
+        }
+        finally
+        {
+            shell.MainForm.Dispose();
+            ServiceManager.Clear();
+            GlobalServices.ServiceProvider = globalServices;
+            GlobalServices.ProductInfo = productInfo;
+            Directory.Delete(root, true);
+        }
     }
 }

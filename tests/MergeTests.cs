@@ -28,7 +28,7 @@ public class MergeTests : IDisposable
         }
     }
 
-    const string Base = "1\n2\n3\n4\n5\n6\n7";
+    const string Base = "1\n2\n3\n4\n5\n6\n7\n8\n9";
     readonly string folder = Path.Combine(Path.GetTempPath(), "merge-tests-" + Guid.NewGuid().ToString("N"));
     FileCompareControl control;
     string closedWith;
@@ -75,13 +75,15 @@ public class MergeTests : IDisposable
     [Fact]
     public void ThreeFilesInGiveConflictsAndOneSidedChangesAndAcceptMineWritesTheResult()
     {
-        const string mine = "1\nM2\n3\n4\n5\nM6\n7", theirs = "1\n2\n3\nT4\n5\nT6\n7";
+        // Mine changes 2, theirs adds a line after 3, both change 6 the same way and 8 differently.
+        const string mine = "1\nM2\n3\n4\n5\nS6\n7\nM8\n9", theirs = "1\n2\n3\nT\n4\n5\nS6\n7\nT8\n9";
         Open(File("mine.txt", mine, ComparedItemType.MyFile), theirs, Base);
 
         Assert.Equal(3, control.UnitsContainer.VisibleCount);
-        Assert.Equal(new[] { MergeBlockKind.MineOnly, MergeBlockKind.TheirsOnly, MergeBlockKind.Conflict }, control.MergeBlocks.Select(b => b.Kind).ToArray());
+        Assert.Equal("MineOnly[1, 2)[1, 2)[1, 2) TheirsOnly[3, 3)[3, 3)[3, 4) BothSame[5, 6)[5, 6)[6, 7) Conflict[7, 8)[7, 8)[8, 9)",
+            string.Join(" ", control.MergeBlocks.Select(b => b.Kind + b.MineScope.ToString() + b.BaseScope.ToString() + b.TheirsScope.ToString())));
         Assert.True(control.ActionService.ExecuteAction<NavigateToNextConflictAction>());
-        Assert.Equal(5, control.UnitsContainer[UnitIndex.Left].Editor.Selection.Y);
+        Assert.Equal(7, control.UnitsContainer[UnitIndex.Left].Editor.Selection.Y);
         Assert.False(control.ActionService.GetAction<NavigateToNextConflictAction>().Enabled);
 
         Assert.True(control.ActionService.ExecuteAction<AcceptMineAction>());
@@ -92,21 +94,14 @@ public class MergeTests : IDisposable
     }
 
     [Fact]
-    public void ChangesOfOneSideOrTheSameOnBothAreNoConflicts()
+    public void ConflictBlocksMarkTheChangesInsideAndKeepTheirIdsAcrossEdits()
     {
-        Open(File("mine.txt", "1\nM2\n3\n4\nS5\n6\n7", ComparedItemType.MyFile), "1\n2\n3\n4\nS5\n6\nT7");
-
-        Assert.Equal(new[] { MergeBlockKind.MineOnly, MergeBlockKind.BothSame, MergeBlockKind.TheirsOnly }, control.MergeBlocks.Select(b => b.Kind).ToArray());
-        Assert.False(control.ActionService.GetAction<NavigateToNextConflictAction>().Enabled);
-    }
-
-    [Fact]
-    public void ConflictBlocksKeepTheirIdsAcrossEdits()
-    {
-        ComparedFile mine = File("mine.txt", Base, ComparedItemType.MyFile);
+        ComparedFile mine = File("mine.txt", "1\n2\nM3\n4\n5\n6\nM7\n8\n9", ComparedItemType.MyFile);
         mine.ConflictBlocks.Add(new ConflictBlock(7, 2, 2, 42));
         Open(mine, Base);
         var unit = (FileCompareUnit)control.UnitsContainer[UnitIndex.Left];
+        // Of mine's changes against the base, the one inside the conflict block is a conflict.
+        Assert.Equal(new[] { true, false }, unit.RightResultsContainer.Blocks.Select(b => b.Result.IsConflict));
 
         unit.Editor.ReplaceText(Point.Empty, Point.Empty, "0a\n0b\n");
         unit.Editor.ReplaceText(new Point(0, 5), new Point(0, 5), "inside\n");

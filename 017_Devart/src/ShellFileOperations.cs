@@ -112,9 +112,31 @@ using System.Runtime.InteropServices;
             int operationResult = 0;
             try
             {
-                // The item always goes to the desktop trash, never deleted permanently; the
-                // managed trash stands in for SHFileOperation with FOF_ALLOWUNDO.
-                operationResult = RecycleBin.Send(fileOrDirectory) ? 0 : 1;
+                // Without the Windows shell the item goes to the desktop trash instead.
+                if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                    operationResult = RecycleBin.Send(fileOrDirectory) ? 0 : 1;
+                else if (Is64())
+                {
+                    ShellFileOperationInfo64 fo64;
+                    fo64 = new ShellFileOperationInfo64();
+                    fo64.Operation = ShellFileOperations.FileOperationType.FO_DELETE;
+                    // SHFileOperation takes a list of paths ending in a double null, so one path
+                    // needs two terminators added.
+                    fo64.SourcePath = fileOrDirectory + '\0' + '\0';
+                    // FOF_ALLOWUNDO is always added, so this call always sends items to the
+                    // recycle bin and never deletes them permanently.
+                    fo64.Flags = ShellFileOperations.FileOperationFlags.FOF_ALLOWUNDO | flags;
+                    operationResult = SHFileOperation64(ref fo64);
+                }
+                else
+                {
+                    ShellFileOperationInfo32 fo;
+                    fo = new ShellFileOperationInfo32();
+                    fo.Operation = ShellFileOperations.FileOperationType.FO_DELETE;
+                    fo.SourcePath = fileOrDirectory + '\0' + '\0';
+                    fo.Flags = ShellFileOperations.FileOperationFlags.FOF_ALLOWUNDO | flags;
+                    operationResult = SHFileOperation(ref fo);
+                }
                 // Only zero counts as success; any other code returns false.
                 bRes = (operationResult == 0); // 0 menas successful operation
             }

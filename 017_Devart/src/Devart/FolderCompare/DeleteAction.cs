@@ -98,7 +98,7 @@ namespace Devart.FolderCompare
 		/// <returns><b>true</b> if action has been successfully executed; otherwise, <b>false</b>.</returns>
 		public bool Execute(params object[] args)
 		{
-			// The focused tree, not the active panel, chooses the side that is deleted.
+			// The active panel (the tree that last took the focus) chooses the side that is deleted.
 			bool isSource = this._compareControl.IsSourcePanelActive;
 			List<ComparisonResultView> nodesData = this.GetNodesData();
 			// Confirmation comes first; DeleteNodes runs only after OK.

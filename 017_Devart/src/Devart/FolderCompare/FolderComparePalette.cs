@@ -11,7 +11,7 @@ namespace Devart.FolderCompare
 {
   /// <summary>
   /// Single shared palette. The three diff colours live in the dictionary and can be changed
-  /// through IDiffPalette. The other colours come from a ColorProvider through UpdateColors.
+  /// through IDiffPalette; UpdateColors takes them and the other colours from a ColorProvider.
   /// </summary>
   public class FolderComparePalette : IDiffPalette, IDiffPaletteEx
   {
@@ -63,6 +63,12 @@ namespace Devart.FolderCompare
       newFontColor = colorProvider.GetColor(ColorIndex.NonModifiedForeground);
       selectedFontColor = colorProvider.GetColor(ColorIndex.TextSelected);
       selectedBackColor = colorProvider.GetColor(ColorIndex.SelectedBackground);
+      IDiffPalette palette = this;
+      palette.BeginUpdate();
+      palette.SetColor(DiffPaletteColors.Modified, colorProvider.GetColor(ColorIndex.ModifiedBackground));
+      palette.SetColor(DiffPaletteColors.New, newBackColor);
+      palette.SetColor(DiffPaletteColors.Missing, missingBackColor);
+      palette.EndUpdate();
     }
 
     /// <summary>

@@ -1092,19 +1092,19 @@ namespace Devart.CodeCompare.Studio
         /// Message text is returned unformatted. If a translation adds or drops placeholders,
         /// string.Format calls made by callers will not match.
         /// </summary>
-        internal static string MsgNoFileTypeSuffix
-        {
-            get
-            {
-                return ResourceManager.GetString("MsgNoFileTypeSuffix", resourceCulture);
-            }
-        }
-
         internal static string MsgFileAlreadyOpened
         {
             get
             {
                 return ResourceManager.GetString(global::StringLookup.Get(-326493694), resourceCulture);
+            }
+        }
+
+        internal static string MsgNoFileTypeSuffix
+        {
+            get
+            {
+                return ResourceManager.GetString("MsgNoFileTypeSuffix", resourceCulture);
             }
         }
         

@@ -32,6 +32,7 @@ namespace Devart.Shell.Compare
 		MenuBackground,
 		MenuText,
 		MissingBackground,
+		ModifiedBackground,
 		NewBackground,
 		NonModifiedForeground,
 		SelectedBackground,

@@ -1,13 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using Devart.CodeCompare;
 
 namespace Devart.Shell.Compare
 {
 	/// <summary>
 	/// The colour palette of the comparison views. Subclasses fill it in SetColors; UpdateColors
 	/// rebuilds it and raises Changed. While the palette is being filled, GetColor reads the
-	/// palette in use (or the defaults on the first build).
+	/// palette in use (or the defaults on the first build). The block colours are those of the
+	/// colour options, and a change of those options rebuilds the palette.
 	/// </summary>
 	public abstract class ColorProvider
 	{
@@ -16,6 +18,11 @@ namespace Devart.Shell.Compare
 		private bool building;
 
 		public event EventHandler Changed;
+
+		protected ColorProvider()
+		{
+			GlobalServices.OptionsStorage.GetOptions<CompareOptions>().OptionChanged += delegate { this.UpdateColors(); };
+		}
 
 		protected abstract void SetColors(Dictionary<ColorIndex, Color> colors);
 
@@ -80,6 +87,10 @@ namespace Devart.Shell.Compare
 			{
 				this.building = false;
 			}
+			CompareOptions options = GlobalServices.OptionsStorage.GetOptions<CompareOptions>();
+			fresh[ColorIndex.ModifiedBackground] = options.ModifiedColor;
+			fresh[ColorIndex.NewBackground] = options.NewColor;
+			fresh[ColorIndex.MissingBackground] = options.MissingColor;
 			this.colors = fresh;
 			foreach (Pen pen in this.pens.Values)
 				pen.Dispose();

@@ -15,6 +15,18 @@ namespace Devart.Shell.Compare
 			get { return defaultPalette; }
 		}
 
+		/// <summary>
+		/// Takes the changed, added and removed line colours from the provider's block colours, laid
+		/// by their alpha over the document background.
+		/// </summary>
+		public void UpdateColors(ColorProvider colorProvider)
+		{
+			Color background = colorProvider.GetDocumentBackgroundColor();
+			this.ChangedLine = ColorProvider.AlphaBlend(background, colorProvider.GetColor(ColorIndex.ModifiedBackground));
+			this.AddedLine = ColorProvider.AlphaBlend(background, colorProvider.GetColor(ColorIndex.NewBackground));
+			this.RemovedLine = ColorProvider.AlphaBlend(background, colorProvider.GetColor(ColorIndex.MissingBackground));
+		}
+
 		public Color ChangedLine = Color.FromArgb(255, 232, 242, 255);
 		public Color SimilarLine = Color.FromArgb(255, 240, 240, 225);
 		public Color AddedLine = Color.FromArgb(255, 220, 246, 220);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Devart.Common;
 using Devart.Shell.Controls;
 
 namespace Devart.Shell.Studio
@@ -7,7 +8,9 @@ namespace Devart.Shell.Studio
 	/// <summary>
 	/// Option groups by name, created by the shell on first request. An edit session works on a
 	/// second instance of the group; finishing it with apply copies the values back and raises
-	/// OptionsChanged. The options pages registered here show in the options dialog.
+	/// OptionsChanged. The options pages registered here show in the options dialog. The values of
+	/// the groups and of the shared options come from the options file and are saved to it on OK
+	/// in the dialog and by Save.
 	/// </summary>
 	public sealed class OptionService : IOptionService
 	{
@@ -15,10 +18,15 @@ namespace Devart.Shell.Studio
 		private readonly Dictionary<string, IOptionGroup> groups = new Dictionary<string, IOptionGroup>(StringComparer.InvariantCultureIgnoreCase);
 		private readonly Dictionary<string, IOptionGroup> edits = new Dictionary<string, IOptionGroup>(StringComparer.InvariantCultureIgnoreCase);
 		private readonly List<PageInfo> pages = new List<PageInfo>();
+		private readonly OptionsStorage storage;
+		private readonly OptionsFile file;
 
-		public OptionService(Func<string, IOptionGroup> createGroup)
+		public OptionService(Func<string, IOptionGroup> createGroup, OptionsStorage storage, string path)
 		{
 			this.createGroup = createGroup;
+			this.storage = storage;
+			this.file = new OptionsFile(path);
+			storage.Load(this.file);
 		}
 
 		public event OptionsChangedEventHandler OptionsChanged;
@@ -29,6 +37,8 @@ namespace Devart.Shell.Studio
 			if (!this.groups.TryGetValue(name, out group))
 			{
 				group = this.createGroup(name);
+				if (group is StudioShellOptionGroup)
+					((StudioShellOptionGroup)group).Read(this.file, name);
 				if (group != null)
 					this.groups.Add(name, group);
 			}
@@ -70,7 +80,22 @@ namespace Devart.Shell.Studio
 		public void ShowOptionsDialog(Type pageType)
 		{
 			using (OptionsDialog dialog = new OptionsDialog(this.pages, pageType))
-				dialog.ShowDialog(ServiceManager.Windows.DialogOwner);
+			{
+				if (dialog.ShowDialog(ServiceManager.Windows.DialogOwner) == System.Windows.Forms.DialogResult.OK)
+					this.Save();
+			}
+		}
+
+		/// <summary>Writes the values of the option groups and of the shared options to the options file.</summary>
+		public void Save()
+		{
+			foreach (KeyValuePair<string, IOptionGroup> pair in this.groups)
+			{
+				if (pair.Value is StudioShellOptionGroup)
+					((StudioShellOptionGroup)pair.Value).Write(this.file, pair.Key);
+			}
+			this.storage.Save(this.file);
+			this.file.Save();
 		}
 
 		internal sealed class PageInfo

@@ -21,6 +21,7 @@ namespace Devart.Shell.Studio
 		private readonly SearchState search = new SearchState();
 		private StudioMainForm mainForm;
 		private CommandLine commandLine;
+		private OptionService options;
 
 		protected StudioShell(StudioInitParameters parameters)
 		{
@@ -74,7 +75,8 @@ namespace Devart.Shell.Studio
 			ServiceManager.AddService(typeof(IWindowService), windows);
 			ServiceManager.AddService(typeof(IDocumentService), new DocumentService(windows));
 			ServiceManager.AddService(typeof(IMessageBoxService), new MessageBoxService());
-			ServiceManager.AddService(typeof(IOptionService), new OptionService(this.CreateOptionGroup));
+			this.options = new OptionService(this.CreateOptionGroup, GlobalServices.OptionsStorage, System.IO.Path.Combine(ProductPaths.UserAppDataFolder, "Options.txt"));
+			ServiceManager.AddService(typeof(IOptionService), this.options);
 			ServiceManager.AddService(typeof(IStatusBarService), new StatusBarService(this.mainForm.StatusBar));
 			ServiceManager.AddService(typeof(IVisualStyleService), new VisualStyleService());
 			ServiceManager.AddService(typeof(IImageService), new ImageService());
@@ -138,7 +140,7 @@ namespace Devart.Shell.Studio
 			}
 		}
 
-		/// <summary>Shows the main window and returns when it is closed.</summary>
+		/// <summary>Shows the main window and returns when it is closed; the options are saved then.</summary>
 		public void Run()
 		{
 			this.Initialize();
@@ -150,6 +152,7 @@ namespace Devart.Shell.Studio
 			{
 				for (int i = this.parameters.Modules.Count - 1; i >= 0; i--)
 					this.parameters.Modules[i].Detach();
+				this.options.Save();
 				Tracer.Finish();
 			}
 		}

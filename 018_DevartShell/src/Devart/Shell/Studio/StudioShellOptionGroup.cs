@@ -1,10 +1,12 @@
 using System.Collections.Generic;
+using Devart.Common;
 
 namespace Devart.Shell.Studio
 {
 	/// <summary>
 	/// An option group held in memory: each option has a default, and a value once set. An option
-	/// never added reads as null.
+	/// never added reads as null. The values set can be kept in an options file and read back as
+	/// the types of their defaults.
 	/// </summary>
 	public class StudioShellOptionGroup : IOptionGroup
 	{
@@ -46,6 +48,22 @@ namespace Devart.Shell.Studio
 		protected void ChangeDefaultValue(string name, object defaultValue)
 		{
 			this.defaults[name] = defaultValue;
+		}
+
+		internal void Read(OptionsFile file, string section)
+		{
+			foreach (KeyValuePair<string, object> pair in this.defaults)
+			{
+				object value;
+				if (pair.Value != null && file.TryGetValue(section, pair.Key, pair.Value.GetType(), out value))
+					this.values[pair.Key] = value;
+			}
+		}
+
+		internal void Write(OptionsFile file, string section)
+		{
+			foreach (KeyValuePair<string, object> pair in this.values)
+				file.SetValue(section, pair.Key, pair.Value);
 		}
 
 		/// <summary>Copies the values (not the defaults) of another group into this one.</summary>

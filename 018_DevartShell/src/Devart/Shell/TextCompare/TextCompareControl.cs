@@ -25,6 +25,7 @@ namespace Devart.Shell.TextCompare
 		private readonly List<LinkStrip> linkStrips = new List<LinkStrip>();
 		private readonly Timer recompareTimer = new Timer();
 		private readonly DiffPalette palette = DiffPalette.Default;
+		private readonly ColorProvider colorProvider;
 		private ActionService actionService;
 		private TextCompareOptions options;
 		private LayoutManager layoutManager;
@@ -39,6 +40,13 @@ namespace Devart.Shell.TextCompare
 		{
 			this.serviceProvider = serviceProvider;
 			this.engine = engine;
+			// The changed, added and removed lines take the colours of the colour options.
+			if (serviceProvider != null && serviceProvider.CanResolve(typeof(ColorProvider)))
+			{
+				this.colorProvider = serviceProvider.Resolve<ColorProvider>();
+				this.palette.UpdateColors(this.colorProvider);
+				this.colorProvider.Changed += ColorProvider_Changed;
+			}
 			this.unitsContainer = new UnitsContainer(this);
 			this.unitsMapping = new UnitsMapping(this);
 			this.recompareTimer.Interval = 400;
@@ -973,6 +981,8 @@ namespace Devart.Shell.TextCompare
 			if (disposing)
 			{
 				this.recompareTimer.Dispose();
+				if (this.colorProvider != null)
+					this.colorProvider.Changed -= ColorProvider_Changed;
 				if (this.options != null)
 					this.options.OptionChanged -= Options_OptionChanged;
 				foreach (CompareUnit unit in new List<CompareUnit>(this.unitsContainer))
@@ -980,6 +990,12 @@ namespace Devart.Shell.TextCompare
 				this.unitsContainer.Clear();
 			}
 			base.Dispose(disposing);
+		}
+
+		private void ColorProvider_Changed(object sender, EventArgs e)
+		{
+			this.palette.UpdateColors(this.colorProvider);
+			UpdateMarks();
 		}
 
 		#region Nested types
