@@ -14,25 +14,13 @@ public class ActivatePaneTests
     [Fact]
     public void ActivateSecondCommandFocusesTheSecondPane()
     {
-        IocServiceProvider globalServices = GlobalServices.ServiceProvider;
-        IProductInfo productInfo = GlobalServices.ProductInfo;
-        GlobalServices.ServiceProvider = new IocServiceProvider();
-        var shell = new CodeCompareShell(new StudioInitParameters("test", new CodeCompareModule()));
-        shell.Initialize();
-        try
+        StartTests.RunInShell(shell =>
         {
             new StudioCreateFileCompareAction().Execute();
             var control = ((CompareDocumentBase)ServiceManager.Documents.ActiveDocument).GetServiceProvider().Resolve<FileCompareControl>();
             ICommand command = ServiceManager.Commands.FindCommand(CodeCompareIDs.ActivateSecondCmd, CommandGroups.GetFileCompareGroup());
             Assert.Equal(CommandStatus.Done, ServiceManager.Commands.InvokeCommand(command, null));
             Assert.Same(control.UnitsContainer[UnitIndex.Right], control.ActiveUnit);
-        }
-        finally
-        {
-            shell.MainForm.Dispose();
-            ServiceManager.Clear();
-            GlobalServices.ServiceProvider = globalServices;
-            GlobalServices.ProductInfo = productInfo;
-        }
+        });
     }
 }

@@ -23,37 +23,31 @@ public class FindTests
         File.WriteAllText(Path.Combine(left, "a.txt"), "a");
         File.WriteAllText(Path.Combine(left, "Match1.txt"), "m");
         File.WriteAllText(Path.Combine(right, "match2.txt"), "m");
-        IocServiceProvider globalServices = GlobalServices.ServiceProvider;
-        IProductInfo productInfo = GlobalServices.ProductInfo;
-        GlobalServices.ServiceProvider = new IocServiceProvider();
-        var shell = new CodeCompareShell(new StudioInitParameters("test", new CodeCompareModule()));
-        shell.Initialize();
         try
         {
-            Assert.True(GlobalServices.ServiceProvider.Resolve<IFolderCompareService>().Compare(null, left, right, left, right));
-            Control view = ServiceManager.Documents.ActiveDocument.Window.ActiveView.Control;
-            var control = (FolderCompareControl)view.Controls[0];
-            for (DateTime end = DateTime.Now.AddSeconds(20); (control.IsBusy || control.CompareResult == null) && DateTime.Now < end; )
-                Application.DoEvents();
-            ITextSearchProvider target = ((ISearchable)view).SearchTarget;
+            StartTests.RunInShell(shell =>
+            {
+                Assert.True(GlobalServices.ServiceProvider.Resolve<IFolderCompareService>().Compare(null, left, right, left, right));
+                Control view = ServiceManager.Documents.ActiveDocument.Window.ActiveView.Control;
+                var control = (FolderCompareControl)view.Controls[0];
+                for (DateTime end = DateTime.Now.AddSeconds(20); (control.IsBusy || control.CompareResult == null) && DateTime.Now < end; )
+                    Application.DoEvents();
+                ITextSearchProvider target = ((ISearchable)view).SearchTarget;
 
-            // Names match without case unless MatchCase is asked; Find Next wraps to the first.
-            Assert.True(target.Find("match", TextSearchOptions.None, null));
-            Assert.Equal("Match1.txt", control.SelectedNode.SourceNode.Name);
-            Assert.True(target.FindNext());
-            Assert.Equal("match2.txt", control.SelectedNode.TargetNode.Name);
-            Assert.True(target.FindNext());
-            Assert.Equal("Match1.txt", control.SelectedNode.SourceNode.Name);
-            var results = new List<ISearchResult>();
-            Assert.True(target.FindAll("match", TextSearchOptions.MatchCase, null, results));
-            Assert.Single(results);
+                // Names match without case unless MatchCase is asked; Find Next wraps to the first.
+                Assert.True(target.Find("match", TextSearchOptions.None, null));
+                Assert.Equal("Match1.txt", control.SelectedNode.SourceNode.Name);
+                Assert.True(target.FindNext());
+                Assert.Equal("match2.txt", control.SelectedNode.TargetNode.Name);
+                Assert.True(target.FindNext());
+                Assert.Equal("Match1.txt", control.SelectedNode.SourceNode.Name);
+                var results = new List<ISearchResult>();
+                Assert.True(target.FindAll("match", TextSearchOptions.MatchCase, null, results));
+                Assert.Single(results);
+            });
         }
         finally
         {
-            shell.MainForm.Dispose();
-            ServiceManager.Clear();
-            GlobalServices.ServiceProvider = globalServices;
-            GlobalServices.ProductInfo = productInfo;
             Directory.Delete(root, true);
         }
     }

@@ -40,16 +40,31 @@ public class StartTests
         public bool IsDocumentViewSupported(string moniker, string view) => true;
     }
 
-    [Fact]
-    public void ShellBuildsItsCommandsMenusAndToolbarsFromSetupUI()
+    // Starts the app's shell as the program does and runs the test body in it. Then the root
+    // services are the test's again; the product info and the shared options stay the app's, as
+    // after a start (the shared file options keep the app's licence checker, which reads it).
+    internal static void RunInShell(Action<CodeCompareShell> body)
     {
-        // The start registers process-wide services; other tests keep theirs.
         IocServiceProvider globalServices = GlobalServices.ServiceProvider;
-        IProductInfo productInfo = GlobalServices.ProductInfo;
         GlobalServices.ServiceProvider = new IocServiceProvider();
         var shell = new CodeCompareShell(new StudioInitParameters("test", new CodeCompareModule()));
         shell.Initialize();
         try
+        {
+            body(shell);
+        }
+        finally
+        {
+            shell.MainForm.Dispose();
+            ServiceManager.Clear();
+            GlobalServices.ServiceProvider = globalServices;
+        }
+    }
+
+    [Fact]
+    public void ShellBuildsItsCommandsMenusAndToolbarsFromSetupUI()
+    {
+        RunInShell(shell =>
         {
             ICommand newCompare = ServiceManager.Commands.FindCommand(CodeCompareIDs.NewFileCompareCmd, CommandGroups.GetTextCompareGroup());
             Assert.Equal(CodeCompareSR.NewFileCompareCmdText, newCompare.Text);
@@ -79,13 +94,6 @@ public class StartTests
 
             // No licence exists, so a licensed feature is refused.
             Assert.False(GlobalServices.ServiceProvider.Resolve<ILicenseChecker>().CheckLicense(ProFeature.StructureComparison));
-        }
-        finally
-        {
-            shell.MainForm.Dispose();
-            ServiceManager.Clear();
-            GlobalServices.ServiceProvider = globalServices;
-            GlobalServices.ProductInfo = productInfo;
-        }
+        });
     }
 }
