@@ -14,7 +14,7 @@ namespace Devart.CodeCompare.Vs {
     using Microsoft.VisualStudio.Shell.Interop;
 	using Microsoft.VisualStudio.Utilities;
     
-    internal class VsComparableHost: FixedUserControl, IComparableHost {
+    internal class VsComparableHost: FixedUserControl, IComparableHost, IDiffRendererSupport {
 		public event RenderEventHandler Render;
         readonly FileCompareUnit _compareUnit;
 		IVsWindowFrame _childFrame;

@@ -92,6 +92,8 @@ namespace Devart.Shell.TextCompare
 			IComparableHost newHost = CreateComparableHost();
 			ITextEditorEx newEditor = newHost != null ? newHost.GetEditor() : null;
 			this.host = newHost;
+			if (newHost is IDiffRendererSupport)
+				((IDiffRendererSupport)newHost).Render += Host_Render;
 			this.editor = newEditor ?? new EmptyTextEditor();
 			if (newHost != null && this.hostPanel != null)
 				newHost.SetParent(this.serviceProvider, this.hostPanel.EditorPanel);
@@ -145,6 +147,8 @@ namespace Devart.Shell.TextCompare
 			IComparableHost oldHost = this.host;
 			this.editor = null;
 			this.host = null;
+			if (oldHost is IDiffRendererSupport)
+				((IDiffRendererSupport)oldHost).Render -= Host_Render;
 			if (oldHost != null)
 				oldHost.Dispose();
 			else
@@ -159,6 +163,12 @@ namespace Devart.Shell.TextCompare
 		private void Editor_ScrollChanged(object sender, EventArgs e)
 		{
 			this.compareControl.OnUnitScrolled(this);
+		}
+
+		/// <summary>A host whose editor shows no marks itself hands a renderer for the differences.</summary>
+		private void Host_Render(object sender, RenderEventArgs e)
+		{
+			this.compareControl.DrawDifferences(this, e.Renderer);
 		}
 
 		private sealed class EmptyTextEditor : StubTextEditorBase

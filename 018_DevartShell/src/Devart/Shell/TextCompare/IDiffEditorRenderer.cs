@@ -3,5 +3,7 @@ namespace Devart.Shell.TextCompare
 	/// <summary>Draws the diff marks of an editor (blocks, buttons, selection line).</summary>
 	public interface IDiffEditorRenderer
 	{
+		/// <summary>A block from y1 to y2 in the editor's client coordinates; equal ends draw a line.</summary>
+		void DrawBlock(int y1, int y2, ComparisonState state, bool isConflicted, bool isActiveBlock, bool isMergedBlock, bool isShowModifiedBlocks);
 	}
 }

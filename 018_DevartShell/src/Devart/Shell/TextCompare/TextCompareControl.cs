@@ -743,6 +743,32 @@ namespace Devart.Shell.TextCompare
 				strip.Invalidate();
 		}
 
+		/// <summary>
+		/// Draws a pane's differences through a renderer (for an editor that shows no marks
+		/// itself): changed blocks, lines only on this side, and a line where the other side has
+		/// lines this one lacks.
+		/// </summary>
+		internal void DrawDifferences(CompareUnit unit, IDiffEditorRenderer renderer)
+		{
+			if (!this.showDifferences)
+				return;
+			foreach (ResultsContainer container in new ResultsContainer[] { unit.LeftResultsContainer, unit.RightResultsContainer })
+			{
+				foreach (ComparedBlock[] pair in GetDifferences(unit, container.OtherUnit))
+				{
+					BlockScope scope = pair[0].Scope;
+					ComparisonState state = pair[1].Scope.LineCount > 0 ? pair[0].State : container == unit.RightResultsContainer ? ComparisonState.LeftOnly : ComparisonState.RightOnly;
+					renderer.DrawBlock(unit.Editor.GetLineTop(scope.StartLine), unit.Editor.GetLineTop(scope.EndLine), state, pair[0].Result.IsConflict, false, false, true);
+				}
+			}
+		}
+
+		/// <summary>Draws again the differences of the panes (one pane's editor asked for it).</summary>
+		public void Invalidate(ITextEditorEx editor)
+		{
+			UpdateMarks();
+		}
+
 		private void AddMarks(List<TextMark> marks, CompareUnit unit, ResultsContainer container, bool isSource)
 		{
 			if (container.IsEmpty || container.OtherBlocks == null)
