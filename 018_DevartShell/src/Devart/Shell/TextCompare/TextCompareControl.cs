@@ -771,12 +771,6 @@ namespace Devart.Shell.TextCompare
 			}
 		}
 
-		/// <summary>Draws again the differences of the panes (one pane's editor asked for it).</summary>
-		public void Invalidate(ITextEditorEx editor)
-		{
-			UpdateMarks();
-		}
-
 		private void AddMarks(List<TextMark> marks, CompareUnit unit, ResultsContainer container, bool isSource)
 		{
 			if (container.IsEmpty || container.OtherBlocks == null)
