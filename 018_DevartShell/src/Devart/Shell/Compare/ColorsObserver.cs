@@ -4,14 +4,14 @@ using System.Collections.Generic;
 namespace Devart.Shell.Compare
 {
 	/// <summary>
-	/// Recolours the registered palettes when a colour provider changes (a theme change): their
-	/// added and removed colours become the provider's new and missing backgrounds.
+	/// Recolours the registered palettes when a colour provider changes (a theme change or the
+	/// colour options).
 	/// </summary>
 	public class ColorsObserver
 	{
-		private readonly List<IDiffPalette> palettes = new List<IDiffPalette>();
+		private readonly List<DiffPalette> palettes = new List<DiffPalette>();
 
-		public void RegisterDiffPalette(IDiffPalette palette)
+		public void RegisterDiffPalette(DiffPalette palette)
 		{
 			this.palettes.Add(palette);
 		}
@@ -23,14 +23,8 @@ namespace Devart.Shell.Compare
 
 		private void ColorProvider_Changed(object sender, EventArgs e)
 		{
-			ColorProvider colorProvider = (ColorProvider)sender;
-			foreach (IDiffPalette palette in this.palettes)
-			{
-				palette.BeginUpdate();
-				palette.SetColor(DiffPaletteColors.New, colorProvider.GetColor(ColorIndex.NewBackground));
-				palette.SetColor(DiffPaletteColors.Missing, colorProvider.GetColor(ColorIndex.MissingBackground));
-				palette.EndUpdate();
-			}
+			foreach (DiffPalette palette in this.palettes)
+				palette.UpdateColors((ColorProvider)sender);
 		}
 	}
 }

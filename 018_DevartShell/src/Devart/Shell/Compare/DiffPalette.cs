@@ -19,14 +19,16 @@ namespace Devart.Shell.Compare
 
 		/// <summary>
 		/// Takes the changed, added and removed line colours from the provider's block colours, laid
-		/// by their alpha over the document background.
+		/// by their alpha over the document background; Changed is raised once if one differed.
 		/// </summary>
 		public void UpdateColors(ColorProvider colorProvider)
 		{
 			Color background = colorProvider.GetDocumentBackgroundColor();
-			this.ChangedLine = ColorProvider.AlphaBlend(background, colorProvider.GetColor(ColorIndex.ModifiedBackground));
-			this.AddedLine = ColorProvider.AlphaBlend(background, colorProvider.GetColor(ColorIndex.NewBackground));
-			this.RemovedLine = ColorProvider.AlphaBlend(background, colorProvider.GetColor(ColorIndex.MissingBackground));
+			this.BeginUpdate();
+			this.SetColor(DiffPaletteColors.Modified, ColorProvider.AlphaBlend(background, colorProvider.GetColor(ColorIndex.ModifiedBackground)));
+			this.SetColor(DiffPaletteColors.New, ColorProvider.AlphaBlend(background, colorProvider.GetColor(ColorIndex.NewBackground)));
+			this.SetColor(DiffPaletteColors.Missing, ColorProvider.AlphaBlend(background, colorProvider.GetColor(ColorIndex.MissingBackground)));
+			this.EndUpdate();
 		}
 
 		public Color ChangedLine = Color.FromArgb(255, 232, 242, 255);
