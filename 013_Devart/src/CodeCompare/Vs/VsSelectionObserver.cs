@@ -1,4 +1,4 @@
-using Devart.CodeCompare.Src;
+using Devart.Shell.Compare;
 using System;
 using Microsoft.VisualStudio.Shell.Interop;
 using Devart.Common.IoC;

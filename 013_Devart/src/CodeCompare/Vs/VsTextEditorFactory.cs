@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using Devart.CodeCompare.Vs.Core;
 using EnvDTE;
 using EnvDTE80;
 using Microsoft.VisualStudio;
@@ -17,6 +16,7 @@ using Devart.Shell.TextCompare;
 using Microsoft.VisualStudio.Text.Editor;
 using Microsoft.VisualStudio.Text.Outlining;
 using Microsoft.VisualStudio.Utilities;
+using Tracer = Devart.Common.Tracer;
 
 namespace Devart.CodeCompare.Vs {
 	internal class VsTextEditorFactory : IVsTextEditorFactory {

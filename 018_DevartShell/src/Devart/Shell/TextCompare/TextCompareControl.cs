@@ -25,6 +25,7 @@ namespace Devart.Shell.TextCompare
 		private readonly List<LinkStrip> linkStrips = new List<LinkStrip>();
 		private readonly Timer recompareTimer = new Timer();
 		private readonly DiffPalette palette = DiffPalette.Default;
+		private readonly ColorProvider colorProvider;
 		private ActionService actionService;
 		private TextCompareOptions options;
 		private LayoutManager layoutManager;
@@ -32,6 +33,7 @@ namespace Devart.Shell.TextCompare
 		private CompareUnit activeUnit;
 		private IList<MergeBlock> mergeBlocks = new List<MergeBlock>();
 		private string status = string.Empty;
+		private bool showDifferences = true;
 		private bool syncingScroll;
 		private bool initialized;
 
@@ -39,6 +41,13 @@ namespace Devart.Shell.TextCompare
 		{
 			this.serviceProvider = serviceProvider;
 			this.engine = engine;
+			// The changed, added and removed lines take the colours of the colour options.
+			if (serviceProvider != null && serviceProvider.CanResolve(typeof(ColorProvider)))
+			{
+				this.colorProvider = serviceProvider.Resolve<ColorProvider>();
+				this.palette.UpdateColors(this.colorProvider);
+				this.colorProvider.Changed += ColorProvider_Changed;
+			}
 			this.unitsContainer = new UnitsContainer(this);
 			this.unitsMapping = new UnitsMapping(this);
 			this.recompareTimer.Interval = 400;
@@ -56,6 +65,12 @@ namespace Devart.Shell.TextCompare
 		public event EventHandler ComparedUnitActivated;
 
 		public event EventHandler StatusChanged;
+
+		/// <summary>The host should refresh its command states: the comparison or its options changed.</summary>
+		public event EventHandler RequestUpdateUI;
+
+		/// <summary>An option of this comparison (not a global one) changed.</summary>
+		public event EventHandler LocalOptionsChanged;
 
 		#endregion
 
@@ -123,7 +138,26 @@ namespace Devart.Shell.TextCompare
 				EventHandler handler = this.ComparedUnitActivated;
 				if (handler != null)
 					handler(this, EventArgs.Empty);
+				OnRequestUpdateUI();
 			}
+		}
+
+		/// <summary>Whether the differences are drawn; a comparison that is not visible draws none.</summary>
+		public bool ShowDifferences
+		{
+			get { return this.showDifferences; }
+			set
+			{
+				this.showDifferences = value;
+				Invalidate(true);
+			}
+		}
+
+		/// <summary>Gives the active pane's editor the focus.</summary>
+		public void Activate()
+		{
+			if (this.activeUnit != null && this.activeUnit.Editor != null)
+				this.activeUnit.Editor.Activate();
 		}
 
 		public string Status
@@ -344,6 +378,15 @@ namespace Devart.Shell.TextCompare
 			SynchronizeEngineOptions(out shouldRecompare);
 			if (shouldRecompare)
 				RecompareTexts();
+			if (LocalOptionsChanged != null)
+				LocalOptionsChanged(this, EventArgs.Empty);
+			OnRequestUpdateUI();
+		}
+
+		private void OnRequestUpdateUI()
+		{
+			if (RequestUpdateUI != null)
+				RequestUpdateUI(this, EventArgs.Empty);
 		}
 
 		#endregion
@@ -516,6 +559,7 @@ namespace Devart.Shell.TextCompare
 			this.mergeBlocks = CompareThreeWay();
 			UpdateMarks();
 			this.comparerManager.RaiseCompareCompleted();
+			OnRequestUpdateUI();
 		}
 
 		protected virtual void OnCompareCompleted(CompareUnit sourceUnit, CompareUnit targetUnit, CompareCompletedResult compareCompletedResult)
@@ -973,6 +1017,8 @@ namespace Devart.Shell.TextCompare
 			if (disposing)
 			{
 				this.recompareTimer.Dispose();
+				if (this.colorProvider != null)
+					this.colorProvider.Changed -= ColorProvider_Changed;
 				if (this.options != null)
 					this.options.OptionChanged -= Options_OptionChanged;
 				foreach (CompareUnit unit in new List<CompareUnit>(this.unitsContainer))
@@ -980,6 +1026,12 @@ namespace Devart.Shell.TextCompare
 				this.unitsContainer.Clear();
 			}
 			base.Dispose(disposing);
+		}
+
+		private void ColorProvider_Changed(object sender, EventArgs e)
+		{
+			this.palette.UpdateColors(this.colorProvider);
+			UpdateMarks();
 		}
 
 		#region Nested types
