@@ -13,9 +13,11 @@ static class TrialCheck
 	{
 		if (started)
 			return;
-		started = true;
 		ILicenseChecker checker = GlobalServices.ServiceProvider == null ? null : GlobalServices.ServiceProvider.GetService<ILicenseChecker>();
-		if (checker != null)
-			checker.CheckLicenseUpdate();
+		// Before a checker is registered (the VS package starts its check first), the next start runs it.
+		if (checker == null)
+			return;
+		started = true;
+		checker.CheckLicenseUpdate();
 	}
 }
