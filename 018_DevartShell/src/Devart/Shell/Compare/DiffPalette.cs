@@ -23,5 +23,6 @@ namespace Devart.Shell.Compare
 		public Color SelectedBlock = Color.FromArgb(255, 255, 236, 160);
 		public Color Conflict = Color.FromArgb(255, 255, 190, 150);
 		public Color Link = Color.FromArgb(255, 150, 170, 200);
+		public Color MovedBlock = DefaultColors.DefaultMovedBlockColor;
 	}
 }

@@ -4,8 +4,8 @@ using Devart.Shell.TextCompare;
 namespace Devart.Shell.Compare
 {
 	/// <summary>
-	/// Collapses the unchanged regions of the panes. The pane editor here has no outlining, so the
-	/// action is offered only when outlining is on and does nothing else.
+	/// Collapses the unchanged regions of the panes, each to one marker line, and expands them
+	/// again; offered where the comparison's option UseOutlining is on.
 	/// </summary>
 	public abstract class SmartCollapseAction : IAction, ILatchedAction
 	{
@@ -18,12 +18,12 @@ namespace Devart.Shell.Compare
 
 		public bool Enabled
 		{
-			get { return false; }
+			get { return this.compareControl.Options != null && this.compareControl.Options.UseOutlining; }
 		}
 
 		public bool Latched
 		{
-			get { return false; }
+			get { return this.compareControl.UnchangedRegionsCollapsed; }
 		}
 
 		public string Description
@@ -33,7 +33,8 @@ namespace Devart.Shell.Compare
 
 		public virtual bool Execute(params object[] args)
 		{
-			return false;
+			this.compareControl.UnchangedRegionsCollapsed = !this.compareControl.UnchangedRegionsCollapsed;
+			return true;
 		}
 	}
 }

@@ -12,6 +12,11 @@ namespace Devart.Shell.TextCompare
 
 		public CompareUnit OtherUnit { get; set; }
 
+		/// <summary>The moved blocks of this pane and, pairwise, where each went in the neighbour.</summary>
+		public IComparedBlocks MoveBlocks { get; set; }
+
+		public IComparedBlocks OtherMoveBlocks { get; set; }
+
 		public bool IsEmpty
 		{
 			get { return this.Blocks == null; }
@@ -22,6 +27,8 @@ namespace Devart.Shell.TextCompare
 			this.Blocks = null;
 			this.OtherBlocks = null;
 			this.OtherUnit = null;
+			this.MoveBlocks = null;
+			this.OtherMoveBlocks = null;
 		}
 	}
 }

@@ -34,6 +34,7 @@ namespace Devart.Shell.TextCompare
 		private string status = string.Empty;
 		private bool syncingScroll;
 		private bool initialized;
+		private bool unchangedRegionsCollapsed;
 
 		protected TextCompareControl(IocServiceProvider serviceProvider, ITextCompareEngine engine, bool initialize)
 		{
@@ -251,6 +252,8 @@ namespace Devart.Shell.TextCompare
 				if (unit.InitialLine > 0)
 					GoTo(unit, unit.InitialLine, false);
 			this.ActiveUnit = GetDefaultActiveUnit();
+			if (this.options.SmartCollapseAfterOpening)
+				this.actionService.ExecuteAction<Devart.FileCompare.ToggleUnchangedRegionsAction>();
 		}
 
 		protected virtual void InitializeServices()
@@ -511,6 +514,8 @@ namespace Devart.Shell.TextCompare
 				right.LeftResultsContainer.Blocks = rightBlocks;
 				right.LeftResultsContainer.OtherBlocks = leftBlocks;
 				right.LeftResultsContainer.OtherUnit = left;
+				left.RightResultsContainer.MoveBlocks = right.LeftResultsContainer.OtherMoveBlocks = toMiddle ? result.TargetMoveResults : result.SourceMoveResults;
+				right.LeftResultsContainer.MoveBlocks = left.RightResultsContainer.OtherMoveBlocks = toMiddle ? result.SourceMoveResults : result.TargetMoveResults;
 				OnCompareCompleted(source, target, result);
 			}
 			this.mergeBlocks = CompareThreeWay();
@@ -624,9 +629,14 @@ namespace Devart.Shell.TextCompare
 			return toEnd + (line - fromEnd);
 		}
 
+		private static ResultsContainer GetContainer(CompareUnit unit, CompareUnit other)
+		{
+			return unit.RightResultsContainer.OtherUnit == other ? unit.RightResultsContainer : unit.LeftResultsContainer.OtherUnit == other ? unit.LeftResultsContainer : null;
+		}
+
 		private static bool GetBlocks(CompareUnit unit, CompareUnit other, out IComparedBlocks own, out IComparedBlocks others)
 		{
-			ResultsContainer container = unit.RightResultsContainer.OtherUnit == other ? unit.RightResultsContainer : unit.LeftResultsContainer.OtherUnit == other ? unit.LeftResultsContainer : null;
+			ResultsContainer container = GetContainer(unit, other);
 			own = container != null ? container.Blocks : null;
 			others = container != null ? container.OtherBlocks : null;
 			return own != null && others != null;
@@ -651,6 +661,19 @@ namespace Devart.Shell.TextCompare
 					if (IsDifference(own[i]) || IsDifference(others[i]))
 						pairs.Add(new ComparedBlock[] { own[i], others[i] });
 			}
+			return pairs;
+		}
+
+		/// <summary>
+		/// The moved blocks of two neighbouring panes: item [0] is a block of the first pane, [1]
+		/// where it went in the second.
+		/// </summary>
+		public IList<ComparedBlock[]> GetMovedBlocks(CompareUnit unit, CompareUnit other)
+		{
+			List<ComparedBlock[]> pairs = new List<ComparedBlock[]>();
+			ResultsContainer container = unit != null && other != null ? GetContainer(unit, other) : null;
+			for (int i = 0; container != null && container.MoveBlocks != null && i < container.MoveBlocks.Count && i < container.OtherMoveBlocks.Count; i++)
+				pairs.Add(new ComparedBlock[] { container.MoveBlocks[i], container.OtherMoveBlocks[i] });
 			return pairs;
 		}
 
@@ -695,6 +718,9 @@ namespace Devart.Shell.TextCompare
 				List<TextMark> marks = new List<TextMark>();
 				AddMarks(marks, unit, unit.LeftResultsContainer, false);
 				AddMarks(marks, unit, unit.RightResultsContainer, true);
+				foreach (ResultsContainer container in new ResultsContainer[] { unit.LeftResultsContainer, unit.RightResultsContainer })
+					foreach (ComparedBlock[] pair in GetMovedBlocks(unit, container.OtherUnit))
+						marks.Add(new TextMark(pair[0].Scope.StartLine, pair[0].Scope.LineCount, this.palette.MovedBlock));
 				foreach (MergeBlock block in this.mergeBlocks)
 				{
 					BlockScope? scope = GetMergeScope(unit, block);
@@ -702,6 +728,53 @@ namespace Devart.Shell.TextCompare
 						marks.Add(new TextMark(scope.Value.StartLine, scope.Value.LineCount, this.palette.Conflict));
 				}
 				unit.Editor.SetMarks(marks);
+			}
+			UpdateHiddenRanges();
+		}
+
+		/// <summary>Whether the unchanged regions of the panes are collapsed, each to one marker line.</summary>
+		public bool UnchangedRegionsCollapsed
+		{
+			get { return this.unchangedRegionsCollapsed; }
+			set
+			{
+				this.unchangedRegionsCollapsed = value;
+				UpdateHiddenRanges();
+			}
+		}
+
+		/// <summary>
+		/// While collapsed, hides in each pane the runs of two or more lines no difference or moved
+		/// block touches (where the other side has lines this one lacks, the lines around the gap
+		/// stay); else shows all lines.
+		/// </summary>
+		private void UpdateHiddenRanges()
+		{
+			foreach (CompareUnit unit in this.unitsContainer)
+			{
+				PaneTextEditor editor = unit.Editor as PaneTextEditor;
+				if (editor == null || (!this.unchangedRegionsCollapsed && editor.EditControl.HiddenRanges.Count == 0))
+					continue;
+				bool[] changed = new bool[editor.LinesCount];
+				List<ComparedBlock[]> pairs = new List<ComparedBlock[]>();
+				foreach (ResultsContainer container in new ResultsContainer[] { unit.LeftResultsContainer, unit.RightResultsContainer })
+				{
+					pairs.AddRange(GetDifferences(unit, container.OtherUnit));
+					pairs.AddRange(GetMovedBlocks(unit, container.OtherUnit));
+				}
+				foreach (ComparedBlock[] pair in pairs)
+					for (int line = Math.Max(0, pair[0].Scope.StartLine - (pair[0].Scope.LineCount == 0 ? 1 : 0)); line < Math.Max(pair[0].Scope.EndLine, pair[0].Scope.StartLine + 1) && line < changed.Length; line++)
+						changed[line] = true;
+				List<BlockScope> hidden = new List<BlockScope>();
+				for (int start = 0, line = 0; this.unchangedRegionsCollapsed && line <= changed.Length; line++)
+				{
+					if (line < changed.Length && !changed[line])
+						continue;
+					if (line - start > 1)
+						hidden.Add(new BlockScope(start, line));
+					start = line + 1;
+				}
+				editor.EditControl.HiddenRanges = hidden;
 			}
 			foreach (LinkStrip strip in this.linkStrips)
 				strip.Invalidate();
@@ -1111,18 +1184,28 @@ namespace Devart.Shell.TextCompare
 				using (Pen pen = new Pen(this.owner.palette.Link))
 				{
 					foreach (ComparedBlock[] pair in this.owner.GetDifferences(this.left, this.right))
-					{
-						int lt = ToStrip(this.left, pair[0].Scope.StartLine);
-						int lb = ToStrip(this.left, pair[0].Scope.EndLine);
-						int rt = ToStrip(this.right, pair[1].Scope.StartLine);
-						int rb = ToStrip(this.right, pair[1].Scope.EndLine);
-						if (Math.Max(lb, rb) < 0 || Math.Min(lt, rt) > this.Height)
-							continue;
-						Point[] shape = new Point[] { new Point(0, lt), new Point(this.Width, rt), new Point(this.Width, rb), new Point(0, lb) };
-						e.Graphics.FillPolygon(fill, shape);
-						e.Graphics.DrawPolygon(pen, shape);
-					}
+						DrawLink(e.Graphics, fill, pen, pair);
 				}
+				// A moved block is joined with where it went in the moved block colour.
+				using (Brush fill = new SolidBrush(this.owner.palette.MovedBlock))
+				using (Pen pen = new Pen(Color.FromArgb(255, this.owner.palette.MovedBlock), 2))
+				{
+					foreach (ComparedBlock[] pair in this.owner.GetMovedBlocks(this.left, this.right))
+						DrawLink(e.Graphics, fill, pen, pair);
+				}
+			}
+
+			private void DrawLink(Graphics graphics, Brush fill, Pen pen, ComparedBlock[] pair)
+			{
+				int lt = ToStrip(this.left, pair[0].Scope.StartLine);
+				int lb = ToStrip(this.left, pair[0].Scope.EndLine);
+				int rt = ToStrip(this.right, pair[1].Scope.StartLine);
+				int rb = ToStrip(this.right, pair[1].Scope.EndLine);
+				if (Math.Max(lb, rb) < 0 || Math.Min(lt, rt) > this.Height)
+					return;
+				Point[] shape = new Point[] { new Point(0, lt), new Point(this.Width, rt), new Point(this.Width, rb), new Point(0, lb) };
+				graphics.FillPolygon(fill, shape);
+				graphics.DrawPolygon(pen, shape);
 			}
 
 			private int ToStrip(CompareUnit unit, int line)

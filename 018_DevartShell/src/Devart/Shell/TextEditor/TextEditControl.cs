@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
+using Devart.Shell.TextCompare;
 
 namespace Devart.Shell.TextEditor
 {
@@ -18,6 +19,7 @@ namespace Devart.Shell.TextEditor
 		private readonly HScrollBar hScroll = new HScrollBar();
 		private readonly Stack<UndoState> undo = new Stack<UndoState>();
 		private List<TextMark> marks = new List<TextMark>();
+		private List<BlockScope> hiddenRanges = new List<BlockScope>();
 		private Point caret;
 		private Point anchor;
 		private bool mouseSelecting;
@@ -37,7 +39,7 @@ namespace Devart.Shell.TextEditor
 			this.lines.Add(string.Empty);
 			this.vScroll.Dock = DockStyle.Right;
 			this.hScroll.Dock = DockStyle.Bottom;
-			this.vScroll.Scroll += delegate { SetFirstLine(this.vScroll.Value); };
+			this.vScroll.Scroll += delegate { SetFirstLine(RowToLine(this.vScroll.Value)); };
 			this.hScroll.Scroll += delegate { this.firstColumn = this.hScroll.Value; Invalidate(); };
 			this.Controls.Add(this.vScroll);
 			this.Controls.Add(this.hScroll);
@@ -252,7 +254,55 @@ namespace Devart.Shell.TextEditor
 		/// </summary>
 		public int LineToY(int line)
 		{
-			return (line - this.firstLine) * this.lineHeight;
+			return (LineToRow(line) - LineToRow(this.firstLine)) * this.lineHeight;
+		}
+
+		/// <summary>
+		/// Line ranges shown as one marker row each (sorted, not overlapping); an empty list shows
+		/// every line.
+		/// </summary>
+		public IList<BlockScope> HiddenRanges
+		{
+			get { return this.hiddenRanges.AsReadOnly(); }
+			set
+			{
+				int first = this.firstLine;
+				this.hiddenRanges = new List<BlockScope>(value);
+				this.firstLine = RowToLine(LineToRow(this.firstLine));
+				UpdateScrollBars();
+				Invalidate();
+				if (this.firstLine != first && this.Scrolled != null)
+					this.Scrolled(this, EventArgs.Empty);
+			}
+		}
+
+		/// <summary>The screen row of a line: a hidden line is on the marker row of its range.</summary>
+		private int LineToRow(int line)
+		{
+			int row = line;
+			foreach (BlockScope range in this.hiddenRanges)
+			{
+				if (line < range.StartLine)
+					break;
+				row -= Math.Min(line, range.EndLine - 1) - range.StartLine;
+			}
+			return row;
+		}
+
+		/// <summary>The first line shown on a screen row.</summary>
+		private int RowToLine(int row)
+		{
+			int line = row;
+			foreach (BlockScope range in this.hiddenRanges)
+				if (line > range.StartLine)
+					line += range.LineCount - 1;
+			return line;
+		}
+
+		private bool IsHiddenRangeStart(int line, out BlockScope range)
+		{
+			range = this.hiddenRanges.Find(r => r.StartLine == line);
+			return range.LineCount > 0;
 		}
 
 		public void SetMarks(IList<TextMark> newMarks)
@@ -263,20 +313,21 @@ namespace Devart.Shell.TextEditor
 
 		public void ScrollToLine(int line)
 		{
-			if (line < this.firstLine || line >= this.firstLine + VisibleLineCount)
-				SetFirstLine(line - VisibleLineCount / 3);
+			int row = LineToRow(line), first = LineToRow(this.firstLine);
+			if (row < first || row >= first + VisibleLineCount)
+				SetFirstLine(RowToLine(row - VisibleLineCount / 3));
 		}
 
 		private void SetFirstLine(int line)
 		{
 			int max = Math.Max(0, this.lines.Count - 1);
-			line = Math.Max(0, Math.Min(max, line));
+			line = RowToLine(LineToRow(Math.Max(0, Math.Min(max, line))));
 			if (line == this.firstLine)
 				return;
 			this.firstLine = line;
-			if (this.vScroll.Maximum < line)
-				this.vScroll.Maximum = line;
-			this.vScroll.Value = line;
+			if (this.vScroll.Maximum < LineToRow(line))
+				this.vScroll.Maximum = LineToRow(line);
+			this.vScroll.Value = LineToRow(line);
 			Invalidate();
 			if (this.Scrolled != null)
 				this.Scrolled(this, EventArgs.Empty);
@@ -285,12 +336,12 @@ namespace Devart.Shell.TextEditor
 		private void UpdateScrollBars()
 		{
 			this.vScroll.Minimum = 0;
-			this.vScroll.Maximum = Math.Max(0, this.lines.Count - 1 + VisibleLineCount - 1);
+			this.vScroll.Maximum = Math.Max(0, LineToRow(this.lines.Count - 1) + VisibleLineCount - 1);
 			this.vScroll.LargeChange = VisibleLineCount;
 			this.vScroll.SmallChange = 1;
 			if (this.firstLine > this.lines.Count - 1)
 				this.firstLine = Math.Max(0, this.lines.Count - 1);
-			this.vScroll.Value = Math.Min(this.firstLine, this.vScroll.Maximum);
+			this.vScroll.Value = Math.Min(LineToRow(this.firstLine), this.vScroll.Maximum);
 			int longest = 0;
 			foreach (string line in this.lines)
 				longest = Math.Max(longest, ExpandedLength(line, line.Length));
@@ -305,8 +356,8 @@ namespace Devart.Shell.TextEditor
 		{
 			if (p.Y < this.firstLine)
 				SetFirstLine(p.Y);
-			else if (p.Y >= this.firstLine + VisibleLineCount)
-				SetFirstLine(p.Y - VisibleLineCount + 1);
+			else if (LineToRow(p.Y) >= LineToRow(this.firstLine) + VisibleLineCount)
+				SetFirstLine(RowToLine(LineToRow(p.Y) - VisibleLineCount + 1));
 		}
 
 		#endregion
@@ -369,14 +420,14 @@ namespace Devart.Shell.TextEditor
 			Graphics g = e.Graphics;
 			int gutter = GutterWidth;
 			int width = this.ClientSize.Width - this.vScroll.Width;
-			int last = Math.Min(this.lines.Count - 1, this.firstLine + VisibleLineCount);
+			int last = Math.Min(this.lines.Count - 1, RowToLine(LineToRow(this.firstLine) + VisibleLineCount));
 			g.FillRectangle(SystemBrushes.Control, 0, 0, gutter - 2, this.ClientSize.Height);
 			foreach (TextMark mark in this.marks)
 			{
 				if (!mark.IsWholeLine)
 					continue;
 				int top = LineToY(mark.Line);
-				int height = Math.Max(1, mark.LineCount) * this.lineHeight;
+				int height = Math.Max(this.lineHeight, LineToY(mark.Line + mark.LineCount) - top);
 				using (Brush b = new SolidBrush(mark.Color))
 				{
 					if (mark.LineCount == 0)
@@ -398,6 +449,16 @@ namespace Devart.Shell.TextEditor
 			for (int i = this.firstLine; i <= last; i++)
 			{
 				int y = LineToY(i);
+				BlockScope hidden;
+				if (IsHiddenRangeStart(i, out hidden))
+				{
+					// A hidden range is one grey row telling how many lines it holds.
+					g.FillRectangle(SystemBrushes.Control, gutter, y, width - gutter, this.lineHeight);
+					g.DrawLine(SystemPens.GrayText, gutter, y + this.lineHeight / 2, width, y + this.lineHeight / 2);
+					TextRenderer.DrawText(g, "... " + hidden.LineCount + " ...", this.Font, new Point(gutter + this.charWidth, y), SystemColors.GrayText, SystemColors.Control, TextFormatFlags.NoPadding);
+					i = hidden.EndLine - 1;
+					continue;
+				}
 				if (Compare(ss, se) != 0 && i >= ss.Y && i <= se.Y)
 				{
 					int x1 = i == ss.Y ? ColumnToX(i, ss.X) : gutter;
@@ -457,7 +518,7 @@ namespace Devart.Shell.TextEditor
 
 		private Point HitTest(int x, int y)
 		{
-			int line = Math.Max(0, Math.Min(this.lines.Count - 1, this.firstLine + y / this.lineHeight));
+			int line = Math.Max(0, Math.Min(this.lines.Count - 1, RowToLine(LineToRow(this.firstLine) + y / this.lineHeight)));
 			int visual = Math.Max(0, (x - GutterWidth + this.charWidth / 2) / this.charWidth + this.firstColumn);
 			string text = this.lines[line];
 			int column = 0;
@@ -499,7 +560,7 @@ namespace Devart.Shell.TextEditor
 		protected override void OnMouseWheel(MouseEventArgs e)
 		{
 			base.OnMouseWheel(e);
-			SetFirstLine(this.firstLine - e.Delta / 40);
+			SetFirstLine(RowToLine(LineToRow(this.firstLine) - e.Delta / 40));
 		}
 
 		protected override void OnKeyDown(KeyEventArgs e)
@@ -513,8 +574,8 @@ namespace Devart.Shell.TextEditor
 			{
 				case Keys.Left: p = p.X > 0 ? new Point(p.X - 1, p.Y) : p.Y > 0 ? new Point(this.lines[p.Y - 1].Length, p.Y - 1) : p; break;
 				case Keys.Right: p = p.X < this.lines[p.Y].Length ? new Point(p.X + 1, p.Y) : p.Y < this.lines.Count - 1 ? new Point(0, p.Y + 1) : p; break;
-				case Keys.Up: p = new Point(p.X, p.Y - 1); break;
-				case Keys.Down: p = new Point(p.X, p.Y + 1); break;
+				case Keys.Up: p = new Point(p.X, RowToLine(LineToRow(p.Y) - 1)); break;
+				case Keys.Down: p = new Point(p.X, RowToLine(LineToRow(p.Y) + 1)); break;
 				case Keys.PageUp: p = new Point(p.X, p.Y - VisibleLineCount); break;
 				case Keys.PageDown: p = new Point(p.X, p.Y + VisibleLineCount); break;
 				case Keys.Home: p = e.Control ? Point.Empty : new Point(0, p.Y); break;
