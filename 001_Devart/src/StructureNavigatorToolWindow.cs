@@ -189,6 +189,8 @@ internal sealed partial class StructureNavigatorToolWindow : ToolWindowControl
 				{
 					currentView.Dock = DockStyle.Fill;
 					panel.Controls.Add(currentView);
+					// Docked last, so it fills what the toolbar leaves.
+					currentView.BringToFront();
 				}
 				EmptyLabel.Visible = currentView == null;
 

@@ -46,6 +46,12 @@ namespace DevExpress.XtraBars
 		public void EndInit()
 		{
 			BarDockControl top = this.DockControls.Find(d => d.Dock == DockStyle.Top);
+			// Added top, bottom, left, right as DevExpress designers do, the first one docks at the top.
+			if (top == null && this.DockControls.Count > 0)
+			{
+				top = this.DockControls[0];
+				top.Dock = DockStyle.Top;
+			}
 			if (top == null)
 				return;
 			foreach (Bar bar in this.Bars)

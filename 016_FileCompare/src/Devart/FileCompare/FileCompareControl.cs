@@ -496,7 +496,8 @@ namespace Devart.FileCompare
 		/// </summary>
 		protected override CompareUnit CreateUnitInstance(UnitIndex unitIndex, HostPanel hostPanel)
 		{
-			ComparedFile comparedFile = _comparedArgs.GetComparedFile(unitIndex);
+			// The fourth pane (Show Base) shows the base file.
+			ComparedFile comparedFile = (unitIndex == UnitIndex.Forth ? GetComparedFile(ComparedItemType.BaseFile) : null) ?? _comparedArgs.GetComparedFile(unitIndex);
 			if (comparedFile == null)
 			{
 				string langExt = string.Empty;
@@ -931,6 +932,9 @@ namespace Devart.FileCompare
 
 				StructureNavigationControl.RaiseNodeAction += NodeAction;
 				DifferenceExplorerOptionsService.OptionsChanged += DifferenceExplorerOptionsService_OptionsChanged;
+				// The control compared once before this controller was made: that tree is built once the
+				// control has a window, so it is shown on the control's thread.
+				compareControl.HandleCreated += delegate { Refresh(); };
 			}
 
 			#endregion
@@ -998,10 +1002,11 @@ namespace Devart.FileCompare
 					}
 				}
 
+				// The pair's left code is the comparison's target (the second pane), its right code the source.
 				foreach (CodeElement element in newCodesInfo.GetCodeCollection())
-					AddRemainingItemsToTree(parent, element, ComparisonState.LeftOnly, oldCodesInfo != null, UnitIndex.Right, newCodesInfo.GetLeftCode().Children);
+					AddRemainingItemsToTree(parent, element, ComparisonState.RightOnly, oldCodesInfo != null, UnitIndex.Right, newCodesInfo.GetLeftCode().Children);
 				foreach (CodeElement element in newCodesInfo.GetRightCodeCollection())
-					AddRemainingItemsToTree(parent, element, ComparisonState.RightOnly, false, UnitIndex.Left, newCodesInfo.GetRightCode().Children);
+					AddRemainingItemsToTree(parent, element, ComparisonState.LeftOnly, false, UnitIndex.Left, newCodesInfo.GetRightCode().Children);
 				if (oldCodesInfo != null)
 				{
 					foreach (CodeElement element in oldCodesInfo.GetRightCodeCollection())

@@ -42,6 +42,8 @@ namespace Devart.CodeCompare.Studio
 			// Built now, so it follows document activation from the first comparison on.
 			services.Resolve<IUIContextTracker>();
 			services.Resolve<IActionService>().RegisterAction(typeof(CloseCurrentTabAction), new CloseCurrentTabAction(services));
+			services.Resolve<IActionService>().RegisterAction<SNHideIdenticalMembersAction>();
+			services.Resolve<IActionService>().RegisterAction<SNSortByTypeAndAlphabeticalAction>();
 			IOptionService options = ServiceManager.Options;
 			options.RegisterOptionsPage(null, CodeCompareSR.Options, () => new OptionsPageGeneral());
 			options.RegisterOptionsPage(null, CodeCompareSR.ColorsOptions, () => new OptionsPageColors());
