@@ -934,7 +934,7 @@ namespace Devart.FileCompare
 				DifferenceExplorerOptionsService.OptionsChanged += DifferenceExplorerOptionsService_OptionsChanged;
 				// The control compared once before this controller was made: that tree is built once the
 				// control has a window, so it is shown on the control's thread.
-				compareControl.HandleCreated += delegate { Refresh(); };
+				compareControl.HandleCreated += delegate { compareControl.BeginInvoke(new MethodInvoker(Refresh)); };
 			}
 
 			#endregion
