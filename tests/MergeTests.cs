@@ -11,7 +11,8 @@ using Xunit;
 
 public class MergeTests : IDisposable
 {
-    class Licence : ILicenseChecker
+    // A test's own licence checker: it grants only where the test says so.
+    internal class Licence : ILicenseChecker
     {
         public bool Granted;
         public bool CheckLicense(ProFeature feature) => Granted;

@@ -16,13 +16,6 @@ using Xunit;
 
 public class StructureTests : IDisposable
 {
-    class Licence : ILicenseChecker
-    {
-        public bool Granted;
-        public bool CheckLicense(ProFeature feature) => Granted;
-        public bool CheckLicenseUpdate() => Granted;
-    }
-
     // One() changes and moves below Two(); OnlyLeft() and OnlyRight() are on one side each.
     const string Left = "class A\n{\n    void One()\n    {\n        int x = 1;\n    }\n\n    void Two()\n    {\n        Go(2);\n        Go(3);\n    }\n\n    void OnlyLeft()\n    {\n    }\n}";
     const string Right = "class A\n{\n    void Two()\n    {\n        Go(2);\n        Go(3);\n    }\n\n    void One()\n    {\n        int x = 5;\n    }\n\n    void OnlyRight()\n    {\n    }\n}";
@@ -36,10 +29,10 @@ public class StructureTests : IDisposable
     {
         Directory.CreateDirectory(folder);
         if (!GlobalServices.ServiceProvider.CanResolve(typeof(ILicenseChecker)))
-            GlobalServices.ServiceProvider.Add(typeof(ILicenseChecker), new Licence());
+            GlobalServices.ServiceProvider.Add(typeof(ILicenseChecker), new MergeTests.Licence());
         previous = GlobalServices.ServiceProvider.Resolve<ILicenseChecker>();
         GlobalServices.OptionsStorage.GetOptions<FileCompareOptions>();
-        GlobalServices.ServiceProvider.Add(typeof(ILicenseChecker), new Licence { Granted = true });
+        GlobalServices.ServiceProvider.Add(typeof(ILicenseChecker), new MergeTests.Licence { Granted = true });
     }
 
     public void Dispose()
