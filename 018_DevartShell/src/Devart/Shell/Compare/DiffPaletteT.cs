@@ -35,7 +35,7 @@ namespace Devart.Shell.Compare
 
 		public TBrush MovedBlockBrush
 		{
-			get { return this.GetBrush(DefaultColors.DefaultMovedBlockColor); }
+			get { return this.GetBrush(this.MovedBlock); }
 		}
 
 		/// <summary>
