@@ -40,28 +40,19 @@ public class DiffRendererTests
             => Blocks.Add(Tuple.Create(y1, y2, state));
     }
 
-    class NoLicense : ILicenseChecker
-    {
-        public bool CheckLicense(ProFeature feature) => false;
-        public bool CheckLicenseUpdate() => false;
-    }
-
     [Fact]
     public void HostRendererDrawsTheChangedAndTheOneSidedBlocks()
     {
         if (!GlobalServices.ServiceProvider.CanResolve(typeof(ILicenseChecker)))
-            GlobalServices.ServiceProvider.Add(typeof(ILicenseChecker), new NoLicense());
+            GlobalServices.ServiceProvider.Add(typeof(ILicenseChecker), new MergeTests.Licence());
         string folder = Path.Combine(Path.GetTempPath(), "dr-tests-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(folder);
         string a = Path.Combine(folder, "a.txt"), b = Path.Combine(folder, "b.txt");
         File.WriteAllText(a, "one\ntwo\nthree");
         File.WriteAllText(b, "one\nTWO\nthree\nfour");
         var factory = new HostFactory();
-        var provider = new IocServiceProvider(GlobalServices.ServiceProvider);
+        var provider = FileCompareTests.Services();
         provider.Add(typeof(IComparableHostFactory), factory);
-        provider.Add(typeof(IFileObserver), typeof(StudioFileObserver));
-        provider.Add(typeof(ILanguageObtainService), typeof(LanguageParserResolver));
-        provider.Add(typeof(IStudioFilesHelper), typeof(StudioFilesHelper));
         var control = new FileCompareControl(provider, new ComparedArgs(null, string.Empty, ComparisonLayout.Auto,
             new[] { new ComparedFile { File = a }, new ComparedFile { File = b } }));
         try

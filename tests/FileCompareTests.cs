@@ -10,12 +10,6 @@ using Xunit;
 
 public class FileCompareTests : IDisposable
 {
-    class NoLicense : ILicenseChecker
-    {
-        public bool CheckLicense(ProFeature feature) => false;
-        public bool CheckLicenseUpdate() => false;
-    }
-
     readonly string folder = Path.Combine(Path.GetTempPath(), "fc-tests-" + Guid.NewGuid().ToString("N"));
     FileCompareControl control;
 
@@ -23,7 +17,7 @@ public class FileCompareTests : IDisposable
     {
         Directory.CreateDirectory(folder);
         if (!GlobalServices.ServiceProvider.CanResolve(typeof(ILicenseChecker)))
-            GlobalServices.ServiceProvider.Add(typeof(ILicenseChecker), new NoLicense());
+            GlobalServices.ServiceProvider.Add(typeof(ILicenseChecker), new MergeTests.Licence());
     }
 
     public void Dispose()
@@ -32,17 +26,24 @@ public class FileCompareTests : IDisposable
         Directory.Delete(folder, true);
     }
 
+    // The services a file comparison asks its container for, as the app's module registers them.
+    internal static IocServiceProvider Services()
+    {
+        var provider = new IocServiceProvider(GlobalServices.ServiceProvider);
+        provider.Add(typeof(IComparableHostFactory), typeof(ComparableHostFactory));
+        provider.Add(typeof(IFileObserver), typeof(StudioFileObserver));
+        provider.Add(typeof(ILanguageObtainService), typeof(LanguageParserResolver));
+        provider.Add(typeof(IStudioFilesHelper), typeof(StudioFilesHelper));
+        return provider;
+    }
+
     FileCompareControl Open(string left, string right)
     {
         string a = Path.Combine(folder, "a.txt"), b = Path.Combine(folder, "b.txt");
         if (left != null)
             File.WriteAllText(a, left);
         File.WriteAllText(b, right);
-        var provider = new IocServiceProvider(GlobalServices.ServiceProvider);
-        provider.Add(typeof(IComparableHostFactory), typeof(ComparableHostFactory));
-        provider.Add(typeof(IFileObserver), typeof(StudioFileObserver));
-        provider.Add(typeof(ILanguageObtainService), typeof(LanguageParserResolver));
-        provider.Add(typeof(IStudioFilesHelper), typeof(StudioFilesHelper));
+        var provider = Services();
         var args = new ComparedArgs(null, string.Empty, ComparisonLayout.Auto, new[]
         {
             new ComparedFile { File = a },

@@ -57,12 +57,8 @@ public class MergeTests : IDisposable
     // Mine, theirs and the base in the three-pane layout; a fourth file is the result.
     FileCompareControl Open(ComparedFile mine, string theirs, string result = null)
     {
-        var provider = new IocServiceProvider(GlobalServices.ServiceProvider);
+        var provider = FileCompareTests.Services();
         provider.Add(typeof(ILicenseChecker), new Licence { Granted = true });
-        provider.Add(typeof(IComparableHostFactory), typeof(ComparableHostFactory));
-        provider.Add(typeof(IFileObserver), typeof(StudioFileObserver));
-        provider.Add(typeof(ILanguageObtainService), typeof(LanguageParserResolver));
-        provider.Add(typeof(IStudioFilesHelper), typeof(StudioFilesHelper));
         var document = new Document();
         provider.Add(typeof(IFileCompareDocument), document);
         var files = new[] { mine, File("theirs.txt", theirs, ComparedItemType.TheirFile), File("base.txt", Base, ComparedItemType.BaseFile) };

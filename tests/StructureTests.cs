@@ -52,11 +52,7 @@ public class StructureTests : IDisposable
 
     FileCompareControl Open(params ComparedFile[] files)
     {
-        var provider = new IocServiceProvider(GlobalServices.ServiceProvider);
-        provider.Add(typeof(IComparableHostFactory), typeof(ComparableHostFactory));
-        provider.Add(typeof(IFileObserver), typeof(StudioFileObserver));
-        provider.Add(typeof(ILanguageObtainService), typeof(LanguageParserResolver));
-        provider.Add(typeof(IStudioFilesHelper), typeof(StudioFilesHelper));
+        var provider = FileCompareTests.Services();
         control = new FileCompareControl(provider, new ComparedArgs(null, string.Empty, ComparisonLayout.ThreeWay, files));
         Assert.NotEqual(IntPtr.Zero, control.Handle);
         return control;

@@ -98,8 +98,8 @@ namespace Devart.FolderCompare
 		/// <returns><b>true</b> if action has been successfully executed; otherwise, <b>false</b>.</returns>
 		public bool Execute(params object[] args)
 		{
-			// The active panel (the tree that last took the focus) chooses the side that is deleted.
-			bool isSource = this._compareControl.IsSourcePanelActive;
+			// The focused tree, not the active panel, chooses the side that is deleted.
+			bool isSource = this._compareControl.IsSourceTreeFocused;
 			List<ComparisonResultView> nodesData = this.GetNodesData();
 			// Confirmation comes first; DeleteNodes runs only after OK.
 			if ((nodesData.Count == 1 ? this.CheckDeleteOne(nodesData[0]) :

@@ -222,6 +222,14 @@ namespace Devart.FolderCompare
 			get { return _isSourcePanelActive; }
 		}
 
+		/// <summary>
+		/// True when the left (source) tree has the focus.
+		/// </summary>
+		public bool IsSourceTreeFocused
+		{
+			get { return _sourceTree.Focused; }
+		}
+
 		internal FCTreeListView ActiveTreeView
 		{
 			get { return _isSourcePanelActive ? _sourceTree : _targetTree; }

@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using Devart.Common.IoC;
+using Devart.FileCompare;
 using Devart.Shell.Compare;
 
 namespace Devart.Shell.Studio
@@ -9,7 +9,7 @@ namespace Devart.Shell.Studio
 	/// Opens a new file comparison: its arguments are put under the moniker of the new document,
 	/// and the document is opened through the file comparison factory, whose view takes them.
 	/// </summary>
-	public class StudioCreateFileCompareAction : IAction
+	public class StudioCreateFileCompareAction : CreateFileCompareAction
 	{
 		private static int documentCount;
 
@@ -17,45 +17,26 @@ namespace Devart.Shell.Studio
 		{
 		}
 
-		public virtual bool Enabled
+		/// <summary>
+		/// A rooted, unique name whose extension is the one the file comparison factory accepts.
+		/// </summary>
+		protected override string GenerateMoniker()
 		{
-			get { return true; }
+			documentCount++;
+			return Path.Combine(Path.GetTempPath(), "FileComparison" + documentCount + "." + StringLookup.hn(-326490787));
 		}
 
-		public string Description
+		protected override void InstantiateDiffDoc(string docMoniker, ComparedArgs args)
 		{
-			get { return GetType().Name; }
-		}
-
-		public bool Execute(params object[] args)
-		{
-			ComparedArgs comparedArgs = CreateDefaultArgs();
-			string moniker = CreateMoniker();
-			ComparedArgsMap.Instance[moniker] = comparedArgs;
 			try
 			{
-				return ServiceManager.Documents.OpenDocument(moniker, typeof(FileCompareDocumentFactory).GUID, true) != null;
+				ServiceManager.Documents.OpenDocument(docMoniker, typeof(FileCompareDocumentFactory).GUID, true);
 			}
 			finally
 			{
 				// The view takes the arguments; when no view was made they must not stay behind.
-				ComparedArgsMap.Instance.Remove(moniker);
+				ComparedArgsMap.Instance.Remove(docMoniker);
 			}
-		}
-
-		/// <summary>Two empty panes; the files are chosen in their path boxes.</summary>
-		protected virtual ComparedArgs CreateDefaultArgs()
-		{
-			return new ComparedArgs(null, string.Empty, ComparisonLayout.Auto, new ComparedFile[] { new ComparedFile(), new ComparedFile() });
-		}
-
-		/// <summary>
-		/// A rooted, unique name whose extension is the one the file comparison factory accepts.
-		/// </summary>
-		private static string CreateMoniker()
-		{
-			documentCount++;
-			return Path.Combine(Path.GetTempPath(), "FileComparison" + documentCount + "." + StringLookup.hn(-326490787));
 		}
 	}
 }

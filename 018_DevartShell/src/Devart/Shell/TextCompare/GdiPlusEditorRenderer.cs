@@ -9,12 +9,10 @@ namespace Devart.Shell.TextCompare
 	/// </summary>
 	public class GdiPlusEditorRenderer : IDiffEditorRenderer
 	{
-		private readonly ITextEditor editor;
 		private readonly Graphics graphics;
 
 		public GdiPlusEditorRenderer(ITextEditor editor, Graphics graphics)
 		{
-			this.editor = editor;
 			this.graphics = graphics;
 		}
 
@@ -30,11 +28,6 @@ namespace Devart.Shell.TextCompare
 			Pen border = isConflicted ? palette.ConflictBorderPen : palette.BorderPen;
 			this.graphics.DrawLine(border, 0, y1 + 1, width, y1 + 1);
 			this.graphics.DrawLine(border, 0, y2 + 1, width, y2 + 1);
-		}
-
-		public void DrawSelectionLine(int x, int y1, int y2)
-		{
-			this.graphics.DrawLine(GdiPlusDiffPalette.Instance.SelectionLinePen, x, y1, x, y2);
 		}
 	}
 }

@@ -1,6 +1,6 @@
 namespace Devart.Shell.TextCompare
 {
-	/// <summary>Draws the diff marks of an editor (blocks, buttons, selection line).</summary>
+	/// <summary>Draws the diff blocks of an editor.</summary>
 	public interface IDiffEditorRenderer
 	{
 		/// <summary>A block from y1 to y2 in the editor's client coordinates; equal ends draw a line.</summary>
