@@ -18,10 +18,11 @@ public abstract class AppCloseListenerBase
 
   public IntPtr MainWindowHandle {
     get {
+      // The process's main window comes first: in a host whose main window is no WinForms form
+      // (Visual Studio, for its packages) a package's dialog is not the main window.
+      IntPtr handle = Process.GetCurrentProcess().MainWindowHandle;
       var mainWindow = MainWindow;
-      // A host whose main window is no WinForms form (Visual Studio, for its packages) has the
-      // process's own.
-      return (mainWindow != null && mainWindow.IsHandleCreated) ? mainWindow.Handle : Process.GetCurrentProcess().MainWindowHandle;
+      return handle != IntPtr.Zero || mainWindow == null || !mainWindow.IsHandleCreated ? handle : mainWindow.Handle;
     }
   }
 
@@ -66,7 +67,12 @@ public abstract class AppCloseListenerBase
   }
 
   private void OnMainWindowDestroyed(object sender, EventArgs e) {
-    if (!fMainWindow.RecreatingHandle && MainWindowDestroy != null)
+    if (!fMainWindow.RecreatingHandle)
+      RaiseMainWindowDestroy();
+  }
+
+  protected void RaiseMainWindowDestroy() {
+    if (MainWindowDestroy != null)
       MainWindowDestroy(this, EventArgs.Empty);
   }
 

@@ -1572,7 +1572,7 @@ namespace Devart.CodeCompare.Vs
 		}
 		#endregion IDispose implementation
 
-		#region IPropertyProvider implementation
+		#region Properties
 		public bool IsPropertySupported(string propertyName)
 		{
 			return propertyName == ResourceStrings.ResolveString(-971273791)
@@ -1656,7 +1656,7 @@ namespace Devart.CodeCompare.Vs
 		}
 		#endregion IPropertyProvider implementation
 
-		#region ICollapsableEditor implementation
+		#region Collapsing
 
 		private EventHandler _beforeCollapseChangedHandler;
 		public event EventHandler BeforeCollapseChanged
@@ -1742,7 +1742,7 @@ namespace Devart.CodeCompare.Vs
 						int indexChange = change.iNewEndIndex - change.iOldEndIndex;
 						// Spans start one line later when exactly one holds: the change starts
 						// mid-line, or its end column changed. For example, start (10,5), old end
-						// (10,5), new end (11,5) gives UpdateSpans(11, 11, 1).
+						// (10,5), new end (11,5) gives Shift(11, 0, 1).
 						if ((change.iStartIndex != 0) != (indexChange != 0))
 						{
 							startLine++;
@@ -1951,6 +1951,11 @@ namespace Devart.CodeCompare.Vs
 			throw new NotSupportedException();
 		}
 
+		public Devart.Shell.Controls.IHelpContext HelpContext
+		{
+			get { throw new NotSupportedException(); }
+		}
+
 		private EventHandler _saveEventHandler;
 		public event EventHandler Saved
 		{
@@ -2026,7 +2031,7 @@ namespace Devart.CodeCompare.Vs
 		#region ShortcutCommandFilter class
 		/// <summary>
 		/// A command filter at the head of the text view's chain. It swallows some caret moves,
-		/// handles Tab and BackTab, runs Alt shortcuts, and passes the rest to ActionDispatcher and
+		/// handles Tab and BackTab, runs Alt shortcuts, and passes the rest to VsCommandService and
 		/// then to the next target.
 		/// </summary>
 		private sealed class ShortcutCommandFilter : IOleCommandTarget, IVsRunningDocTableEvents, IVsRunningDocTableEvents2, IVsRunningDocTableEvents3, IDisposable
@@ -2117,8 +2122,8 @@ namespace Devart.CodeCompare.Vs
 			
 
 			/// <summary>
-			/// Order: swallowed caret moves, then Tab and shortcuts, then ActionDispatcher, then
-			/// the next target whenever the dispatcher returns non-zero.
+			/// Order: swallowed caret moves, then Tab and shortcuts, then VsCommandService, then
+			/// the next target whenever the command service returns non-zero.
 			/// </summary>
 			public int Exec(ref Guid guid, uint commandId, uint options,
 				IntPtr pvaIn, IntPtr pvaOut)

@@ -63,7 +63,7 @@ namespace Devart.Shell.Compare
 
 		internal void OnMainWindowDestroyed()
 		{
-			IsMainWindowDestroyed = true;
+			RaiseMainWindowDestroy();
 		}
 	}
 }
