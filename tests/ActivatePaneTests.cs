@@ -18,6 +18,7 @@ public class ActivatePaneTests
         {
             new StudioCreateFileCompareAction().Execute();
             var control = ((CompareDocumentBase)ServiceManager.Documents.ActiveDocument).GetServiceProvider().Resolve<FileCompareControl>();
+            control.ActiveUnit = control.UnitsContainer[UnitIndex.Left];
             ICommand command = ServiceManager.Commands.FindCommand(CodeCompareIDs.ActivateSecondCmd, CommandGroups.GetFileCompareGroup());
             Assert.Equal(CommandStatus.Done, ServiceManager.Commands.InvokeCommand(command, null));
             Assert.Same(control.UnitsContainer[UnitIndex.Right], control.ActiveUnit);

@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -151,5 +152,32 @@ public class StructureTests : IDisposable
         Assert.Contains(shown, control.UnitsContainer.VisibleUnits);
         Assert.Equal(ComparedItemType.BaseFile, shown.ComparedFile.Type);
         Assert.Equal("1\nB", shown.Editor.Text.Replace("\r\n", "\n"));
+    }
+
+    [Fact]
+    public void ShowBaseWithoutTheLicenceKeepsTwoPanesAndASecondClickBringsThemBack()
+    {
+        // Unlicensed, as the app is: the test's own checker refuses, and so do the view modes.
+        CancelEventHandler refuse = (sender, e) => e.Cancel = true;
+        ViewModeAction.ViewModeChanger += refuse;
+        try
+        {
+            var provider = FileCompareTests.Services();
+            provider.Add(typeof(ILicenseChecker), new MergeTests.Licence());
+            control = new FileCompareControl(provider, new ComparedArgs(null, string.Empty, ComparisonLayout.ThreeWay,
+                File("mine.txt", "1\nM", ComparedItemType.MyFile), File("theirs.txt", "1\nT", ComparedItemType.TheirFile),
+                File("base.txt", "1\nB", ComparedItemType.BaseFile), File("result.txt", "1\nR", ComparedItemType.ResultFile)));
+            var before = control.UnitsContainer.VisibleUnits.ToList();
+
+            Assert.True(control.ActionService.ExecuteAction<ShowBaseFileAction>());
+            Assert.Equal(2, control.UnitsContainer.VisibleCount);
+
+            Assert.True(control.ActionService.ExecuteAction<ShowBaseFileAction>());
+            Assert.Equal(before, control.UnitsContainer.VisibleUnits);
+        }
+        finally
+        {
+            ViewModeAction.ViewModeChanger -= refuse;
+        }
     }
 }

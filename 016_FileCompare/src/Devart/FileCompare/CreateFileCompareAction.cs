@@ -4,9 +4,9 @@ using Devart.Shell.Compare;
 namespace Devart.FileCompare
 {
 	/// <summary>
-	/// Opens a file comparison: the arguments given (or the default ones) are checked, an open
-	/// comparison of the same files is activated, otherwise they are put under a new document's
-	/// moniker and the document is opened, whose view takes them.
+	/// Opens a file comparison: the arguments given (or the default ones) are checked, and unless
+	/// a subclass activates an open comparison of the same files instead, they are put under a new
+	/// document's moniker and the document is opened, whose view takes them.
 	/// </summary>
 	public abstract class CreateFileCompareAction : IAction
 	{
@@ -30,7 +30,7 @@ namespace Devart.FileCompare
 			string moniker = GenerateMoniker();
 			ComparedArgsMap.Instance[moniker] = comparedArgs;
 			InstantiateDiffDoc(moniker, comparedArgs);
-			return true;
+			return IsOpened(moniker);
 		}
 
 		/// <summary>Two empty panes; the files are chosen in their path boxes.</summary>
@@ -52,5 +52,11 @@ namespace Devart.FileCompare
 		}
 
 		protected abstract void InstantiateDiffDoc(string docMoniker, ComparedArgs args);
+
+		/// <summary>Whether the document of the moniker opened; true where that is not known.</summary>
+		protected virtual bool IsOpened(string docMoniker)
+		{
+			return true;
+		}
 	}
 }

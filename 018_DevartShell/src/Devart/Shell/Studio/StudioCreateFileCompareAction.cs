@@ -13,6 +13,8 @@ namespace Devart.Shell.Studio
 	{
 		private static int documentCount;
 
+		private IDocument openedDocument;
+
 		public StudioCreateFileCompareAction()
 		{
 		}
@@ -30,13 +32,18 @@ namespace Devart.Shell.Studio
 		{
 			try
 			{
-				ServiceManager.Documents.OpenDocument(docMoniker, typeof(FileCompareDocumentFactory).GUID, true);
+				openedDocument = ServiceManager.Documents.OpenDocument(docMoniker, typeof(FileCompareDocumentFactory).GUID, true);
 			}
 			finally
 			{
 				// The view takes the arguments; when no view was made they must not stay behind.
 				ComparedArgsMap.Instance.Remove(docMoniker);
 			}
+		}
+
+		protected override bool IsOpened(string docMoniker)
+		{
+			return openedDocument != null;
 		}
 	}
 }

@@ -40,13 +40,16 @@ namespace Devart.Shell.TextCompare
 			}
 		}
 
-		/// <summary>The shown slots in visible order; the fourth slot follows them while IsUseForthUnit is set.</summary>
+		/// <summary>
+		/// The shown slots in visible order; while IsUseForthUnit is set the fourth slot follows
+		/// them in a view of three panes. A two-pane view never gains a third pane.
+		/// </summary>
 		public IList<UnitIndex> VisibleOrder
 		{
 			get
 			{
 				IList<UnitIndex> order = this.layoutInfo.VisibleOrder;
-				if (this.isUseForthUnit && !order.Contains(UnitIndex.Forth))
+				if (this.isUseForthUnit && order.Count > 2 && !order.Contains(UnitIndex.Forth))
 					order.Add(UnitIndex.Forth);
 				return order;
 			}
