@@ -2038,7 +2038,6 @@ namespace Devart.CodeCompare.Vs
 		{
 			private const uint SaveItemAsCmdId = 226;
 			private const uint SaveItemCmdId = 331;
-			private static readonly Guid EditorFactoryGuid = new Guid("0f43f2db-3cfe-4679-a607-2ae00d842ae3");
 
 			private readonly VsEditorAdapter _editor;
 
@@ -2071,9 +2070,9 @@ namespace Devart.CodeCompare.Vs
 						typeof(MergeReplaceToLeftAction)},
 					{new VsCommandKey(VSConstants.VSStd2K, 107),
 						typeof(MergeReplaceToRightAction)},
-					{new VsCommandKey(EditorFactoryGuid, 258),
+					{new VsCommandKey(CommandGuids.EditorFactoryGuid, 258),
 						typeof(NavigateToPreviousAction)},
-					{new VsCommandKey(EditorFactoryGuid, 259),
+					{new VsCommandKey(CommandGuids.EditorFactoryGuid, 259),
 						typeof(NavigateToNextAction)},
 				};
 			}
@@ -2106,7 +2105,7 @@ namespace Devart.CodeCompare.Vs
 			/// </summary>
 			private bool IsCustomCaretMove(ref Guid guid, uint commandId)
 			{
-				if (guid != EditorFactoryGuid)
+				if (guid != CommandGuids.EditorFactoryGuid)
 					return false;
 
 				switch (commandId)
