@@ -290,15 +290,15 @@ namespace Devart.CodeCompare.Vs
     {
       if (outliningAdapter != null)
         outliningAdapter.ResetCache();
-      CheckScrollInfo((VsEditorAdapter)editor);
+      CheckScrollInfo(editor);
     }
 
-    private void editorPane_ScrollChanged(object editor, EventArgs e)
+    private void editorPane_ScrollChanged(ITextEditor editor, bool vertical)
     {
-      CheckScrollInfo((VsEditorAdapter)editor);
+      CheckScrollInfo(editor);
     }
 
-    private void CheckScrollInfo(VsEditorAdapter editor)
+    private void CheckScrollInfo(ITextEditor editor)
     {
       try
       {

@@ -269,7 +269,7 @@ namespace Devart.Common
 		[DllImport("ole32.dll")]
 		public static extern int RevokeDragDrop(IntPtr hwnd);
 
-		public delegate bool EnumChildProc(IntPtr hwnd, IntPtr lParam);
+		public delegate bool EnumWindowsCallback3(IntPtr hwnd, IntPtr lParam);
 
 		[DllImport("user32.dll")]
 		public static extern bool ClientToScreen(IntPtr hWnd, ref System.Drawing.Point point);
@@ -281,7 +281,7 @@ namespace Devart.Common
 		public static extern IntPtr GetWindow(IntPtr hWnd, uint command);
 
 		[DllImport("user32.dll")]
-		public static extern bool EnumChildWindows(IntPtr hWndParent, EnumChildProc callback, IntPtr lParam);
+		public static extern bool EnumChildWindows(IntPtr hWndParent, EnumWindowsCallback3 callback, IntPtr lParam);
 
 		[DllImport("user32.dll", CharSet = CharSet.Unicode)]
 		public static extern int GetClassName(IntPtr hWnd, System.Text.StringBuilder className, int maxCount);

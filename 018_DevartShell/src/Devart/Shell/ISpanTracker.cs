@@ -10,5 +10,8 @@ namespace Devart.Shell
 		IBlockScope GetTrackingSpan(int id);
 
 		void RemoveTrackingSpan(int id);
+
+		/// <summary>The lines from startLine up to endLine became delta lines more (fewer when negative).</summary>
+		void UpdateSpans(int startLine, int endLine, int delta);
 	}
 }

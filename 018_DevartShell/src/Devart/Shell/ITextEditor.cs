@@ -1,5 +1,7 @@
 using System;
 using System.Drawing;
+using System.Windows.Forms;
+using Devart.Common;
 
 namespace Devart.Shell
 {
@@ -34,7 +36,19 @@ namespace Devart.Shell
 
 		event EventHandler CaretPositionChanged;
 
+		event KeyEventHandler KeyUp;
+
+		event KeyEventHandler KeyDown;
+
+		event EventHandler KeyPressed;
+
+		event EventHandler<StringEventArgs> Pasted;
+
+		ITextMarkerCollection Markers { get; }
+
 		int GetLineLength(int lineIndex);
+
+		void GetScrollInfo(bool vertical, out int minimum, out int maximum, out int position, out int visibleUnits);
 
 		void ResetSelection();
 

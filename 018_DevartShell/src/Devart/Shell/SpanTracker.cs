@@ -28,6 +28,11 @@ namespace Devart.Shell
 			this.spans.Remove(id);
 		}
 
+		public void UpdateSpans(int startLine, int endLine, int delta)
+		{
+			Shift(startLine, endLine - startLine, endLine - startLine + delta);
+		}
+
 		public void Shift(int line, int removed, int inserted)
 		{
 			foreach (int id in new List<int>(this.spans.Keys))

@@ -5,6 +5,7 @@ namespace Devart.Shell
 		MouseMove,
 		MouseDown,
 		MouseUp,
-		DblClick
+		DblClick,
+		DoubleClick = DblClick
 	}
 }

@@ -29,7 +29,7 @@ namespace Devart.CodeCompare.Vs
 	/// text editor to the comparison UI. Subclasses supply per-line access and the span tracker
 	/// that is shifted when lines are inserted or deleted.
 	/// </summary>
-	public abstract class VsEditorAdapter : ICloseNotify, ISavableEditor, IWarningProvider, ICommandTarget, ITextEditor, ITextEditorEx, IVsWindowFrameNotify, IVsWindowFrameNotify3, IVsTextLinesEvents, IVsTextViewEvents, IComponent, IDisposable, IWin32Window
+	public abstract class VsEditorAdapter : ICloseNotify, ISavableEditor, IWarningProvider, ICollapsableEditor, ICommandTarget, IHelpContextProvider, IPropertyProvider, ITextEditor, ITextEditorEx, IEncodingProvider, IVsWindowFrameNotify, IVsWindowFrameNotify3, IVsTextLinesEvents, IVsTextViewEvents, IComponent, IDisposable, IWin32Window
 	{
 		#region constants
 
@@ -159,7 +159,7 @@ namespace Devart.CodeCompare.Vs
 			// calling into a disposed adapter.
 			DiffPalette.Changed += new EventHandler(OnDiffColorsChanged);
 			CompareOptionsBase options = GlobalServices.OptionsStorage.GetOptions<CodeCompareOptions>();
-			options.OptionChanged += OnOptionChanged;
+			options.OptionChanged += new CompareOptionsChangeEventHandler(OnOptionChanged);
 		}
 
 		internal bool ExecuteOverridenCommand(Guid guidCmdGroup, uint nCmdId)
@@ -326,7 +326,7 @@ namespace Devart.CodeCompare.Vs
                                     break;
                                 }
 							case WM_LBUTTONDBLCLK:
-								if (OnMouseAction(new TextMouseEventArgs(TextMouseAction.DblClick, MouseButtons.Left, false,
+								if (OnMouseAction(new TextMouseEventArgs(TextMouseAction.DoubleClick, MouseButtons.Left, false,
 									Control.MousePosition.X, Control.MousePosition.Y)))
 								{
 									return IntPtr.Zero;
@@ -397,7 +397,7 @@ namespace Devart.CodeCompare.Vs
 				// target and method.
 				DiffPalette.Changed -= new EventHandler(OnDiffColorsChanged);
 				CompareOptionsBase options = GlobalServices.OptionsStorage.GetOptions<CodeCompareOptions>();
-				options.OptionChanged -= OnOptionChanged;
+				options.OptionChanged -= new CompareOptionsChangeEventHandler(OnOptionChanged);
 				if (_vsFrameNotifyCke != 0)
 				{
 					(_vsFrame as IVsWindowFrame2).Unadvise(_vsFrameNotifyCke);
@@ -897,7 +897,7 @@ namespace Devart.CodeCompare.Vs
 			GCHandle rootHandle = GCHandle.Alloc(childWindows);
 			try
 			{
-				UnsafeNativeMethods.EnumChildProc callback =
+				UnsafeNativeMethods.EnumWindowsCallback3 callback =
 					delegate(IntPtr hwnd, IntPtr pointer)
 					{
 						GCHandle objHandle = GCHandle.FromIntPtr(pointer);
@@ -930,6 +930,54 @@ namespace Devart.CodeCompare.Vs
 		
 		#region ITextEditor interface implementation
 		
+		event KeyEventHandler ITextEditor.KeyUp
+		{
+			add
+			{
+				//events are not supported. commands should be used.
+			}
+			remove
+			{
+				//events are not supported. commands should be used.
+			}
+		}
+
+		event KeyEventHandler ITextEditor.KeyDown
+		{
+			add
+			{
+				//events are not supported. commands should be used.
+			}
+			remove
+			{
+				//events are not supported. commands should be used.
+			}
+		}
+
+		event EventHandler ITextEditor.KeyPressed
+		{
+			add
+			{
+				//events are not supported. commands should be used.
+			}
+			remove
+			{
+				//events are not supported. commands should be used.
+			}
+		}
+
+		event EventHandler<StringEventArgs> ITextEditor.Pasted
+		{
+			add
+			{
+				//events are not supported. commands should be used.
+			}
+			remove
+			{
+				//events are not supported. commands should be used.
+			}
+		}
+
 		public string CurrentWord
 		{
 			get
@@ -1020,16 +1068,16 @@ namespace Devart.CodeCompare.Vs
 			}
 		}
 
-		private EventHandler _scrollChangedHandler;
-		public event EventHandler ScrollChanged
+		private ScrollChangesEventHandler _scrollChangedHandler;
+		public event ScrollChangesEventHandler ScrollChanged
 		{
 			add 
 			{
-				_scrollChangedHandler = (EventHandler)Delegate.Combine(_scrollChangedHandler, value);
+				_scrollChangedHandler = (ScrollChangesEventHandler)Delegate.Combine(_scrollChangedHandler, value);
 			}
 			remove
 			{
-				_scrollChangedHandler = (EventHandler)Delegate.Remove(_scrollChangedHandler, value);
+				_scrollChangedHandler = (ScrollChangesEventHandler)Delegate.Remove(_scrollChangedHandler, value);
 			}
 		}
 
@@ -1240,6 +1288,14 @@ namespace Devart.CodeCompare.Vs
 			set
 			{
 				ReplaceText(new System.Drawing.Point(0, 0), new System.Drawing.Point(GetLineLength(LinesCount - 1), LinesCount), value);
+			}
+		}
+
+		public ITextMarkerCollection Markers
+		{
+			get
+			{
+				return null;
 			}
 		}
 
@@ -1572,7 +1628,7 @@ namespace Devart.CodeCompare.Vs
 		}
 		#endregion IDispose implementation
 
-		#region Properties
+		#region IPropertyProvider implementation
 		public bool IsPropertySupported(string propertyName)
 		{
 			return propertyName == ResourceStrings.ResolveString(-971273791)
@@ -1611,7 +1667,7 @@ namespace Devart.CodeCompare.Vs
 			if (propertyName == ResourceStrings.ResolveString(-971270588))
 				return true;
 			if (propertyName == ResourceStrings.ResolveString(-971270539))
-				return new Font(ResourceStrings.ResolveString(-971270498), 10f);
+				return FontHelper.CreateFont(ResourceStrings.ResolveString(-971270498), 10f);
 			if (propertyName == ResourceStrings.ResolveString(-971270534))
 				return CornerPanel;
 			if (propertyName == ResourceStrings.ResolveString(-971270552))
@@ -1638,8 +1694,9 @@ namespace Devart.CodeCompare.Vs
 				|| propertyName == ResourceStrings.ResolveString(-971273847)
 				|| propertyName == ResourceStrings.ResolveString(-971270588)
 				|| propertyName == ResourceStrings.ResolveString(-971270317)
-				|| propertyName == ResourceStrings.ResolveString(-971270325)
-				|| propertyName == FileEditorProperty.IsAbleToChangeSection)
+				|| propertyName == ResourceStrings.ResolveString(-971270325))
+				return;
+			if (propertyName == FileEditorProperty.IsAbleToChangeSection)
 				return;
 			if (propertyName == ResourceStrings.ResolveString(-971273820))
 			{
@@ -1656,7 +1713,7 @@ namespace Devart.CodeCompare.Vs
 		}
 		#endregion IPropertyProvider implementation
 
-		#region Collapsing
+		#region ICollapsableEditor implementation
 
 		private EventHandler _beforeCollapseChangedHandler;
 		public event EventHandler BeforeCollapseChanged
@@ -1726,14 +1783,14 @@ namespace Devart.CodeCompare.Vs
 		/// </summary>
 		public void OnChangeLineText(TextLineChange[] pTextLineChange, int fLast)
 		{
-			SpanTracker spanTracker = GetSpanTracker() as SpanTracker;
+			ISpanTracker spanTracker = GetSpanTracker();
 			
 			try
 			{
 				for (int i = 0; i < pTextLineChange.Length; i++)
 				{
 					TextLineChange change = pTextLineChange[i];
-					_OnTextChanged(new TextChangedEventArgs());
+					_OnTextChanged(new TextChangedEventArgs(change.iStartLine, change.iStartIndex, change.iOldEndLine, change.iOldEndIndex, change.iNewEndLine, change.iNewEndIndex));
 					int deltaLine = change.iNewEndLine - change.iOldEndLine;
 					if (deltaLine != 0 && spanTracker != null)
 					{
@@ -1742,13 +1799,13 @@ namespace Devart.CodeCompare.Vs
 						int indexChange = change.iNewEndIndex - change.iOldEndIndex;
 						// Spans start one line later when exactly one holds: the change starts
 						// mid-line, or its end column changed. For example, start (10,5), old end
-						// (10,5), new end (11,5) gives Shift(11, 0, 1).
+						// (10,5), new end (11,5) gives UpdateSpans(11, 11, 1).
 						if ((change.iStartIndex != 0) != (indexChange != 0))
 						{
 							startLine++;
 							endLine++;
 						}
-						spanTracker.Shift(startLine, endLine - startLine, endLine - startLine + deltaLine);
+						spanTracker.UpdateSpans(startLine, endLine, deltaLine);
 					}
 				}
 			}
@@ -1773,7 +1830,8 @@ namespace Devart.CodeCompare.Vs
 			{
 				if (_scrollChangedHandler != null)
 				{
-					_scrollChangedHandler(this, EventArgs.Empty);
+					// iBar 1 is SB_VERT, so the handler receives true for vertical scrolling.
+					_scrollChangedHandler(this, (iBar == 1));
 				}
 			}
 			catch (Exception ex)
@@ -1951,7 +2009,7 @@ namespace Devart.CodeCompare.Vs
 			throw new NotSupportedException();
 		}
 
-		public Devart.Shell.Controls.IHelpContext HelpContext
+		public IHelpContext HelpContext
 		{
 			get { throw new NotSupportedException(); }
 		}
@@ -2175,7 +2233,7 @@ namespace Devart.CodeCompare.Vs
 				{
 					result = (_editor.ServiceProvider.GetService(typeof(VsCommandService)) as VsCommandService).QueryStatus(
 						_editor.ServiceProvider.GetService(typeof(IActionService)) as IActionService, ref guid, neededCmds, commands, pCmdText);
-					// When the dispatcher did not handle a single Save or Save-As query, the next
+					// When the command service did not handle a single Save or Save-As query, the next
 					// target's answer is overridden. Save is always enabled. Save-As is enabled
 					// only with a persist hierarchy item, which Save(true) requires.
 					if (result != 0 && guid == VsMenus.guidStandardCommandSet97 && neededCmds == 1)
@@ -2245,7 +2303,7 @@ namespace Devart.CodeCompare.Vs
 					))
 				{
 					IActionService actionService = _editor._serviceProvider.GetService(typeof(IActionService)) as IActionService;
-					actionService.GetAction(command).Execute();
+					actionService.ExecuteAction(command);
 					return true;
 				}
 
@@ -2278,7 +2336,7 @@ namespace Devart.CodeCompare.Vs
 						if (sel.IsEmpty)
 						{
 							IActionService actionService = _editor._serviceProvider.GetService(typeof (IActionService)) as IActionService;
-							actionService.ExecuteAction<ActivateNextAction>();
+							actionService.ExecuteAction(typeof (ActivateNextAction));
 							return true;
 						}
 						// Tab with a selection is run by the editor on a collapsed selection,
@@ -2293,7 +2351,7 @@ namespace Devart.CodeCompare.Vs
 						if (sel.IsEmpty)
 						{
 							IActionService actionService = _editor._serviceProvider.GetService(typeof (IActionService)) as IActionService;
-							actionService.ExecuteAction<ActivatePreviousAction>();
+							actionService.ExecuteAction(typeof (ActivatePreviousAction));
 							return true;
 						}
 						return false;

@@ -78,7 +78,12 @@ namespace Devart.Common.IoC
 
 		public bool ExecuteAction<T>(params object[] args) where T : IAction
 		{
-			IAction action = this.GetAction(typeof(T));
+			return this.ExecuteAction(typeof(T), args);
+		}
+
+		public bool ExecuteAction(Type actionType, params object[] args)
+		{
+			IAction action = this.GetAction(actionType);
 			return action != null && action.Enabled && action.Execute(args);
 		}
 

@@ -22,5 +22,7 @@ namespace Devart.Common.IoC
 		IAction GetAction(Type actionType);
 
 		bool ExecuteAction<T>(params object[] args) where T : IAction;
+
+		bool ExecuteAction(Type actionType, params object[] args);
 	}
 }

@@ -12,7 +12,7 @@ namespace Devart.Shell.Compare
 		private bool changedDuringUpdate;
 		private object pendingCategory;
 
-		public event EventHandler<CompareOptionsChangeEventArgs> OptionChanged;
+		public event CompareOptionsChangeEventHandler OptionChanged;
 
 		public void BeginUpdate()
 		{
@@ -73,7 +73,7 @@ namespace Devart.Shell.Compare
 
 		private void RaiseOptionChanged(object category)
 		{
-			EventHandler<CompareOptionsChangeEventArgs> handler = this.OptionChanged;
+			CompareOptionsChangeEventHandler handler = this.OptionChanged;
 			if (handler != null)
 				handler(this, new CompareOptionsChangeEventArgs(category));
 		}

@@ -160,7 +160,7 @@ namespace Devart.Shell.TextCompare
 			this.compareControl.OnUnitTextChanged(this);
 		}
 
-		private void Editor_ScrollChanged(object sender, EventArgs e)
+		private void Editor_ScrollChanged(ITextEditor sender, bool vertical)
 		{
 			this.compareControl.OnUnitScrolled(this);
 		}

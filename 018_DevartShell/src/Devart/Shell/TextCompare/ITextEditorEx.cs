@@ -21,7 +21,7 @@ namespace Devart.Shell.TextCompare
 
 		int VisibleLinesCount { get; }
 
-		event EventHandler ScrollChanged;
+		event ScrollChangesEventHandler ScrollChanged;
 
 		event EventHandler Activated;
 

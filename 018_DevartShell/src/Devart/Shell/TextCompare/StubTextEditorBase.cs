@@ -16,7 +16,15 @@ namespace Devart.Shell.TextCompare
 
 		public event EventHandler CaretPositionChanged { add { } remove { } }
 
-		public event EventHandler ScrollChanged { add { } remove { } }
+		public event ScrollChangesEventHandler ScrollChanged { add { } remove { } }
+
+		public event KeyEventHandler KeyUp { add { } remove { } }
+
+		public event KeyEventHandler KeyDown { add { } remove { } }
+
+		public event EventHandler KeyPressed { add { } remove { } }
+
+		public event EventHandler<Devart.Common.StringEventArgs> Pasted { add { } remove { } }
 
 		public event EventHandler Activated { add { } remove { } }
 
@@ -77,6 +85,11 @@ namespace Devart.Shell.TextCompare
 			get { return null; }
 		}
 
+		public ITextMarkerCollection Markers
+		{
+			get { return null; }
+		}
+
 		public Control Control
 		{
 			get { return null; }
@@ -101,6 +114,11 @@ namespace Devart.Shell.TextCompare
 		public int GetLineLength(int lineIndex)
 		{
 			return 0;
+		}
+
+		public void GetScrollInfo(bool vertical, out int minimum, out int maximum, out int position, out int visibleUnits)
+		{
+			minimum = maximum = position = visibleUnits = 0;
 		}
 
 		public string GetLine(int lineIndex)

@@ -25,6 +25,11 @@ namespace Devart.Shell.TextEditor
 					this.textChanged(this, new TextChangedEventArgs());
 			};
 			this.control.LinesReplaced += this.spanTracker.Shift;
+			this.control.Scrolled += delegate
+			{
+				if (this.ScrollChanged != null)
+					this.ScrollChanged(this, true);
+			};
 			this.control.GotFocus += delegate
 			{
 				if (this.Activated != null)
@@ -54,11 +59,15 @@ namespace Devart.Shell.TextEditor
 			remove { this.control.CaretMoved -= value; }
 		}
 
-		public event EventHandler ScrollChanged
-		{
-			add { this.control.Scrolled += value; }
-			remove { this.control.Scrolled -= value; }
-		}
+		public event ScrollChangesEventHandler ScrollChanged;
+
+		public event KeyEventHandler KeyUp { add { } remove { } }
+
+		public event KeyEventHandler KeyDown { add { } remove { } }
+
+		public event EventHandler KeyPressed { add { } remove { } }
+
+		public event EventHandler<Devart.Common.StringEventArgs> Pasted { add { } remove { } }
 
 		public event EventHandler Activated;
 
@@ -130,6 +139,11 @@ namespace Devart.Shell.TextEditor
 			get { return this.control; }
 		}
 
+		public ITextMarkerCollection Markers
+		{
+			get { return null; }
+		}
+
 		public int LinesCount
 		{
 			get { return this.control.LineCount; }
@@ -154,6 +168,11 @@ namespace Devart.Shell.TextEditor
 		public int GetLineLength(int lineIndex)
 		{
 			return this.control.GetLine(lineIndex).Length;
+		}
+
+		public void GetScrollInfo(bool vertical, out int minimum, out int maximum, out int position, out int visibleUnits)
+		{
+			minimum = maximum = position = visibleUnits = 0;
 		}
 
 		public int GetLineTop(int lineIndex)

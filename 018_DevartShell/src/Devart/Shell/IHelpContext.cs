@@ -1,4 +1,4 @@
-namespace Devart.Shell.Controls
+namespace Devart.Shell
 {
 	/// <summary>The help topic a control offers for F1.</summary>
 	public interface IHelpContext

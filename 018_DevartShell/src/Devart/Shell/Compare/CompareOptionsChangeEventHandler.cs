@@ -1,0 +1,4 @@
+namespace Devart.Shell.Compare
+{
+	public delegate void CompareOptionsChangeEventHandler(object sender, CompareOptionsChangeEventArgs e);
+}

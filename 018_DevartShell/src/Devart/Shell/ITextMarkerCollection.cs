@@ -1,0 +1,7 @@
+namespace Devart.Shell
+{
+	/// <summary>The markers an editor shows in its text.</summary>
+	public interface ITextMarkerCollection
+	{
+	}
+}

@@ -1,0 +1,4 @@
+namespace Devart.Shell
+{
+	public delegate void ScrollChangesEventHandler(ITextEditor editor, bool vertical);
+}
