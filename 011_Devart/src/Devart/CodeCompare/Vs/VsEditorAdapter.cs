@@ -405,6 +405,7 @@ namespace Devart.CodeCompare.Vs
 				}
 				VsHiddenTextObserver.ReleaseObserver(this);
 				_regionScanner = null;
+				HiddenRanges = new BlockScope[0];
 				DisconnectFromVsEventsInterface(_vsTextLines, typeof(IVsTextLinesEvents).GUID, ref _vsTextLinesEventsCke);
 				_vsTextLinesEventsCke = 0;
 				_vsTextLines = null;
@@ -1577,6 +1578,47 @@ namespace Devart.CodeCompare.Vs
 		public void SelectLines(int startLine, int lineCount)
 		{
 			Selection = new System.Drawing.Rectangle(0, startLine, 0, lineCount);
+		}
+
+		private List<BlockScope> _hiddenRanges = new List<BlockScope>();
+		private readonly List<IVsHiddenRegion> _hiddenRegions = new List<IVsHiddenRegion>();
+
+		/// <summary>
+		/// Each range is a collapsed region of the buffer's hidden text session, shown as one line
+		/// as in the app's pane; setting removes the regions added before.
+		/// </summary>
+		public IList<BlockScope> HiddenRanges
+		{
+			get { return _hiddenRanges; }
+			set
+			{
+				foreach (IVsHiddenRegion region in _hiddenRegions)
+					region.Invalidate((uint)CHANGE_HIDDEN_REGION_FLAGS.chrNonUndoable);
+				_hiddenRegions.Clear();
+				_hiddenRanges = new List<BlockScope>(value);
+				if (_hiddenRanges.Count == 0)
+					return;
+				IVsHiddenTextManager manager = _serviceProvider.GetService(typeof(SVsTextManager)) as IVsHiddenTextManager;
+				IVsHiddenTextSession session;
+				if (manager.GetHiddenTextSession(_vsTextLines, out session) != VSConstants.S_OK || session == null)
+					ErrorHandler.ThrowOnFailure(manager.CreateHiddenTextSession(0, _vsTextLines, null, out session));
+				NewHiddenRegion[] regions = new NewHiddenRegion[_hiddenRanges.Count];
+				for (int i = 0; i < regions.Length; i++)
+				{
+					regions[i].iType = (int)HIDDEN_REGION_TYPE.hrtCollapsible;
+					regions[i].dwBehavior = (uint)HIDDEN_REGION_BEHAVIOR.hrbEditorControlled;
+					regions[i].tsHiddenText.iStartLine = _hiddenRanges[i].StartLine;
+					regions[i].tsHiddenText.iEndLine = _hiddenRanges[i].EndLine - 1;
+					regions[i].tsHiddenText.iEndIndex = GetLineLength(_hiddenRanges[i].EndLine - 1);
+					regions[i].pszBanner = "... " + _hiddenRanges[i].LineCount + " ...";
+				}
+				IVsEnumHiddenRegions[] added = new IVsEnumHiddenRegions[1];
+				ErrorHandler.ThrowOnFailure(session.AddHiddenRegions((uint)CHANGE_HIDDEN_REGION_FLAGS.chrNonUndoable, regions.Length, regions, added));
+				IVsHiddenRegion[] next = new IVsHiddenRegion[1];
+				uint fetched;
+				while (added[0].Next(1, next, out fetched) == VSConstants.S_OK && fetched == 1)
+					_hiddenRegions.Add(next[0]);
+			}
 		}
 		
 		#endregion ITextEditor interface implementation

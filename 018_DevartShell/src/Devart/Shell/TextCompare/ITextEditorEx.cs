@@ -40,6 +40,9 @@ namespace Devart.Shell.TextCompare
 
 		void SelectLines(int startLine, int lineCount);
 
+		/// <summary>Line ranges shown collapsed, each to one line; an empty list shows every line.</summary>
+		IList<BlockScope> HiddenRanges { get; set; }
+
 		/// <summary>Replaces the text between two (column, line) positions as one undoable edit.</summary>
 		bool ReplaceText(Point startPosition, Point endPosition, string replaceText);
 	}

@@ -171,6 +171,12 @@ namespace Devart.Shell.TextCompare
 		{
 		}
 
+		public IList<BlockScope> HiddenRanges
+		{
+			get { return new BlockScope[0]; }
+			set { }
+		}
+
 		public bool ReplaceText(Point startPosition, Point endPosition, string replaceText)
 		{
 			return false;

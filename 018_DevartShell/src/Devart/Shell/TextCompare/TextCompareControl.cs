@@ -807,8 +807,8 @@ namespace Devart.Shell.TextCompare
 		{
 			foreach (CompareUnit unit in this.unitsContainer)
 			{
-				PaneTextEditor editor = unit.Editor as PaneTextEditor;
-				if (editor == null || (!this.unchangedRegionsCollapsed && editor.EditControl.HiddenRanges.Count == 0))
+				ITextEditorEx editor = unit.Editor;
+				if (editor == null || (!this.unchangedRegionsCollapsed && editor.HiddenRanges.Count == 0))
 					continue;
 				bool[] changed = new bool[editor.LinesCount];
 				List<ComparedBlock[]> pairs = new List<ComparedBlock[]>();
@@ -829,7 +829,7 @@ namespace Devart.Shell.TextCompare
 						hidden.Add(new BlockScope(start, line));
 					start = line + 1;
 				}
-				editor.EditControl.HiddenRanges = hidden;
+				editor.HiddenRanges = hidden;
 			}
 			foreach (LinkStrip strip in this.linkStrips)
 				strip.Invalidate();

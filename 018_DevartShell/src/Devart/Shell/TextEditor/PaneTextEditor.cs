@@ -217,6 +217,12 @@ namespace Devart.Shell.TextEditor
 			this.control.ScrollToLine(startLine);
 		}
 
+		public IList<BlockScope> HiddenRanges
+		{
+			get { return this.control.HiddenRanges; }
+			set { this.control.HiddenRanges = value; }
+		}
+
 		public bool ReplaceText(Point startPosition, Point endPosition, string replaceText)
 		{
 			if (this.control.ReadOnly)
