@@ -29,7 +29,7 @@ namespace Devart.CodeCompare.Vs
 	/// text editor to the comparison UI. Subclasses supply per-line access and the span tracker
 	/// that is shifted when lines are inserted or deleted.
 	/// </summary>
-	public abstract class VsEditorAdapter : ICloseNotify, ISavableEditor, IWarningProvider, ICommandTarget, ITextEditor, ITextEditorEx, IVsWindowFrameNotify, IVsWindowFrameNotify3, IVsTextLinesEvents, IVsTextViewEvents, IComponent, IDisposable, IWin32Window
+	public abstract class VsEditorAdapter : ICloseNotify, ISavableEditor, IWarningProvider, ICollapsableEditor, ICommandTarget, IHelpContextProvider, IPropertyProvider, ITextEditor, ITextEditorEx, IEncodingProvider, IVsWindowFrameNotify, IVsWindowFrameNotify3, IVsTextLinesEvents, IVsTextViewEvents, IComponent, IDisposable, IWin32Window
 	{
 		#region constants
 
@@ -159,7 +159,7 @@ namespace Devart.CodeCompare.Vs
 			// calling into a disposed adapter.
 			DiffPalette.Changed += new EventHandler(OnDiffColorsChanged);
 			CompareOptionsBase options = GlobalServices.OptionsStorage.GetOptions<CodeCompareOptions>();
-			options.OptionChanged += OnOptionChanged;
+			options.OptionChanged += new CompareOptionsChangeEventHandler(OnOptionChanged);
 		}
 
 		internal bool ExecuteOverridenCommand(Guid guidCmdGroup, uint nCmdId)
@@ -326,7 +326,7 @@ namespace Devart.CodeCompare.Vs
                                     break;
                                 }
 							case WM_LBUTTONDBLCLK:
-								if (OnMouseAction(new TextMouseEventArgs(TextMouseAction.DblClick, MouseButtons.Left, false,
+								if (OnMouseAction(new TextMouseEventArgs(TextMouseAction.DoubleClick, MouseButtons.Left, false,
 									Control.MousePosition.X, Control.MousePosition.Y)))
 								{
 									return IntPtr.Zero;
@@ -397,7 +397,7 @@ namespace Devart.CodeCompare.Vs
 				// target and method.
 				DiffPalette.Changed -= new EventHandler(OnDiffColorsChanged);
 				CompareOptionsBase options = GlobalServices.OptionsStorage.GetOptions<CodeCompareOptions>();
-				options.OptionChanged -= OnOptionChanged;
+				options.OptionChanged -= new CompareOptionsChangeEventHandler(OnOptionChanged);
 				if (_vsFrameNotifyCke != 0)
 				{
 					(_vsFrame as IVsWindowFrame2).Unadvise(_vsFrameNotifyCke);
@@ -405,6 +405,7 @@ namespace Devart.CodeCompare.Vs
 				}
 				VsHiddenTextObserver.ReleaseObserver(this);
 				_regionScanner = null;
+				HiddenRanges = new BlockScope[0];
 				DisconnectFromVsEventsInterface(_vsTextLines, typeof(IVsTextLinesEvents).GUID, ref _vsTextLinesEventsCke);
 				_vsTextLinesEventsCke = 0;
 				_vsTextLines = null;
@@ -897,7 +898,7 @@ namespace Devart.CodeCompare.Vs
 			GCHandle rootHandle = GCHandle.Alloc(childWindows);
 			try
 			{
-				UnsafeNativeMethods.EnumChildProc callback =
+				UnsafeNativeMethods.EnumWindowsCallback3 callback =
 					delegate(IntPtr hwnd, IntPtr pointer)
 					{
 						GCHandle objHandle = GCHandle.FromIntPtr(pointer);
@@ -930,6 +931,54 @@ namespace Devart.CodeCompare.Vs
 		
 		#region ITextEditor interface implementation
 		
+		event KeyEventHandler ITextEditor.KeyUp
+		{
+			add
+			{
+				//events are not supported. commands should be used.
+			}
+			remove
+			{
+				//events are not supported. commands should be used.
+			}
+		}
+
+		event KeyEventHandler ITextEditor.KeyDown
+		{
+			add
+			{
+				//events are not supported. commands should be used.
+			}
+			remove
+			{
+				//events are not supported. commands should be used.
+			}
+		}
+
+		event EventHandler ITextEditor.KeyPressed
+		{
+			add
+			{
+				//events are not supported. commands should be used.
+			}
+			remove
+			{
+				//events are not supported. commands should be used.
+			}
+		}
+
+		event EventHandler<StringEventArgs> ITextEditor.Pasted
+		{
+			add
+			{
+				//events are not supported. commands should be used.
+			}
+			remove
+			{
+				//events are not supported. commands should be used.
+			}
+		}
+
 		public string CurrentWord
 		{
 			get
@@ -1020,16 +1069,16 @@ namespace Devart.CodeCompare.Vs
 			}
 		}
 
-		private EventHandler _scrollChangedHandler;
-		public event EventHandler ScrollChanged
+		private ScrollChangesEventHandler _scrollChangedHandler;
+		public event ScrollChangesEventHandler ScrollChanged
 		{
 			add 
 			{
-				_scrollChangedHandler = (EventHandler)Delegate.Combine(_scrollChangedHandler, value);
+				_scrollChangedHandler = (ScrollChangesEventHandler)Delegate.Combine(_scrollChangedHandler, value);
 			}
 			remove
 			{
-				_scrollChangedHandler = (EventHandler)Delegate.Remove(_scrollChangedHandler, value);
+				_scrollChangedHandler = (ScrollChangesEventHandler)Delegate.Remove(_scrollChangedHandler, value);
 			}
 		}
 
@@ -1240,6 +1289,14 @@ namespace Devart.CodeCompare.Vs
 			set
 			{
 				ReplaceText(new System.Drawing.Point(0, 0), new System.Drawing.Point(GetLineLength(LinesCount - 1), LinesCount), value);
+			}
+		}
+
+		public ITextMarkerCollection Markers
+		{
+			get
+			{
+				return null;
 			}
 		}
 
@@ -1522,6 +1579,47 @@ namespace Devart.CodeCompare.Vs
 		{
 			Selection = new System.Drawing.Rectangle(0, startLine, 0, lineCount);
 		}
+
+		private List<BlockScope> _hiddenRanges = new List<BlockScope>();
+		private readonly List<IVsHiddenRegion> _hiddenRegions = new List<IVsHiddenRegion>();
+
+		/// <summary>
+		/// Each range is a collapsed region of the buffer's hidden text session, shown as one line
+		/// as in the app's pane; setting removes the regions added before.
+		/// </summary>
+		public IList<BlockScope> HiddenRanges
+		{
+			get { return _hiddenRanges; }
+			set
+			{
+				foreach (IVsHiddenRegion region in _hiddenRegions)
+					region.Invalidate((uint)CHANGE_HIDDEN_REGION_FLAGS.chrNonUndoable);
+				_hiddenRegions.Clear();
+				_hiddenRanges = new List<BlockScope>(value);
+				if (_hiddenRanges.Count == 0)
+					return;
+				IVsHiddenTextManager manager = _serviceProvider.GetService(typeof(SVsTextManager)) as IVsHiddenTextManager;
+				IVsHiddenTextSession session;
+				if (manager.GetHiddenTextSession(_vsTextLines, out session) != VSConstants.S_OK || session == null)
+					ErrorHandler.ThrowOnFailure(manager.CreateHiddenTextSession(0, _vsTextLines, null, out session));
+				NewHiddenRegion[] regions = new NewHiddenRegion[_hiddenRanges.Count];
+				for (int i = 0; i < regions.Length; i++)
+				{
+					regions[i].iType = (int)HIDDEN_REGION_TYPE.hrtCollapsible;
+					regions[i].dwBehavior = (uint)HIDDEN_REGION_BEHAVIOR.hrbEditorControlled;
+					regions[i].tsHiddenText.iStartLine = _hiddenRanges[i].StartLine;
+					regions[i].tsHiddenText.iEndLine = _hiddenRanges[i].EndLine - 1;
+					regions[i].tsHiddenText.iEndIndex = GetLineLength(_hiddenRanges[i].EndLine - 1);
+					regions[i].pszBanner = "... " + _hiddenRanges[i].LineCount + " ...";
+				}
+				IVsEnumHiddenRegions[] added = new IVsEnumHiddenRegions[1];
+				ErrorHandler.ThrowOnFailure(session.AddHiddenRegions((uint)CHANGE_HIDDEN_REGION_FLAGS.chrNonUndoable, regions.Length, regions, added));
+				IVsHiddenRegion[] next = new IVsHiddenRegion[1];
+				uint fetched;
+				while (added[0].Next(1, next, out fetched) == VSConstants.S_OK && fetched == 1)
+					_hiddenRegions.Add(next[0]);
+			}
+		}
 		
 		#endregion ITextEditor interface implementation
 
@@ -1572,7 +1670,7 @@ namespace Devart.CodeCompare.Vs
 		}
 		#endregion IDispose implementation
 
-		#region Properties
+		#region IPropertyProvider implementation
 		public bool IsPropertySupported(string propertyName)
 		{
 			return propertyName == ResourceStrings.ResolveString(-971273791)
@@ -1611,7 +1709,7 @@ namespace Devart.CodeCompare.Vs
 			if (propertyName == ResourceStrings.ResolveString(-971270588))
 				return true;
 			if (propertyName == ResourceStrings.ResolveString(-971270539))
-				return new Font(ResourceStrings.ResolveString(-971270498), 10f);
+				return FontHelper.CreateFont(ResourceStrings.ResolveString(-971270498), 10f);
 			if (propertyName == ResourceStrings.ResolveString(-971270534))
 				return CornerPanel;
 			if (propertyName == ResourceStrings.ResolveString(-971270552))
@@ -1638,8 +1736,9 @@ namespace Devart.CodeCompare.Vs
 				|| propertyName == ResourceStrings.ResolveString(-971273847)
 				|| propertyName == ResourceStrings.ResolveString(-971270588)
 				|| propertyName == ResourceStrings.ResolveString(-971270317)
-				|| propertyName == ResourceStrings.ResolveString(-971270325)
-				|| propertyName == FileEditorProperty.IsAbleToChangeSection)
+				|| propertyName == ResourceStrings.ResolveString(-971270325))
+				return;
+			if (propertyName == FileEditorProperty.IsAbleToChangeSection)
 				return;
 			if (propertyName == ResourceStrings.ResolveString(-971273820))
 			{
@@ -1656,7 +1755,7 @@ namespace Devart.CodeCompare.Vs
 		}
 		#endregion IPropertyProvider implementation
 
-		#region Collapsing
+		#region ICollapsableEditor implementation
 
 		private EventHandler _beforeCollapseChangedHandler;
 		public event EventHandler BeforeCollapseChanged
@@ -1726,14 +1825,14 @@ namespace Devart.CodeCompare.Vs
 		/// </summary>
 		public void OnChangeLineText(TextLineChange[] pTextLineChange, int fLast)
 		{
-			SpanTracker spanTracker = GetSpanTracker() as SpanTracker;
+			ISpanTracker spanTracker = GetSpanTracker();
 			
 			try
 			{
 				for (int i = 0; i < pTextLineChange.Length; i++)
 				{
 					TextLineChange change = pTextLineChange[i];
-					_OnTextChanged(new TextChangedEventArgs());
+					_OnTextChanged(new TextChangedEventArgs(change.iStartLine, change.iStartIndex, change.iOldEndLine, change.iOldEndIndex, change.iNewEndLine, change.iNewEndIndex));
 					int deltaLine = change.iNewEndLine - change.iOldEndLine;
 					if (deltaLine != 0 && spanTracker != null)
 					{
@@ -1742,13 +1841,13 @@ namespace Devart.CodeCompare.Vs
 						int indexChange = change.iNewEndIndex - change.iOldEndIndex;
 						// Spans start one line later when exactly one holds: the change starts
 						// mid-line, or its end column changed. For example, start (10,5), old end
-						// (10,5), new end (11,5) gives Shift(11, 0, 1).
+						// (10,5), new end (11,5) gives UpdateSpans(11, 11, 1).
 						if ((change.iStartIndex != 0) != (indexChange != 0))
 						{
 							startLine++;
 							endLine++;
 						}
-						spanTracker.Shift(startLine, endLine - startLine, endLine - startLine + deltaLine);
+						spanTracker.UpdateSpans(startLine, endLine, deltaLine);
 					}
 				}
 			}
@@ -1773,7 +1872,8 @@ namespace Devart.CodeCompare.Vs
 			{
 				if (_scrollChangedHandler != null)
 				{
-					_scrollChangedHandler(this, EventArgs.Empty);
+					// iBar 1 is SB_VERT, so the handler receives true for vertical scrolling.
+					_scrollChangedHandler(this, (iBar == 1));
 				}
 			}
 			catch (Exception ex)
@@ -1951,7 +2051,7 @@ namespace Devart.CodeCompare.Vs
 			throw new NotSupportedException();
 		}
 
-		public Devart.Shell.Controls.IHelpContext HelpContext
+		public IHelpContext HelpContext
 		{
 			get { throw new NotSupportedException(); }
 		}
@@ -2038,7 +2138,6 @@ namespace Devart.CodeCompare.Vs
 		{
 			private const uint SaveItemAsCmdId = 226;
 			private const uint SaveItemCmdId = 331;
-			private static readonly Guid EditorFactoryGuid = new Guid("0f43f2db-3cfe-4679-a607-2ae00d842ae3");
 
 			private readonly VsEditorAdapter _editor;
 
@@ -2071,9 +2170,9 @@ namespace Devart.CodeCompare.Vs
 						typeof(MergeReplaceToLeftAction)},
 					{new VsCommandKey(VSConstants.VSStd2K, 107),
 						typeof(MergeReplaceToRightAction)},
-					{new VsCommandKey(EditorFactoryGuid, 258),
+					{new VsCommandKey(CommandGuids.EditorFactoryGuid, 258),
 						typeof(NavigateToPreviousAction)},
-					{new VsCommandKey(EditorFactoryGuid, 259),
+					{new VsCommandKey(CommandGuids.EditorFactoryGuid, 259),
 						typeof(NavigateToNextAction)},
 				};
 			}
@@ -2106,7 +2205,7 @@ namespace Devart.CodeCompare.Vs
 			/// </summary>
 			private bool IsCustomCaretMove(ref Guid guid, uint commandId)
 			{
-				if (guid != EditorFactoryGuid)
+				if (guid != CommandGuids.EditorFactoryGuid)
 					return false;
 
 				switch (commandId)
@@ -2176,7 +2275,7 @@ namespace Devart.CodeCompare.Vs
 				{
 					result = (_editor.ServiceProvider.GetService(typeof(VsCommandService)) as VsCommandService).QueryStatus(
 						_editor.ServiceProvider.GetService(typeof(IActionService)) as IActionService, ref guid, neededCmds, commands, pCmdText);
-					// When the dispatcher did not handle a single Save or Save-As query, the next
+					// When the command service did not handle a single Save or Save-As query, the next
 					// target's answer is overridden. Save is always enabled. Save-As is enabled
 					// only with a persist hierarchy item, which Save(true) requires.
 					if (result != 0 && guid == VsMenus.guidStandardCommandSet97 && neededCmds == 1)
@@ -2246,7 +2345,7 @@ namespace Devart.CodeCompare.Vs
 					))
 				{
 					IActionService actionService = _editor._serviceProvider.GetService(typeof(IActionService)) as IActionService;
-					actionService.GetAction(command).Execute();
+					actionService.ExecuteAction(command);
 					return true;
 				}
 
@@ -2279,7 +2378,7 @@ namespace Devart.CodeCompare.Vs
 						if (sel.IsEmpty)
 						{
 							IActionService actionService = _editor._serviceProvider.GetService(typeof (IActionService)) as IActionService;
-							actionService.ExecuteAction<ActivateNextAction>();
+							actionService.ExecuteAction(typeof (ActivateNextAction));
 							return true;
 						}
 						// Tab with a selection is run by the editor on a collapsed selection,
@@ -2294,7 +2393,7 @@ namespace Devart.CodeCompare.Vs
 						if (sel.IsEmpty)
 						{
 							IActionService actionService = _editor._serviceProvider.GetService(typeof (IActionService)) as IActionService;
-							actionService.ExecuteAction<ActivatePreviousAction>();
+							actionService.ExecuteAction(typeof (ActivatePreviousAction));
 							return true;
 						}
 						return false;
