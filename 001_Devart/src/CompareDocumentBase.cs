@@ -137,7 +137,7 @@ internal abstract class CompareDocumentBase : Document, ICommandTarget, IStatusB
 		get
 		{
 			IDocument activeDocument = ServiceManager.Documents.ActiveDocument;
-			if (activeDocument != this && activeDocument.Window is ICommandTarget)
+			if (activeDocument != this && activeDocument != null && activeDocument.Window is ICommandTarget && activeDocument.Window.ActiveView.Control is ICommandTarget)
 			{
 				return ((ICommandTarget)activeDocument.Window.ActiveView.Control).ShortcutContext;
 			}
@@ -200,7 +200,7 @@ internal abstract class CompareDocumentBase : Document, ICommandTarget, IStatusB
 	public CommandStatus InvokeCommand(ICommand command, object arg)
 	{
 		IDocument activeDocument = ServiceManager.Documents.ActiveDocument;
-		if (activeDocument != this && activeDocument.Window is ICommandTarget && ((ICommandTarget)activeDocument.Window).InvokeCommand(command, arg) == CommandStatus.Handled)
+		if (activeDocument != this && activeDocument != null && activeDocument.Window is ICommandTarget && ((ICommandTarget)activeDocument.Window).InvokeCommand(command, arg) == CommandStatus.Handled)
 		{
 			return CommandStatus.Handled;
 		}
