@@ -14,7 +14,7 @@ namespace Devart.CodeCompare.Studio
 		public override string Language
 		{
 			// Language key used by the base action for this entry.
-			get { return ".BIN"; }
+			get { return ".SQL"; }
 		}
 	}
 }
