@@ -383,7 +383,9 @@ sealed class FileCompareDocument : CompareDocumentBase, IFileCompareDocument, IT
   private void OnDocumentClosing(IDocument sender, ref bool cancel)
   {
     // Cancels the close once after a failed save, then resets so the next close proceeds.
-    cancel = _mergeProcessing;
+    if (sender != this)
+      return;
+    cancel = cancel || _mergeProcessing;
     _mergeProcessing = false;
   }
   #endregion
