@@ -120,7 +120,7 @@ namespace Devart.CodeCompare
             }
             else
             {
-              if (dlgRes == DialogResult.Yes)
+              if (dlgRes == DialogResult.OK)
               {
                 fLeaveFilesAsTheyAre = closeDocumentsInvoker();
                 fClose = true;
