@@ -338,6 +338,8 @@ namespace Devart.CodeCompare
         {
             this.text = String.Empty;
             this.executablePath = String.Empty;
+            this.argument = null;
+            this.outputRedirect = null;
             this.arguments.Clear();
             this.options.Clear();
         }
