@@ -295,7 +295,7 @@ namespace CodeCompareCmd
 
 			if (commandResult == IpcResult.Timeout)
 			{
-				ProcessHelper.ShowTimeoutError(parentHandler.ListenerType, BlockedCaller);
+				ProcessHelper.ShowTimeoutError(parentHandler != null ? parentHandler.ListenerType : default(ListenerType), BlockedCaller);
 				return 2;
 			}
 
