@@ -165,10 +165,13 @@ namespace CodeCompareCmd
         }
         finally
         {
-          // Always released, even on failure, so another command-line process waiting in DoSearch
-          // is not blocked forever. This pairs with the release skipped in DoSearch after a
+          // Released after a launch, even on failure, so another command-line process waiting in
+          // DoSearch is not blocked forever. This pairs with the release skipped in DoSearch after a
           // launch.
-          m_waitForDistributingEvent.Release();
+          if (FoundProcessJustCreated)
+          {
+            m_waitForDistributingEvent.Release();
+          }
         }
       }
     }
@@ -247,9 +250,9 @@ namespace CodeCompareCmd
       try
       {
         // wait a bit to allow running processes search another cmd process if exists
-        if (!m_waitForDistributingEvent.WaitOne())
+        if (m_waitForDistributingEvent.WaitOne())
         {
-          // no response received from other processes and they most likely don't have windows to be used.
+          // any other process has finished launching by now, so its window can be found.
           // if other process exist it will complete search while we are trying to reach this point, so
           // locking main mutex is guaranteed to hang until other process will get results.
 
@@ -376,12 +379,12 @@ namespace CodeCompareCmd
                   {
                     if (bestHandler.ListenerType != ListenerType.Standalone)
                     {
-                      bestHandler = FindVsOrStandalone(listeners);
+                      bestHandler = bestHandlers.FindLast(h => h.ListenerType == ListenerType.Standalone);
                     }
 
                     // Under AlwaysUseStandalone an IDE-only result gives null, so CreateProcess
                     // launches the standalone app.
-                    if (bestHandler.ListenerType == ListenerType.VisualStudio)
+                    if (bestHandler != null && bestHandler.ListenerType == ListenerType.VisualStudio)
                     {
                       // assume Standalone will be launched later.
                       bestHandler = null;
