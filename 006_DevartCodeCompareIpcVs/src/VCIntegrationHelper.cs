@@ -68,13 +68,13 @@ namespace Devart.CodeCompare.Ipc.Vs
       {
         // Entries are written only when the package path does not already contain the expected
         // folder file, so repeated checks do not rewrite them.
-        if (!CheckSettings(registryPath, Path.Combine(vsOptFolder, "settings.ini")))
+        if (!CheckSettings(registryPath, Path.Combine(vsOptFolder, "CCIpcPlugin.dll")))
         {
           UninstallSettings(vsOptFolder, registryPath);
           return;
         }
       }
-      else if (CheckSettings(registryPath, @"settings.ini"))
+      else if (CheckSettings(registryPath, @"CCIpcPlugin.dll"))
       {
         UnregisterSettings(registryPath);
       }
@@ -82,11 +82,11 @@ namespace Devart.CodeCompare.Ipc.Vs
 
     private static void UninstallSettings(string vsoptFold, string vsRegKey)
     {
-      string rKey = $@"{vsRegKey}\Configuration";
+      string rKey = $@"HKEY_CURRENT_USER\{vsRegKey}\Configuration";
       Registry.SetValue(rKey, @"InprocServer32", Path.Combine(vsoptFold, "settings.ini"));
       Registry.SetValue(rKey, @"DisplayName", @"Code Compare");
 
-      string rKey2 = $@"{vsRegKey}\Packages\{{7C2F9D52-070C-4B70-BE5F-AC7C459D512B}}";
+      string rKey2 = $@"HKEY_CURRENT_USER\{vsRegKey}\Packages\{{7C2F9D52-070C-4B70-BE5F-AC7C459D512B}}";
       Registry.SetValue(rKey2, @"InprocServer32", Path.Combine(vsoptFold, "CCIpcPlugin.dll"));
       Registry.SetValue(rKey2, @"DisplayName", @"Devart Code Compare IPC plugin for Visual Studio");
     }
@@ -94,7 +94,7 @@ namespace Devart.CodeCompare.Ipc.Vs
     private static bool CheckSettings(string vsRegKey, string vsoptFold)
     {
       // A missing key or value yields null, which counts as not registered.
-      string settings = Registry.GetValue(Path.Combine($@"{vsRegKey}\Packages\{{7C2F9D52-070C-4B70-BE5F-AC7C459D512B}}", @""), @"InprocServer32", null) as string;
+      string settings = Registry.GetValue(Path.Combine($@"HKEY_CURRENT_USER\{vsRegKey}\Packages\{{7C2F9D52-070C-4B70-BE5F-AC7C459D512B}}", @""), @"InprocServer32", null) as string;
       return !string.IsNullOrEmpty(settings) && !(settings.IndexOf(vsoptFold, StringComparison.InvariantCultureIgnoreCase) < 0);
     }
 
@@ -147,9 +147,9 @@ namespace Devart.CodeCompare.Ipc.Vs
 
     private static void InstallCustomTool(string vsoptFold, string rKey)
     {
-      // Path.Combine returns the second argument unchanged when it is rooted, but a relative rKey
-      // that already starts with the VisualStudio path gets that prefix a second time.
-      rKey = Path.Combine(@"Software\Microsoft\VisualStudio\", rKey);
+      // Registry.SetValue needs a full key name, so the current user hive root is prefixed to the
+      // relative rKey, which already starts with the VisualStudio path.
+      rKey = Path.Combine(@"HKEY_CURRENT_USER\", rKey);
       string key = $@"file:///{Path.Combine(vsoptFold, "settings.ini")}";
       Registry.SetValue(rKey, @"CodeBase", key);
       string value = $@"{Path.Combine(vsoptFold, "CCIpcPlugin.dll")}";
