@@ -551,7 +551,7 @@ namespace Devart.CodeCompare.Vs
 			{
 				return -2147221248;
 			}
-			VsEditorAdapter vsEditorAdapter = compareControl.ActiveUnit.Editor as VsEditorAdapter;
+			VsEditorAdapter vsEditorAdapter = compareControl.ActiveUnit != null ? compareControl.ActiveUnit.Editor as VsEditorAdapter : null;
 			if (vsEditorAdapter != null && vsEditorAdapter.DocFrame != null && vsEditorAdapter.TryExecuteShortcut(commandGroup, commandId))
 			{
 				return 0;
