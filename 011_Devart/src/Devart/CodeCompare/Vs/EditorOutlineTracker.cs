@@ -142,16 +142,10 @@ namespace Devart.CodeCompare.Vs {
 
 			var hiddenTextManager = vsEditor.ServiceProvider.GetService(typeof(SVsTextManager)) as IVsHiddenTextManager;
 			if(hiddenTextManager != null) {
-				try {
-					IVsTextLines aDocData = vsEditor.DocData;
-					IVsHiddenTextSession aVsHiddenTextSession = null;
-					if(hiddenTextManager.GetHiddenTextSession(aDocData, out aVsHiddenTextSession) == VSConstants.S_OK && aVsHiddenTextSession != null) {
-						result = new HiddenRegionProvider(aDocData, aVsHiddenTextSession);
-					}
-				}
-				finally {
-					if(Marshal.IsComObject(hiddenTextManager))
-						Marshal.ReleaseComObject(hiddenTextManager);
+				IVsTextLines aDocData = vsEditor.DocData;
+				IVsHiddenTextSession aVsHiddenTextSession = null;
+				if(hiddenTextManager.GetHiddenTextSession(aDocData, out aVsHiddenTextSession) == VSConstants.S_OK && aVsHiddenTextSession != null) {
+					result = new HiddenRegionProvider(aDocData, aVsHiddenTextSession);
 				}
 			}
 			return result;
