@@ -149,7 +149,7 @@ namespace Devart.CodeCompare.Vs
       colors.Add(ColorIndex.ToggleButtonBackgroundColor, ColorTranslator.FromWin32((int)systemColor));
 
       colors.Add(ColorIndex.BackgroundColor, this.GetDocumentBackgroundColor());
-      colors.Add(ColorIndex.DefaultTextForegroundColor, base.GetColor(ColorIndex.BackgroundButtonMouseOverColor));
+      colors.Add(ColorIndex.DefaultTextForegroundColor, uiShell5 == null ? System.Drawing.SystemColors.WindowText : GetSystemColor(uiShell5, TextEditorColorGuids.TextEditorCategory, "Plain Text"));
 
       if (uiShell5 == null)
       {
