@@ -1225,7 +1225,11 @@ namespace Devart.CodeCompare.Vs
 			set
 			{
 				if (DocData != null)
-					DocData.SetStateFlags(ReadOnlyStateFlag);
+				{
+					uint flags;
+					DocData.GetStateFlags(out flags);
+					DocData.SetStateFlags(value ? (flags | ReadOnlyStateFlag) : (flags & ~ReadOnlyStateFlag));
+				}
 			}
 		}
 
