@@ -90,9 +90,9 @@ namespace Devart.CodeCompare.Vs
 
 								_cachedByGuidLanguages.Add(languageGuid, parser);
 							}
-						}
 
-						return item.Value;
+							return _cachedByGuidLanguages[languageGuid];
+						}
 					}
 				}
 			}
