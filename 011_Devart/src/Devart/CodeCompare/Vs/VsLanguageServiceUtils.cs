@@ -606,10 +606,9 @@ namespace Devart.CodeCompare.Vs
                                         if (!suppotedFactoryFound)
                                         {
                                             // Runs during Initialize, so supportedExtensions must
-                                            // already be filled. The dotted key matches only
-                                            // supportedExtensions entries that carry a leading
-                                            // period.
-                                            suppotedFactoryFound = IsDefaultEditorSupported(normalizedKey);
+                                            // already be filled. Its entries carry no leading
+                                            // period, so the value name is checked without one.
+                                            suppotedFactoryFound = IsDefaultEditorSupported(valueName.ToLowerInvariant());
                                         }
 
                                         var editorFactoryInfo = new EditorInfo();
@@ -717,11 +716,11 @@ namespace Devart.CodeCompare.Vs
                                 {
                                     foreach (string instext in languageServices.Split(';'))
                                     {
-                                        // Entries are trimmed, lower-cased and prefixed with ".".
+                                        // Entries are trimmed, lower-cased and stripped of a leading ".".
                                         // Extensions already registered keep their own language
                                         // service.
-                                        string normalizedExt = "." + instext.Trim().ToLowerInvariant();
-                                        if (instext != "config" && !registeredLanguageServiceExtensions.ContainsKey(normalizedExt))
+                                        string normalizedExt = instext.Trim().TrimStart('.').ToLowerInvariant();
+                                        if (normalizedExt.Length != 0 && normalizedExt != "config" && !registeredLanguageServiceExtensions.ContainsKey(normalizedExt))
                                         {
                                             registeredLanguageServiceExtensions[normalizedExt] = xmlLanguageGuid;
                                         }
@@ -749,7 +748,7 @@ namespace Devart.CodeCompare.Vs
         static readonly Dictionary<string, string> languageServiceExtensions = new Dictionary<string, string>();
 
         /// <summary>
-        /// Keys are the lower-cased registry extension names, the dotted entries from Services, and
+        /// Keys are the lower-cased registry extension names, the undotted entries from Services, and
         /// "config".
         /// </summary>
         static readonly Dictionary<string, Guid> registeredLanguageServiceExtensions = new Dictionary<string, Guid>();
