@@ -156,7 +156,7 @@ namespace Devart.CodeCompare.Vs
         var removedSubKeys = toggledSave.Where(e => e.Value < 0 && saveSubKeys.TryGetValue(e.Key, out savedValues) && savedValues >= 0);
         DeleteValueFromSaveSubKeys(@"TextEditor", "Value", removedSubKeys.Select(e => e.Key));
 
-        DeleteSaveSubkeys(@"TextEditor", saveSubKeys.Except(toggledSave).Select(e => e.Key));
+        DeleteSaveSubkeys(@"TextEditor", saveSubKeys.Select(e => e.Key).Except(toggledSave.Select(e => e.Key)));
       }
     }
 
