@@ -86,10 +86,10 @@ namespace Devart.CodeCompare.Vs
               String fileName = values[i].Split('\0')[0];
               try
               {
-                // First throws when no project matches, and the empty catch then skips just this
-                // pair.
-                Project project = ((_Solution) VsUtils.DTE.Solution).Projects.OfType<Project>().First(
-                  (e) => e.UniqueName == uniqueName);
+                // Projects inside solution folders are searched as well; when no project matches,
+                // just this pair is skipped.
+                Project project = ((_Solution) VsUtils.DTE.Solution).Projects.OfType<Project>().Select(
+                  (e) => FindProject(e, uniqueName)).FirstOrDefault((e) => e != null);
 
                 if (project == null)
                   continue;
@@ -147,6 +147,28 @@ namespace Devart.CodeCompare.Vs
         }
         // The base checks run only after every file has passed.
         return base.ValidateFileList(fileList);
+      }
+
+      private Project FindProject(Project project, String uniqueName)
+      {
+        if (project == null)
+          return null;
+        if (project.UniqueName == uniqueName)
+          return project;
+        if (project.ProjectItems != null)
+        {
+          foreach (Object item in project.ProjectItems)
+          {
+            ProjectItem projectItem = item as ProjectItem;
+            if (projectItem != null)
+            {
+              Project result = FindProject(projectItem.SubProject, uniqueName);
+              if (result != null)
+                return result;
+            }
+          }
+        }
+        return null;
       }
 
       private ProjectItem GetProjectItem(ProjectItems items, String name)
