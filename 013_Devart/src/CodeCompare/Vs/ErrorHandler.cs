@@ -453,7 +453,7 @@ namespace Devart.CodeCompare.Vs
       foreach (var assembly in assemblies)
       {
         var assemblyName = assembly.GetName();
-        text.AppendFormat("{0} {1} {2} {3}", assemblyName.FullName, assemblyName.Version, assemblyName.CodeBase.Replace(@"file:///", string.Empty), Environment.NewLine);
+        text.AppendFormat("{0} {1} {2} {3}", assemblyName.FullName, assemblyName.Version, (assemblyName.CodeBase ?? string.Empty).Replace(@"file:///", string.Empty), Environment.NewLine);
       }
     }
 
