@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Devart.Common;
 using Devart.Common.IoC;
@@ -38,7 +39,14 @@ namespace Devart.CodeCompare.Vs
         /// an animation started here is showing.
         /// </summary>
         static object compareAnimationHandle;
+        // The bitmap behind compareAnimationHandle, deleted when the animation stops (the status
+        // bar may hand the variant back under another type).
+        static IntPtr compareAnimationBitmap;
         IVsStatusbar statusBar;
+
+        [DllImport("gdi32.dll")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool DeleteObject(IntPtr hObject);
 
         IVsShell vsShell;
         uint pdwCookie;
@@ -275,7 +283,8 @@ namespace Devart.CodeCompare.Vs
                 {
                     // A new HBITMAP is created on every start and passed to the status bar by
                     // reference.
-                    compareAnimationHandle = compareAnimation.GetHbitmap();
+                    compareAnimationBitmap = compareAnimation.GetHbitmap();
+                    compareAnimationHandle = compareAnimationBitmap;
                     statusBar.Animation(1, ref compareAnimationHandle);
                 }
                 else
@@ -283,6 +292,7 @@ namespace Devart.CodeCompare.Vs
                     // Stop is passed the same handle that started the animation, before the field
                     // is cleared.
                     statusBar.Animation(0, ref compareAnimationHandle);
+                    DeleteObject(compareAnimationBitmap);
                     compareAnimationHandle = null;
                 }
             }
