@@ -622,7 +622,7 @@ namespace Devart.CodeCompare.Vs {
 
             // A failed or refused Save As returns null, which makes the caller reopen the
             // documents it already closed.
-            if (docItem.SaveItem(VSSAVEFLAGS.VSSAVE_SaveAs, string.Empty, (uint)iItemid, pITextBuuferUnknown, out pfCanceled) != VSConstants.S_OK)
+            if (docItem.SaveItem(VSSAVEFLAGS.VSSAVE_SaveAs, string.Empty, (uint)iItemid, pITextBuuferUnknown, out pfCanceled) != VSConstants.S_OK || pfCanceled != 0)
               return null;
 
             file.File = GetDocumentMoniker(docFrame);
