@@ -246,11 +246,19 @@ namespace Devart.CodeCompare.Vs
       int docItemId = VsDocumentUtils.GetDocumentItemID(docFrame, true);
       IntPtr docDataPtr = Marshal.GetIUnknownForObject(DocData);
       int canceled;
+      int res;
       // A canceled Save As still returns S_OK, so the canceled flag is not considered and Saved
       // fires anyway.
-      int res = item.SaveItem(saveAs ?
-        VSSAVEFLAGS.VSSAVE_SaveAs :
-        VSSAVEFLAGS.VSSAVE_Save, "", (uint)docItemId, docDataPtr, out canceled);
+      try
+      {
+        res = item.SaveItem(saveAs ?
+          VSSAVEFLAGS.VSSAVE_SaveAs :
+          VSSAVEFLAGS.VSSAVE_Save, "", (uint)docItemId, docDataPtr, out canceled);
+      }
+      finally
+      {
+        Marshal.Release(docDataPtr);
+      }
 
       bool result = (res == VSConstants.S_OK);
       if (result && (Saved != null))
