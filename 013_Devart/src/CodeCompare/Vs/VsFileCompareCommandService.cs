@@ -121,9 +121,9 @@ namespace Devart.CodeCompare.Vs
                 {
                     VsChooseExtensionAction chooseExtensionAction = actionService.GetAction<VsChooseExtensionAction>();
                     System.OLE.Automation.VARIANT vaOut = (System.OLE.Automation.VARIANT)Marshal.PtrToStructure(pvaOut, typeof(System.OLE.Automation.VARIANT));
-                    // The list is written only when the incoming variant type is VT_ARRAY;
+                    // The list is written when the incoming variant type is VT_EMPTY or VT_ARRAY;
                     // otherwise S_OK is returned with pvaOut untouched.
-                    if (vaOut.vt == (ushort)VarEnum.VT_ARRAY)
+                    if (vaOut.vt == (ushort)VarEnum.VT_EMPTY || vaOut.vt == (ushort)VarEnum.VT_ARRAY)
                         Marshal.GetNativeVariantForObject(chooseExtensionAction.LanguageList, pvaOut);
                     return VSConstants.S_OK;
                 }
