@@ -547,9 +547,8 @@ namespace Devart.CodeCompare.Vs
 			if (_compareControl == null || _compareControl.IsDisposed)
 				return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_NOTSUPPORTED;
 
-			// ActiveUnit is dereferenced without a null check, so this expects a compared unit to
-			// exist once the control is built.
-			var editor = _compareControl.ActiveUnit.Editor as VsEditorAdapter;
+			// ActiveUnit may be null once the control is built; then no editor override is tried.
+			var editor = _compareControl.ActiveUnit != null ? _compareControl.ActiveUnit.Editor as VsEditorAdapter : null;
 			if (editor != null && editor.DocFrame != null && editor.ExecuteOverridenCommand(pguidCmdGroup, nCmdID))
 				return Microsoft.VisualStudio.VSConstants.S_OK;
 
@@ -568,7 +567,7 @@ namespace Devart.CodeCompare.Vs
 								frame.CloseFrame(CloseCommandOptions);
 							return VSConstants.S_OK;
 						}
-						if (_compareControl.ActiveUnit.Editor is ISavableEditor)
+						if (_compareControl.ActiveUnit != null && _compareControl.ActiveUnit.Editor is ISavableEditor)
 						{
 							((ISavableEditor)_compareControl.ActiveUnit.Editor).Save(nCmdID == 226);
 							return VSConstants.S_OK;
