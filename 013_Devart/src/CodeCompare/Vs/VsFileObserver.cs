@@ -20,12 +20,14 @@ namespace Devart.CodeCompare.Vs
 		private IVsRunningDocumentTable pRDT;
 		private uint observerCookie;
 		private Dictionary<FileCompareUnit, uint> observedUnitToDocId;
+		private Dictionary<FileCompareUnit, IVsHierarchy> observedUnitToHierarchy;
 		
 		public VsFileObserver(IServiceProvider serviceProvider)
 		{
 			try
 			{
 				observedUnitToDocId = new Dictionary<FileCompareUnit, uint>();
+				observedUnitToHierarchy = new Dictionary<FileCompareUnit, IVsHierarchy>();
 				
 				pRDT = serviceProvider.GetService(typeof(SVsRunningDocumentTable)) as IVsRunningDocumentTable;
 				
@@ -59,6 +61,7 @@ namespace Devart.CodeCompare.Vs
 					Marshal.Release(docData);
 				}
 			}
+			observedUnitToHierarchy[unit] = hierarchy;
 			return docId;
 		}
 
@@ -74,6 +77,7 @@ namespace Devart.CodeCompare.Vs
 		{
 			if (this.observedUnitToDocId.ContainsKey(unit))
 				this.observedUnitToDocId.Remove(unit);
+			this.observedUnitToHierarchy.Remove(unit);
 		}
 		#endregion
 
@@ -84,7 +88,7 @@ namespace Devart.CodeCompare.Vs
 		}
 
 		/// <summary>
-		/// Only a changed moniker is handled; units are matched by the old item id.
+		/// Only a changed moniker is handled; units are matched by the old hierarchy and item id.
 		/// </summary>
 		public int OnAfterAttributeChangeEx(uint docCookie, uint grfAttribs, IVsHierarchy pHierOld, uint itemidOld, string pszMkDocumentOld, IVsHierarchy pHierNew, uint itemidNew, string pszMkDocumentNew)
 		{
@@ -95,7 +99,9 @@ namespace Devart.CodeCompare.Vs
 				List<FileCompareUnit> units = new List<FileCompareUnit>();
 				foreach (KeyValuePair<FileCompareUnit, uint> pair in observedUnitToDocId)
 				{
-					if (pair.Value == itemidOld)
+					IVsHierarchy hierarchy;
+					observedUnitToHierarchy.TryGetValue(pair.Key, out hierarchy);
+					if (pair.Value == itemidOld && hierarchy == pHierOld)
 						units.Add(pair.Key);
 				}
 				// The three excluded values are the special hierarchy item ids (nil, root and
@@ -109,6 +115,8 @@ namespace Devart.CodeCompare.Vs
 					{
 						this.observedUnitToDocId.Remove(unit);
 						this.observedUnitToDocId.Add(unit, itemidNew);
+						if (pHierNew != null)
+							this.observedUnitToHierarchy[unit] = pHierNew;
 					}
 				}
 			}
@@ -147,6 +155,7 @@ namespace Devart.CodeCompare.Vs
 			try
 			{
 				observedUnitToDocId.Clear();
+				observedUnitToHierarchy.Clear();
 				if (observerCookie != 0)
 					ErrorHandler.ThrowOnFailure(pRDT.UnadviseRunningDocTableEvents(observerCookie));
 			}
