@@ -326,9 +326,11 @@ namespace Devart.CodeCompare.Vs
             });
 
           if(searchResult != null)
+          {
             compareControl.SearchHelper.GoTo(searchResult);
+            pResult = FindResultFound;
+          }
           
-          pResult = FindResultFound;
           return VSConstants.S_OK;
         }
       }
