@@ -157,7 +157,7 @@ namespace Devart.CodeCompare.Vs
             }
 
             // Removes language keys that were created only by setting the value through DTE.
-            RemoveRegistryTrees(@"Text Editor", wordWrapsNew.Except(wordWrapsOld).Select(a => a.Key));
+            RemoveRegistryTrees(@"Text Editor", wordWrapsNew.Select(a => a.Key).Except(wordWrapsOld.Select(a => a.Key)));
         }
 
         /// <summary>
