@@ -61,6 +61,7 @@ namespace Devart.Shell.TextCompare
             System.Windows.Media.Imaging.BitmapImage bitmapImage = new System.Windows.Media.Imaging.BitmapImage();
 
             bitmapImage.BeginInit();
+            bitmapImage.CacheOption = System.Windows.Media.Imaging.BitmapCacheOption.OnLoad;
             bitmapImage.StreamSource = strm;
             bitmapImage.SourceRect = new Int32Rect(i * 16, 0, 16, 16);
             bitmapImage.EndInit();
