@@ -157,6 +157,7 @@ public class PipeClient<TCommand, TResult>
     int fOffset, fCount, fTimeout;
     private Thread fThread;
     private bool fReadResult = false;
+    private int fBytesRead;
     private EventWaitHandle fWaitHandle;
     private object fSyncKey = new object();
 
@@ -186,7 +187,14 @@ public class PipeClient<TCommand, TResult>
     /// it from setting a disposed event.
     /// </summary>
     private void ReadComplete(IAsyncResult result) {
+      var bytesRead = 0;
+      try {
+        bytesRead = fPipeClient.EndRead(result);
+      } catch {
+      }
+
       lock (fSyncKey) {
+        fBytesRead = bytesRead;
         if (fWaitHandle != null)
           fWaitHandle.Set();
       }
@@ -197,6 +205,9 @@ public class PipeClient<TCommand, TResult>
       try {
         fPipeClient.BeginRead(fBuffer, fOffset, fCount, ReadComplete, null);
         fReadResult = fWaitHandle.WaitOne(fTimeout, false);
+        lock (fSyncKey) {
+          fReadResult = fReadResult && (fBytesRead == fCount);
+        }
       } catch {
       }
 
