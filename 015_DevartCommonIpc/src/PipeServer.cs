@@ -44,14 +44,17 @@ public class PipeServer<TCommand, TResult>
   }
 
   public void PipeWorker() {
-    // The ++ and -- on a volatile field are not atomic, so the count is only approximate across
-    // threads.
-    ++fActiveServersCount;
+    // The count is updated with interlocked operations so concurrent workers keep it exact.
+    Interlocked.Increment(ref fActiveServersCount);
     try {
       var pipeSecurity = new PipeSecurity();
-      // Users may read and write data and create new pipe instances. The creator owner and
+      // Users may read and write data. The current user, the creator owner and
       // LocalSystem get full control. A rule that fails to build is skipped.
-      AddPipeAccessRule(pipeSecurity, WellKnownSidType.BuiltinUsersSid, PipeAccessRights.ReadData | PipeAccessRights.WriteData | PipeAccessRights.ReadAttributes | PipeAccessRights.WriteAttributes | PipeAccessRights.ReadExtendedAttributes | PipeAccessRights.WriteExtendedAttributes | PipeAccessRights.CreateNewInstance | PipeAccessRights.ReadPermissions);
+      AddPipeAccessRule(pipeSecurity, WellKnownSidType.BuiltinUsersSid, PipeAccessRights.ReadData | PipeAccessRights.WriteData | PipeAccessRights.ReadAttributes | PipeAccessRights.WriteAttributes | PipeAccessRights.ReadExtendedAttributes | PipeAccessRights.WriteExtendedAttributes | PipeAccessRights.ReadPermissions);
+      try {
+        pipeSecurity.AddAccessRule(new PipeAccessRule(WindowsIdentity.GetCurrent().User, PipeAccessRights.FullControl, System.Security.AccessControl.AccessControlType.Allow));
+      } catch {
+      }
       AddPipeAccessRule(pipeSecurity, WellKnownSidType.CreatorOwnerSid, PipeAccessRights.FullControl);
       AddPipeAccessRule(pipeSecurity, WellKnownSidType.LocalSystemSid, PipeAccessRights.FullControl);
 
@@ -84,7 +87,7 @@ public class PipeServer<TCommand, TResult>
 
             // Stops counting this worker as waiting before AddServerThread runs, so a new waiter
             // thread is started.
-            --fActiveServersCount;
+            Interlocked.Decrement(ref fActiveServersCount);
             try {
               log = false;
               AddServerThread();
@@ -118,14 +121,14 @@ public class PipeServer<TCommand, TResult>
               if (!isPingCommand)
                 Tracer.WriteInfo("Command processed. Result=" + result.ToString());
             } finally {
-              ++fActiveServersCount;
+              Interlocked.Increment(ref fActiveServersCount);
             }
           }
         } catch {
         }
       }
     } finally {
-      --fActiveServersCount;
+      Interlocked.Decrement(ref fActiveServersCount);
     }
   }
 
