@@ -169,6 +169,13 @@ internal sealed class CSharpCtagsExecutor : CtagsExecutor
 					if (literals[literals.Count - 1] == t && prev != '\\')
 					{
 						literals.RemoveAt(literals.Count - 1);
+					}
+					else if (t == '\\' && prev == '\\')
+					{
+						// An escaped backslash does not escape the character after it.
+						sb.Append(t);
+						prev = '\0';
+						continue;
 					}//if
 				}
 				else if (inMultiLineComment)
@@ -222,7 +229,7 @@ internal sealed class CSharpCtagsExecutor : CtagsExecutor
 					}
 				}//else
 
-				if (literals.Count <= 0)
+				if (literals.Count <= 0 && !inMultiLineComment)
 				{
 					if (t == ')')
 					{
