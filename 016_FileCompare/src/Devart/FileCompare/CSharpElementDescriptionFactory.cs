@@ -222,8 +222,9 @@ namespace Devart.FileCompare
         }
 
         /// <summary>
-        /// Explicit modifiers win. Without one, members of an interface are public and every other
-        /// node with a parent is private; a node with no parent gets None. "protected internal" is
+        /// Explicit modifiers win. Without one, members of an interface are public, types declared
+        /// directly in a namespace or file are internal, and every other node with a parent is
+        /// private; a node with no parent gets None. "protected internal" is
         /// matched through the internal check, so that pair must be tested before plain protected.
         /// </summary>
         private AccessType GetAccessType(SyntaxTokenList modifiers, SyntaxNode parent)
@@ -244,6 +245,8 @@ namespace Devart.FileCompare
             {
                 if (parent is InterfaceDeclarationSyntax)
                     return AccessType.Public;
+                if (parent is NamespaceDeclarationSyntax || parent is CompilationUnitSyntax)
+                    return AccessType.Internal;
                 return AccessType.Private;
             }
             return AccessType.None;
