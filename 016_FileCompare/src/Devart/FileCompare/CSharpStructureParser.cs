@@ -8,10 +8,10 @@ namespace Devart.FileCompare
 	internal sealed class CSharpStructureParser : RoslynStructureParser
 	{
 		/// <summary>
-		/// One shared compiled regex, built from the base class pattern, is used to collect the
+		/// One shared compiled regex, matching "#define" directives, is used to collect the
 		/// symbols that the file defines for itself.
 		/// </summary>
-		static private Regex defineRegex = new Regex(RoslynStructureParser.DefaultLabel, RegexOptions.Multiline | RegexOptions.Compiled | RegexOptions.IgnorePatternWhitespace);
+		static private Regex defineRegex = new Regex(@"^\s*\#\s*define\s+(\w+)", RegexOptions.Multiline | RegexOptions.Compiled | RegexOptions.IgnorePatternWhitespace);
 
 		public CSharpStructureParser(string text, FileCompareControl fileComparer, FileCompareUnit fileCompareUnit)
 			: base(text, fileComparer, fileCompareUnit) { }
