@@ -50,7 +50,7 @@ namespace Devart.FileCompare
             // ctags.exe is located relative to the install path read from the 64-bit registry
             // view. Tags are written unsorted in source order to the foundBlocks file.
             ProcessExecutor.Execute(Path.Combine(RegistryHelper.GetHKLM64StringValue(@"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\Devart File Comparer.exe", "Path"), @"..\Common\DevartFileCompareEngine\ctags.exe"),
-                string.Format(@" --excmd=pattern --fields=z -o {0} --sort=no -f - {1} {2}", foundBlocks, GetLanguageOptions(), textToParse), out output);
+                string.Format(@" --excmd=pattern --fields=z -o ""{0}"" --sort=no -f - {1} ""{2}""", foundBlocks, GetLanguageOptions(), textToParse), out output);
 
             // A failure to delete the temporary input file is ignored so that cleanup never stops
             // the parse result from being used.
