@@ -95,6 +95,22 @@ public class StructureTests : IDisposable
     }
 
     [Fact]
+    public void LinkingClassesLargerThanTheWindowWithNoMemberAlikeEnds()
+    {
+        // More members a side than the linker's window (the default quality gives 150), and none
+        // alike, so no window yields a match.
+        string fields = string.Concat(Enumerable.Range(0, 160).Select(i => "    int f" + i + ";\n"));
+        string methods = string.Concat(Enumerable.Range(0, 160).Select(i => "    void M" + i + "() { }\n"));
+        Open(File("a.cs", "class A\n{\n" + fields + "}"), File("b.cs", "class A\n{\n" + methods + "}"));
+        CodeElement left = new CSharpStructureParser(LeftUnit.Editor.Text, control, (FileCompareUnit)LeftUnit).GetCodeTree();
+        CodeElement right = new CSharpStructureParser(RightUnit.Editor.Text, control, (FileCompareUnit)RightUnit).GetCodeTree();
+
+        var link = new Thread(() => new ElementLinker(150).Link(left, right)) { IsBackground = true };
+        link.Start();
+        Assert.True(link.Join(TimeSpan.FromSeconds(20)));
+    }
+
+    [Fact]
     public void TheNavigatorTreeOfTheFirstComparisonShowsLeftOnlyAndRightOnlyMembers()
     {
         var options = GlobalServices.OptionsStorage.GetOptions<FileCompareOptions>();

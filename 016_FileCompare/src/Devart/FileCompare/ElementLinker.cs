@@ -149,8 +149,8 @@ namespace Devart.FileCompare
 				if (sourceChildren.Count > this.structureCompareThreshold && targetChildren.Count > this.structureCompareThreshold)
 				{
 					int startSIdx = 0, startTIdx = 0;
-					lastSIndex = 0;
-					lastTIndex = 0;
+					lastSIndex = -1;
+					lastTIndex = -1;
 
 					do
 					{
@@ -434,7 +434,7 @@ namespace Devart.FileCompare
 		/// </summary>
 		private int recalCompareStart(List<CodeElement> data, int lastStart, int lastPos, int comparedCount)
 		{
-			if (lastStart == lastPos && lastPos == 0)
+			if (lastPos < 0)
 				return 0;
 
 			int res = 0; // in the worst case, do a complete recompare
