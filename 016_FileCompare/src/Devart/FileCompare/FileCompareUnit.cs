@@ -171,8 +171,9 @@ namespace Devart.FileCompare
 				{
 					object folderItem = folder.GetType().InvokeMember("Self", BindingFlags.GetProperty, null, folder, null);
 
-					// Yields null if the item is not a string.
-					return folderItem as string;
+					// Reads the item's path; falls back to the input if none is given.
+					object itemPath = folderItem != null ? folderItem.GetType().InvokeMember("Path", BindingFlags.GetProperty, null, folderItem, null) : null;
+					return (itemPath as string) ?? linkFileName;
 				}
 			}
 			return linkFileName;
