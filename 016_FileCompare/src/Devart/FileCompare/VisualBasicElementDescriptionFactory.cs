@@ -50,7 +50,7 @@ namespace Devart.FileCompare
 						GetTypeNode(variable.AsClause),
 						string.Empty,
 						GetAccessType(node.Modifiers, node.Parent), 
-						MVB.Any(node.Modifiers, SC.StaticKeyword));
+						MVB.Any(node.Modifiers, SC.SharedKeyword));
 					info.Add(new FieldVariableInfo(itemInfo, GetBlockScope(name)));
 				}
 			}
@@ -119,7 +119,7 @@ namespace Devart.FileCompare
 
 			return new PropertyDescription(propertyNode.Identifier.Text, 
 				GetAccessType(propertyNode.Modifiers, node.Parent), 
-				typeNode, getBlock, setBlock, MVB.Any(propertyNode.Modifiers, SC.StaticKeyword));
+				typeNode, getBlock, setBlock, MVB.Any(propertyNode.Modifiers, SC.SharedKeyword));
 		}
 
 		private ElementDescriptionBase GetTypeDescription(RC.TypeBlockSyntax node)
@@ -149,11 +149,11 @@ namespace Devart.FileCompare
 
 			if (node is RC.ModuleBlockSyntax)
 			{
-				return new ModuleDescription(typeNode.Identifier.Text, accessType, inheritedClasses, MVB.Any(typeNode.Modifiers, SC.MustInheritKeyword), lineStart, MVB.Any(typeNode.Modifiers, SC.StaticKeyword));
+				return new ModuleDescription(typeNode.Identifier.Text, accessType, inheritedClasses, MVB.Any(typeNode.Modifiers, SC.MustInheritKeyword), lineStart, MVB.Any(typeNode.Modifiers, SC.SharedKeyword));
 			}
 
 			return new ClassDescription(typeNode.Identifier.Text, accessType,
-				inheritedClasses, MVB.Any(typeNode.Modifiers, SC.MustInheritKeyword), lineStart, MVB.Any(typeNode.Modifiers, SC.StaticKeyword));
+				inheritedClasses, MVB.Any(typeNode.Modifiers, SC.MustInheritKeyword), lineStart, MVB.Any(typeNode.Modifiers, SC.SharedKeyword));
 		}
 
 		private List<Parameter> GetParameters(SeparatedSyntaxList<RC.ParameterSyntax> param)
@@ -202,7 +202,7 @@ namespace Devart.FileCompare
 			var methodName = string.Empty;
 			var returnType = string.Empty;
 
-			var isStatic = MVB.Any(methodNode.Modifiers, SC.StaticKeyword);
+			var isStatic = MVB.Any(methodNode.Modifiers, SC.SharedKeyword);
 			var isOverridable = MVB.Any(methodNode.Modifiers, SC.OverridableKeyword);
 			var isMustOverride = MVB.Any(methodNode.Modifiers, SC.MustOverrideKeyword);
 			var isOverrides = MVB.Any(methodNode.Modifiers, SC.OverridesKeyword);
