@@ -81,13 +81,14 @@ namespace Devart.FolderCompare
 						procInfo.CreateNoWindow = true;
 						proc.StartInfo = procInfo;
 						proc.Start();
+						// Stdout is drained asynchronously and stderr is read to its end before
+						// waiting, so neither pipe buffer can fill and hold the child.
+						proc.BeginOutputReadLine();
+						string errorString = proc.StandardError.ReadToEnd();
+
 						// Blocks this worker thread only until the external program exits; the
 						// caller returned as soon as the thread started.
 						proc.WaitForExit();
-
-						// Stderr is read only after exit, so output larger than the pipe buffer
-						// can hold the child at WaitForExit.
-						string errorString = proc.StandardError.ReadToEnd();
 
 						if (!string.IsNullOrEmpty(errorString))
 						{
