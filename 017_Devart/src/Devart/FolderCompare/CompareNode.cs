@@ -173,9 +173,8 @@ namespace Devart.FolderCompare
 		/// </returns>
 		public override int GetHashCode()
 		{
-			// The hash uses the exact name; PathsAreEqual may treat names as equal whose hashes
-			// differ, such as different case, which can split them in hash tables.
-			return this.Name.GetHashCode() ^ this.GetType().GetHashCode();
+			// The hash ignores name case so names that PathsAreEqual treats as equal share a hash.
+			return StringComparer.OrdinalIgnoreCase.GetHashCode(this.Name) ^ (this is IFolderNode).GetHashCode();
 		}
 
 		/// <summary>
