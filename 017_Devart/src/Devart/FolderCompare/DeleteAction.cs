@@ -27,9 +27,9 @@ namespace Devart.FolderCompare
 
 		private bool CheckDeleteOne(ComparisonResultView data)
 		{
-			// The left or right title is chosen by IsFolder, and the name always comes from the
-			// left node.
-			return this.CheckDelete(String.Format(Strings.ConfirmDeleteOne, (data.IsFolder() ? Strings.TitleLeft : Strings.TitleRight), data.GetLeftNode().Name));
+			// The left or right title is chosen by the focused tree, and the name comes from the
+			// left node (the node on the view's own side).
+			return this.CheckDelete(String.Format(Strings.ConfirmDeleteOne, (this._compareControl.IsSourceTreeFocused ? Strings.TitleLeft : Strings.TitleRight), data.GetLeftNode().Name));
 		}
 
 		private bool CheckDeleteMany()
