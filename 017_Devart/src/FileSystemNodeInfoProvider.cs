@@ -326,19 +326,18 @@ using Devart.Shell.Utils;
           {
               FileInfo attrib = new FileInfo(path);
 
-              // Each flag is set only when that attribute is the sole one present, because the
-              // whole value is compared; a file that is both read-only and archive sets neither
-              // flag.
-              if (attrib.Attributes == FileAttributes.ReadOnly)
+              // Each flag is set when its attribute bit is present, whatever other attributes
+              // the file carries.
+              if ((attrib.Attributes & FileAttributes.ReadOnly) != 0)
                   nodeInfo.IsReadOnly = true;
-              if (attrib.Attributes == FileAttributes.Hidden)
+              if ((attrib.Attributes & FileAttributes.Hidden) != 0)
                   nodeInfo.IsHidden = true;
-              if (attrib.Attributes == FileAttributes.System)
+              if ((attrib.Attributes & FileAttributes.System) != 0)
                   nodeInfo.IsSystem = true;
-              if (attrib.Attributes == FileAttributes.Archive)
+              if ((attrib.Attributes & FileAttributes.Archive) != 0)
                   nodeInfo.IsArchive = true;
               // Temporary is used to carry the IsCompressed flag both here and in TrySetStamp.
-              if (attrib.Attributes == FileAttributes.Temporary)
+              if ((attrib.Attributes & FileAttributes.Temporary) != 0)
                   nodeInfo.IsCompressed = true;
 
               nodeInfo.Timestamp = attrib.LastWriteTime;
