@@ -142,8 +142,8 @@ internal sealed class FolderComparisonEngine {
 			// compare children found on both sides
 			for (int i = 0; i < sourceChildren.Count; i++) {
 				CompareNode node1 = sourceChildren[i];
-				// Matching is by reference, not by name, so a child pairs up only when the same
-				// CompareNode object sits in both trees.
+				// Matching is by name and kind, so a child pairs up with the target child of the
+				// same name that is also a folder or also a file.
 				CompareNode node2 = FindNodeInCollection(targetChildren, node1);
 
 				if (node2 != null)
@@ -246,9 +246,11 @@ internal sealed class FolderComparisonEngine {
 			// trying to set compare state by contains
 			ComparisonState stateByContains = ComparisonState.Unknown;
 			bool containsDifferent = false;
+			bool hasChildren = false;
 
 			foreach (FolderComparerResult child in resultNode) {
 				CompareContent(child, needCompareContent);
+				hasChildren = true;
 
 				// containsDifferent turns true once two children disagree; stateByContains keeps
 				// the last child's state.
@@ -262,7 +264,7 @@ internal sealed class FolderComparisonEngine {
 
 			// Reached when the folder has no children in the result tree; the state then depends
 			// on whether each side has content.
-			if (!containsDifferent && stateByContains == ComparisonState.Unknown) {
+			if (!hasChildren && !containsDifferent && stateByContains == ComparisonState.Unknown) {
 				bool sourceFolderIsEmpty = !_sourceNodeProvider.HasContent(resultNode.SourceNode);
 				bool targetFolderIsEmpty = !_targetNodeProvider.HasContent(resultNode.TargetNode);
 
