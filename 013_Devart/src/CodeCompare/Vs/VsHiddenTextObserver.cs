@@ -165,21 +165,11 @@ namespace Devart.CodeCompare.Vs
       IVsHiddenTextManager htManager = editorAdapter.ServiceProvider.GetService(typeof(SVsTextManager)) as IVsHiddenTextManager;
       if (htManager != null)
       {
-        try
-        {
-          IVsTextLines lines = editorAdapter.DocData;
+        IVsTextLines lines = editorAdapter.DocData;
 
-          IVsHiddenTextSession htSession = null;
-          if (htManager.GetHiddenTextSession(lines, out htSession) == VSConstants.S_OK && htSession != null)
-            outliningAdapter = new Vs9OutliningAdapter(lines, htSession); // VS 2005-2008
-        }
-        finally
-        {
-          // The text manager is released here whether or not a session is found, so the COM
-          // reference is not held.
-          if (System.Runtime.InteropServices.Marshal.IsComObject(htManager))
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(htManager);
-        }
+        IVsHiddenTextSession htSession = null;
+        if (htManager.GetHiddenTextSession(lines, out htSession) == VSConstants.S_OK && htSession != null)
+          outliningAdapter = new Vs9OutliningAdapter(lines, htSession); // VS 2005-2008
       }
       return outliningAdapter;
     }
