@@ -65,12 +65,12 @@ namespace Devart.CodeCompare.Vs
 							// before the first NUL is used.
 							var projectUniqueName = array1[i - 1].Split(new char[] {(char)0})[0];
 							var filePath = array1[i].Split(new char[] {(char)0})[0];
-							// A project or item that cannot be resolved skips only that entry,
-							// since First throws when no project has a matching unique name.
+							// A project or item that cannot be resolved skips only that entry;
+							// projects inside solution folders are searched as well.
 							try
 							{
 								var dropProj = ((EnvDTE._Solution)((DTE)VsUtils.DTE).Solution).Projects.OfType<Project>()
-									.First(p => p.UniqueName == projectUniqueName);
+									.Select(p => FindProject(p, projectUniqueName)).FirstOrDefault(p => p != null);
 								if (dropProj != null)
 								{
 									var projFile = GetProjectItem(dropProj.ProjectItems, Path.GetFileName(filePath));
@@ -130,6 +130,24 @@ namespace Devart.CodeCompare.Vs
 				}
 
 				return base.ValidateFileList(fileList);
+			}
+
+			private Project FindProject(Project project, string uniqueName)
+			{
+				if (project == null)
+					return null;
+				if (project.UniqueName == uniqueName)
+					return project;
+				if (project.ProjectItems != null)
+				{
+					foreach (var item in project.ProjectItems)
+					{
+						var result = FindProject((item as ProjectItem)?.SubProject, uniqueName);
+						if (result != null)
+							return result;
+					}
+				}
+				return null;
 			}
 
 			/// <summary>

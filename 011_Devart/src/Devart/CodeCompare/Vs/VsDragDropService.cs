@@ -62,10 +62,12 @@ namespace Devart.CodeCompare.Vs
               string filepath = list[i].Split(new char[] { '\0' })[0];
               try
               {
-                // First throws when no project matches; the catch below then skips only this pair.
+                // Projects inside solution folders are searched as well; with no match, only this
+                // pair is skipped.
                 Project project = VsUtils.DTE.Solution.Projects
                   .OfType<Project>()
-                  .First(e => e.UniqueName == projFileEx);
+                  .Select(e => FindProject(e, projFileEx))
+                  .FirstOrDefault(e => e != null);
                 if (project != null)
                 {
                   // Matching is by file name alone, so the first item with that name in
@@ -123,6 +125,24 @@ namespace Devart.CodeCompare.Vs
         }
 
         return base.ValidateFileList(fileList);
+      }
+
+      private Project FindProject(Project project, string uniqueName)
+      {
+        if (project == null)
+          return null;
+        if (project.UniqueName == uniqueName)
+          return project;
+        if (project.ProjectItems != null)
+        {
+          foreach (object obj in project.ProjectItems)
+          {
+            Project result = FindProject((obj as ProjectItem)?.SubProject, uniqueName);
+            if (result != null)
+              return result;
+          }
+        }
+        return null;
       }
 
       private ProjectItem FindProjectItem(ProjectItems projectItems, string itemName)
