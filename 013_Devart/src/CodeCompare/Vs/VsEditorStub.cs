@@ -230,8 +230,8 @@ namespace Devart.CodeCompare.Vs
     public event EventHandler Saved;
 
     /// <summary>
-    /// Returns false when the frame is gone or has no persistable hierarchy item; Saved is raised
-    /// only on S_OK.
+    /// Returns false when the frame is gone, has no persistable hierarchy item or the Save As is
+    /// canceled; Saved is raised only on success.
     /// </summary>
     public bool Save(bool saveAs)
     {
@@ -247,8 +247,7 @@ namespace Devart.CodeCompare.Vs
       IntPtr docDataPtr = Marshal.GetIUnknownForObject(DocData);
       int canceled;
       int res;
-      // A canceled Save As still returns S_OK, so the canceled flag is not considered and Saved
-      // fires anyway.
+      // A canceled Save As still returns S_OK, so the canceled flag is checked as well.
       try
       {
         res = item.SaveItem(saveAs ?
@@ -260,7 +259,7 @@ namespace Devart.CodeCompare.Vs
         Marshal.Release(docDataPtr);
       }
 
-      bool result = (res == VSConstants.S_OK);
+      bool result = (res == VSConstants.S_OK && canceled == 0);
       if (result && (Saved != null))
         Saved(this, EventArgs.Empty);
       return result;
