@@ -620,9 +620,11 @@ namespace Devart.CodeCompare.Vs {
             int iItemid = GetDocumentItemID(docFrame, true);
             IntPtr pITextBuuferUnknown = Marshal.GetIUnknownForObject(textBuffer);
 
+            int saveResult = docItem.SaveItem(VSSAVEFLAGS.VSSAVE_SaveAs, string.Empty, (uint)iItemid, pITextBuuferUnknown, out pfCanceled);
+            Marshal.Release(pITextBuuferUnknown);
             // A failed or refused Save As returns null, which makes the caller reopen the
             // documents it already closed.
-            if (docItem.SaveItem(VSSAVEFLAGS.VSSAVE_SaveAs, string.Empty, (uint)iItemid, pITextBuuferUnknown, out pfCanceled) != VSConstants.S_OK || pfCanceled != 0)
+            if (saveResult != VSConstants.S_OK || pfCanceled != 0)
               return null;
 
             file.File = GetDocumentMoniker(docFrame);
