@@ -2097,7 +2097,8 @@ namespace Devart.CodeCompare.Vs
 			int itemId = VsDocumentUtils.GetDocumentItemID(_vsFrame, true);
 			IntPtr docPointer = Marshal.GetIUnknownForObject(DocData);
 
-			bool result = iPHI.SaveItem(saveAs ? VSSAVEFLAGS.VSSAVE_SaveAs : VSSAVEFLAGS.VSSAVE_Save, String.Empty, (uint)itemId, docPointer, out saveResult) == VSConstants.S_OK;
+			bool result = iPHI.SaveItem(saveAs ? VSSAVEFLAGS.VSSAVE_SaveAs : VSSAVEFLAGS.VSSAVE_Save, String.Empty, (uint)itemId, docPointer, out saveResult) == VSConstants.S_OK && saveResult == 0;
+			Marshal.Release(docPointer);
 			if (result && _saveEventHandler != null)
 			{
 				_saveEventHandler(this, EventArgs.Empty);
