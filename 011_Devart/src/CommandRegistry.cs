@@ -192,7 +192,7 @@ internal sealed class CommandRegistry : ActionDispatcher
   }
 
   /// <summary>
-  /// Writes the language names as an array into pvaOut only when its type is VT_ARRAY. Either way,
+  /// Writes the language names as an array into pvaOut when its type is VT_EMPTY or VT_ARRAY. Either way,
   /// S_OK is returned once the action exists.
   /// </summary>
   protected sealed class LanguageListCommand : ActionDispatcher.CommandHandler2
@@ -202,7 +202,8 @@ internal sealed class CommandRegistry : ActionDispatcher
       if (actionService.HasAction<VsChooseExtensionAction>())
       {
         VsChooseExtensionAction action = actionService.GetAction<VsChooseExtensionAction>();
-        if (((NativeVariant)Marshal.PtrToStructure(pvaOut, typeof(NativeVariant))).VariantType == (int)VarEnum.VT_ARRAY)
+        int variantType = ((NativeVariant)Marshal.PtrToStructure(pvaOut, typeof(NativeVariant))).VariantType;
+        if (variantType == (int)VarEnum.VT_EMPTY || variantType == (int)VarEnum.VT_ARRAY)
         {
           Marshal.GetNativeVariantForObject<string[]>(action.LanguageList, pvaOut);
         }
