@@ -18,7 +18,7 @@ namespace Devart.FileCompare
     {
     }
 
-    private static Regex _vbConstPropertyRegex = new Regex(RoslynStructureParser.DefaultLabel,
+    private static Regex _vbConstPropertyRegex = new Regex(@"^\s*\#\s*Const\s+(\w+)",
     RegexOptions.IgnoreCase | RegexOptions.Multiline | RegexOptions.Compiled | RegexOptions.IgnorePatternWhitespace);
 
     protected override RoslynElementDescriptionFactoryBase CreateDescriptionFactory()
