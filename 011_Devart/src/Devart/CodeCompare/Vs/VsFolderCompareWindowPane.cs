@@ -325,9 +325,11 @@ namespace Devart.CodeCompare.Vs
             });
 
           if (searchResult != null)
+          {
             _folderCompareControl.SearchHelper.GoTo(searchResult);
+            pResult = 1;
+          }
 
-          pResult = 1;
           return VSConstants.S_OK;
         }
       }
