@@ -27,6 +27,12 @@ namespace Devart.CodeCompare.Vs
     /// Shared by all panes: non-null means the status bar animation is currently running.
     /// </summary>
     static object imageHandle;
+    // The bitmap behind imageHandle, deleted when the animation stops (the status bar may hand
+    // the variant back under another type).
+    static IntPtr imageBitmap;
+
+    [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+    private static extern bool DeleteObject(IntPtr hObject);
     readonly IocServiceProvider serviceProvider;
     IVsStatusbar statusBar;
     IVsShell vsShell;
@@ -270,10 +276,12 @@ namespace Devart.CodeCompare.Vs
         statusBar.SetText(text);
         if ((((object)imageHandle) != null) != showAnimation) {
           if (showAnimation) {
-            imageHandle = imageAnimation.GetHbitmap();
+            imageBitmap = imageAnimation.GetHbitmap();
+            imageHandle = imageBitmap;
             statusBar.Animation(1, ref imageHandle);
           } else {
             statusBar.Animation(0, ref imageHandle);
+            DeleteObject(imageBitmap);
             imageHandle = null;
           }
         }
