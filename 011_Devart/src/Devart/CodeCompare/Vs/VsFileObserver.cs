@@ -22,6 +22,7 @@ namespace Devart.CodeCompare.Vs
     private IVsRunningDocumentTable _documentTable;
     private uint _runningDocumentTableCookie;
     private Dictionary<FileCompareUnit, uint> _subscribedDocuments;
+    private Dictionary<FileCompareUnit, IVsHierarchy> _subscribedHierarchies;
 
 #endregion Fields 
 
@@ -36,6 +37,7 @@ namespace Devart.CodeCompare.Vs
       try
       {
         _subscribedDocuments = new Dictionary<FileCompareUnit, uint>();
+        _subscribedHierarchies = new Dictionary<FileCompareUnit, IVsHierarchy>();
 
         _documentTable = serviceProvider.GetService(typeof (SVsRunningDocumentTable)) as IVsRunningDocumentTable;
         // The cookie is kept so Dispose can unadvise. If the service is missing, the cast yields
@@ -78,6 +80,7 @@ namespace Devart.CodeCompare.Vs
         if (docData != IntPtr.Zero) Marshal.Release(docData);
       }
 
+      _subscribedHierarchies[unit] = hier;
       return itemId;
     }
 
@@ -109,6 +112,7 @@ namespace Devart.CodeCompare.Vs
       {
         _subscribedDocuments.Remove(unit);
       }
+      _subscribedHierarchies.Remove(unit);
     }
 
     /// <summary>
@@ -144,8 +148,10 @@ namespace Devart.CodeCompare.Vs
         // Matching units are collected first because the loop below changes the dictionary.
         // Changing it while enumerating would throw InvalidOperationException.
         List<FileCompareUnit> units = new List<FileCompareUnit>();
+        // Item ids are unique only within a hierarchy, so the old hierarchy must match as well.
+        IVsHierarchy hierarchy;
         foreach (KeyValuePair<FileCompareUnit, uint> pair in _subscribedDocuments)
-          if (pair.Value == itemidOld)
+          if (pair.Value == itemidOld && _subscribedHierarchies.TryGetValue(pair.Key, out hierarchy) && hierarchy == pHierOld)
             units.Add(pair.Key);
 
         // The new item id is stored only if it names a real item. The NIL, ROOT and SELECTION
@@ -164,6 +170,8 @@ namespace Devart.CodeCompare.Vs
             // Remove followed by Add replaces the stored id for the unit.
             _subscribedDocuments.Remove(unit);
             _subscribedDocuments.Add(unit, itemidNew);
+            if (pHierNew != null)
+              _subscribedHierarchies[unit] = pHierNew;
           }
         }
       }
@@ -239,6 +247,7 @@ namespace Devart.CodeCompare.Vs
         // Subscriptions are cleared first, then events are unadvised only if a cookie was
         // obtained. Failures are traced and rethrown.
         _subscribedDocuments.Clear();
+        _subscribedHierarchies.Clear();
 
         if (_runningDocumentTableCookie != 0)
         {
