@@ -383,7 +383,7 @@ internal sealed partial class ErrorReportHandler : ErrorHandlerBase
     foreach (Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
     {
       var asmname = asm.GetName();
-      sb.AppendFormat("ASMName:{0}{3}Version: {1}{3}CodeBase {2}{3}", asmname.FullName, asmname.Version, asmname.CodeBase.Replace("file:///", String.Empty), Environment.NewLine);
+      sb.AppendFormat("ASMName:{0}{3}Version: {1}{3}CodeBase {2}{3}", asmname.FullName, asmname.Version, (asmname.CodeBase ?? String.Empty).Replace("file:///", String.Empty), Environment.NewLine);
     }
   }
 
