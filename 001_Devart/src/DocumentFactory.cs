@@ -16,16 +16,16 @@ abstract class CompareDocumentFactoryBase : IDocumentFactory
   protected abstract IDocument CreateCodeCompareDocument(string file, IHierarchy hierarchy, INode node, string collectionPath);
   protected abstract string DocumentType { get; }
 
-  public IDocument CreateDocument(string file, ref string textEncodingName, bool load, Encoding encoding, IHierarchy hierarchy, INode node)
+  public IDocument CreateDocument(string file, ref string textEncodingName, bool createNew, Encoding encoding, IHierarchy hierarchy, INode node)
   {
-    return CreateDocument(file, ref textEncodingName, load, encoding, hierarchy, node, false);
+    return CreateDocument(file, ref textEncodingName, createNew, encoding, hierarchy, node, false);
   }
 
   /// <summary>
   /// Returns null when the file's extension does not match DocumentType, so another factory can
   /// claim the file.
   /// </summary>
-  public IDocument CreateDocument(string file, ref string textEncodingName, bool load, Encoding encoding, IHierarchy hierarchy, INode node, bool isCollection)
+  public IDocument CreateDocument(string file, ref string textEncodingName, bool createNew, Encoding encoding, IHierarchy hierarchy, INode node, bool isCollection)
   {
     string documentTypeGuid = String.Empty;
     // The extension is compared without its leading dot and in lower case, so a different letter
@@ -44,8 +44,8 @@ abstract class CompareDocumentFactoryBase : IDocumentFactory
           textEncodingName = StringLookup.hn(-326492001);
 
         document = CreateCodeCompareDocument(file, hierarchy, node, textEncodingName);
-        // Load runs only when load is false; with load true the file is not loaded here.
-        if (!load)
+        // A new document (createNew) has no file to load yet; any other is loaded here.
+        if (!createNew)
           document.Load(file);
       }
       else
