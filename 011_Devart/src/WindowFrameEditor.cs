@@ -241,13 +241,13 @@ internal sealed class WindowFrameEditor : StubTextEditorBase, ICloseNotify, ISav
     int resultCode;
     // forceSave selects Save As instead of a plain save. The method returns true only when
     // SaveItem returns S_OK and the Save As was not canceled, and Saved is raised only then.
-    var canceled = windowFrameItem.SaveItem((forceSave ? VSSAVEFLAGS.VSSAVE_SaveAs : VSSAVEFLAGS.VSSAVE_Save), String.Empty, (UInt32) itemId, docIdentifier, out resultCode) == VSConstants.S_OK && resultCode == 0;
+    var saved = windowFrameItem.SaveItem((forceSave ? VSSAVEFLAGS.VSSAVE_SaveAs : VSSAVEFLAGS.VSSAVE_Save), String.Empty, (UInt32) itemId, docIdentifier, out resultCode) == VSConstants.S_OK && resultCode == 0;
     Marshal.Release(docIdentifier);
 
-    if(canceled && Saved != null)
+    if(saved && Saved != null)
       Saved(this, EventArgs.Empty);
 
-    return canceled;
+    return saved;
   }
   #endregion
 
