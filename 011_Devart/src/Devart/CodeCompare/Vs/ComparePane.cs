@@ -500,7 +500,7 @@ namespace Devart.CodeCompare.Vs
 			catch (Exception e)
 			{
 				VsOperationFailedProvider.HandleException(e);
-				result = -2147467259;
+				result = VSConstants.E_FAIL;
 			}
 			return result;
 		}
@@ -535,7 +535,7 @@ namespace Devart.CodeCompare.Vs
 			catch (Exception ex)
 			{
 				VsOperationFailedProvider.HandleException(ex);
-				result = -2147467259;
+				result = VSConstants.E_FAIL;
 			}
 			return result;
 		}
@@ -549,7 +549,7 @@ namespace Devart.CodeCompare.Vs
 		{
 			if (compareControl == null || compareControl.IsDisposed)
 			{
-				return -2147221248;
+				return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_NOTSUPPORTED;
 			}
 			VsEditorAdapter vsEditorAdapter = compareControl.ActiveUnit != null ? compareControl.ActiveUnit.Editor as VsEditorAdapter : null;
 			if (vsEditorAdapter != null && vsEditorAdapter.DocFrame != null && vsEditorAdapter.TryExecuteShortcut(commandGroup, commandId))
@@ -592,9 +592,9 @@ namespace Devart.CodeCompare.Vs
 			catch (Exception ex)
 			{
 				VsOperationFailedProvider.HandleException(ex);
-				return -2147221245;
+				return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_CANCELED;
 			}
-			return -2147221248;
+			return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_NOTSUPPORTED;
 		}
 
 		/// <summary>
@@ -617,9 +617,9 @@ namespace Devart.CodeCompare.Vs
 			catch (Exception ex)
 			{
 				VsOperationFailedProvider.HandleException(ex);
-				return -2147221245;
+				return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_CANCELED;
 			}
-			return -2147221248;
+			return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_NOTSUPPORTED;
 		}
 
 		public override int IsDocDataDirty(out int dirty)
@@ -635,7 +635,7 @@ namespace Devart.CodeCompare.Vs
 			catch (Exception ex)
 			{
 				VsOperationFailedProvider.HandleException(ex);
-				return -2147467259;
+				return VSConstants.E_FAIL;
 			}
 			return 0;
 		}
@@ -667,7 +667,7 @@ namespace Devart.CodeCompare.Vs
 			catch (Exception ex)
 			{
 				VsOperationFailedProvider.HandleException(ex);
-				return -2147467259;
+				return VSConstants.E_FAIL;
 			}
 			return 0;
 		}
@@ -685,7 +685,7 @@ namespace Devart.CodeCompare.Vs
 			catch (Exception ex)
 			{
 				VsOperationFailedProvider.HandleException(ex);
-				return -2147467259;
+				return VSConstants.E_FAIL;
 			}
 			return 0;
 		}
@@ -759,7 +759,7 @@ namespace Devart.CodeCompare.Vs
 			catch (Exception ex)
 			{
 				VsOperationFailedProvider.HandleException(ex);
-				return -2147467259;
+				return VSConstants.E_FAIL;
 			}
 			return 0;
 		}
