@@ -86,6 +86,8 @@ namespace CodeCompareCmd
     private int? m_waitResultProcessId;
     private bool mIsProcessToBeUpdated;
     private PipeIdentifier m_resultProcessId;
+    // Set when the user chose the standalone app in the dialog and none runs, so one is launched.
+    private bool m_standaloneChosen;
 
     /// <summary>
     /// Runs the search at construction and may start a process or show a dialog, so construction
@@ -250,7 +252,7 @@ namespace CodeCompareCmd
       try
       {
         // wait a bit to allow running processes search another cmd process if exists
-        if (m_waitForDistributingEvent.WaitOne())
+        if (m_waitForDistributingEvent.WaitOne() && !m_standaloneChosen)
         {
           // any other process has finished launching by now, so its window can be found.
           // if other process exist it will complete search while we are trying to reach this point, so
@@ -389,6 +391,7 @@ namespace CodeCompareCmd
                       // assume Standalone will be launched later.
                       bestHandler = null;
                     }
+                    m_standaloneChosen = bestHandler == null;
                   }
                   else
                   {
