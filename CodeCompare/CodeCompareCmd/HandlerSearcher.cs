@@ -386,11 +386,6 @@ namespace CodeCompareCmd
 
                     // Under AlwaysUseStandalone an IDE-only result gives null, so CreateProcess
                     // launches the standalone app.
-                    if (bestHandler != null && bestHandler.ListenerType == ListenerType.VisualStudio)
-                    {
-                      // assume Standalone will be launched later.
-                      bestHandler = null;
-                    }
                     m_standaloneChosen = bestHandler == null;
                   }
                   else
