@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using CodeCompareCmd;
 using Devart.CodeCompare.Ipc;
@@ -139,6 +140,25 @@ public class LauncherTests : IDisposable
     }
 
     [Fact]
+    public void EnvironmentOptionAsksForTheNamedEnvironment()
+    {
+        Assert.Equal(EnvironmentType.VisualStudio, this.EnvironmentOf("-ENV VS"));
+        // With auto mode stored off, AUTO asks for Visual Studio too.
+        using (var settings = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(Devart.CodeCompare.ProductPaths.RegistryKey + @"\Settings"))
+        {
+            settings.SetValue("LC_AllowAutoMode", false.ToString());
+            try
+            {
+                Assert.Equal(EnvironmentType.VisualStudio, this.EnvironmentOf("-env auto"));
+            }
+            finally
+            {
+                settings.DeleteValue("LC_AllowAutoMode");
+            }
+        }
+    }
+
+    [Fact]
     public void HelpExitsWithOne()
     {
         Assert.Equal(1, RunLauncher(() => new CompareExecutor().Execute("-?")));
@@ -173,6 +193,13 @@ public class LauncherTests : IDisposable
         {
             IPCService.Instance.FinalizeListener();
         }
+    }
+
+    private EnvironmentType EnvironmentOf(string option)
+    {
+        var executor = new TestExecutor { Searcher = new StubSearcher(true, null), SkipPerform = true };
+        RunLauncher(() => executor.Execute(option + " \"" + this.left + "\" \"" + this.right + "\""));
+        return (EnvironmentType)typeof(Executor).GetField("environmentType", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(executor);
     }
 
     // The launcher runs on the test thread: Mono's WinForms keeps to the thread that first made a

@@ -294,11 +294,11 @@ namespace CodeCompareCmd
     }
 
     /// <summary>
-    /// Whether "-ENV AUTO" may pick Visual Studio; off unless the setting is stored.
+    /// Whether "-ENV AUTO" may pick either environment (else it asks for Visual Studio); on unless stored off.
     /// </summary>
     public static bool GetAllowAutoMode()
     {
-      return GetSettingsFlag(AllowAutoModeValue, false);
+      return GetSettingsFlag(AllowAutoModeValue, true);
     }
 
     /// <summary>

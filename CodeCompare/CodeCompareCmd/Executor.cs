@@ -483,11 +483,11 @@ namespace CodeCompareCmd
             switch (environmentName.ToUpperInvariant())
             {
                 case "AUTO":
-                    return CompareRegistry.GetAllowAutoMode() ? EnvironmentType.VisualStudio : EnvironmentType.Auto;
+                    return CompareRegistry.GetAllowAutoMode() ? EnvironmentType.Auto : EnvironmentType.VisualStudio;
                 case "STANDALONE":
                     return CompareRegistry.GetAllowStandaloneExistingWindow() ? EnvironmentType.Standalone : EnvironmentType.Auto;
                 case "VS":
-                    return EnvironmentType.Auto;
+                    return EnvironmentType.VisualStudio;
                 default:
                     return EnvironmentType.Default;
             }
