@@ -16,10 +16,12 @@ public class CodeEditorTests : IDisposable
     {
         ServiceManager.Clear();
         File.Delete(file);
+        File.Delete(file + ".copy");
     }
 
     // The shell's Open loads the file through the code editor's factory; Save writes the edited
-    // text back with the file's encoding (UTF-16 with its mark) and its line ends (\r\n).
+    // text back with the file's encoding (UTF-16 with its mark) and its line ends (\r\n). A copy
+    // saved first leaves the document as it was, and a parent with no window yet is left alone.
     [Fact]
     public void EditedFileIsSavedWithItsEncodingAndLineEnds()
     {
@@ -39,7 +41,10 @@ public class CodeEditorTests : IDisposable
             var document = (CodeEditorDocument)documents.OpenDocument(file, typeof(CodeEditorDocumentFactory).GUID, false);
             var editor = (CodeEditor)document.Views[0].Control;
             Assert.Equal("two", editor.Text.Split('\n')[1]);
+            document.ParentDocument = new WindowTests.Doc("parent");
             editor.Text = "zero" + SyntaxEdit.DefaultEOL + editor.Text;
+            document.Save(file + ".copy", 0, true);
+            Assert.Equal(file, document.FileName);
             document.Save();
 
             Assert.Equal(Encoding.Unicode.GetPreamble().Concat(Encoding.Unicode.GetBytes("zero\r\none\r\ntwo")), File.ReadAllBytes(file));

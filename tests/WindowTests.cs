@@ -5,7 +5,7 @@ using Xunit;
 
 public class WindowTests
 {
-    class Doc : Document
+    internal class Doc : Document
     {
         public Doc(string name) : base(null, null, name) { }
     }

@@ -265,9 +265,11 @@ namespace Devart.CodeEditor
 			{
 				writer.Close();
 			}
+			// A copy save (saveCopy) leaves the document's name, newness and modified flag alone.
+			if (saveCopy)
+				return;
 			isNew = false;
-			// A save under a new name renames the document; a copy save (saveCopy) is treated the
-			// same way here.
+			// A save under a new name renames the document.
 			if (fileName != FileName)
 			{
 				FileName = fileName;
@@ -308,8 +310,8 @@ namespace Devart.CodeEditor
 				this.codeEditor.Modified = modified;
 
 			base.SetModified(modified);
-			// Only the parent window is refreshed here; this requires a parent that has a window.
-			if (this.Window != null && this.ParentDocument != null)
+			// Only the parent window is refreshed here, when the parent has one.
+			if (this.Window != null && this.ParentDocument != null && this.ParentDocument.Window != null)
 				this.ParentDocument.Window.OnDocumentStateChanged();
 		}
 		/// <summary>
@@ -426,7 +428,7 @@ namespace Devart.CodeEditor
 				((Devart.Shell.Utils.DocumentView)view).Control = this.codeEditor;
 				this.codeEditor.Document = this;
 				this.loadingText = true;
-				this.codeEditor.Text = this.GetText();
+				this.codeEditor.Text = this.text;
 				this.loadingText = false;
 			}
 			view.Visible = true;
@@ -449,7 +451,7 @@ namespace Devart.CodeEditor
 			if (this.Window != null)
 			{
 				this.Window.OnDocumentStateChanged();
-				if (this.ParentDocument != null)
+				if (this.ParentDocument != null && this.ParentDocument.Window != null)
 					this.ParentDocument.Window.OnDocumentStateChanged();
 			}
 		}
@@ -527,9 +529,8 @@ namespace Devart.CodeEditor
 
 		private void Documents_DocumentSaving(Devart.Shell.IDocument doc, ref SaveOptions options, ref string moniker, ref bool cancel)
 		{
-			// A new document has no file yet, so the moniker is cleared for its save; this runs
-			// for every document being saved, not just this one.
-			if (this.IsNew)
+			// A new document has no file yet, so the moniker is cleared for its own save.
+			if (doc == this && this.IsNew)
 				moniker = null;
 		}
 	}
