@@ -14,13 +14,12 @@ namespace System.OLE.Automation {
     public int hivariant;
 
     /// <summary>
-    /// Both entry points take the VARIANT address as an int, so a pointer wider than 32 bits cannot
-    /// be passed to them.
+    /// Both entry points take the VARIANT address as a pointer of the process's width.
     /// </summary>
     [DllImport("oleaut32.dll")]
-    public static extern void VariantInit(int pVariant);
+    public static extern void VariantInit(IntPtr pVariant);
     [DllImport("oleaut32.dll")]
-    public static extern int VariantClear(int pVariant);
+    public static extern int VariantClear(IntPtr pVariant);
 
     public static VARIANT Empty;
 

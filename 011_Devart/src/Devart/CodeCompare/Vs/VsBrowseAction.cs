@@ -43,7 +43,7 @@ namespace Devart.CodeCompare.Vs
 
             if (!unit.Editor.Modified && !string.IsNullOrEmpty(unitExtension) && 
               baseLanguageGuid != VsLanguageServiceUtils.GetLanguageServiceGuidByExtension(unitExtension, filePath) && // if languages are diffrent
-              VsDocumentUtils.IsItemExpanded(fileCompareUnit.ComparedFile.File) &&
+              VsDocumentUtils.IsOpenedFileNew(fileCompareUnit.ComparedFile.File) &&
               !fileCompareUnit.ComparedFile.IsTempFile
             )
               fileCompareUnit.SetExtension(baseExtension, true);

@@ -48,8 +48,8 @@ namespace Devart.CodeCompare.Vs {
         var leftFile = new ComparedFile();
         var rightFile = new ComparedFile();
         leftFile.File = VsDocumentUtils.GetActiveDocument().FullName;
-        // The caption is used as the title only when the item is expanded.
-        if (VsDocumentUtils.IsItemExpanded(leftFile.File)) {
+        // The caption is used as the title only when the file is new.
+        if (VsDocumentUtils.IsOpenedFileNew(leftFile.File)) {
           leftFile.Title = VsDocumentUtils.GetCaptionByPath(leftFile.File);
         }
         rightFile.LanguageExt = Path.GetExtension(leftFile.File);

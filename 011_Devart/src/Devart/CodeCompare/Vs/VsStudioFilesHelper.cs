@@ -11,11 +11,11 @@ namespace Devart.CodeCompare.Vs
     }
 
     /// <summary>
-    /// Answers from VsDocumentUtils.IsItemExpanded for the compared file.
+    /// Answers from VsDocumentUtils.IsOpenedFileNew for the compared file.
     /// </summary>
     public bool IsFileNew(FileCompareUnit compareUnit)
     {
-      return VsDocumentUtils.IsItemExpanded(compareUnit.ComparedFile.File);
+      return VsDocumentUtils.IsOpenedFileNew(compareUnit.ComparedFile.File);
     }
   }
 }
